@@ -1,0 +1,311 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using EngineCommunication.Handlers;
+using EngineCommunication.ResponseMessages;
+using MetashieldConfiguration;
+using Newtonsoft.Json;
+using RequestResponseModels.ConfigModels;
+using RequestResponseModels.EngineModels;
+using RequestResponseModels.RequestResponseModels;
+
+namespace EngineCommunication
+{
+    /// <summary>
+    /// Provides base http client support for Metashield, which is based off of Microsoft's .NET HttpClient.
+    /// Source: http://msdn.microsoft.com/en-us/library/system.net.http.httpclient.aspx#
+    /// Error Codes: http://msdn.microsoft.com/en-us/library/system.net.httpstatuscode(vs.110).aspx
+    /// </summary>
+    partial class MetashieldHttpClient : IDisposable
+    {
+        #region Private Properties
+
+        /// <summary>
+        /// Gets the configuration settings
+        /// </summary>
+        private static MetashieldEngineConfiguration Configuration
+        {
+            get { return MetashieldEngineConfiguration.Configuration; }
+        }
+
+        #region API URI Parts
+
+        /// <summary>
+        /// Retrives whether the API is available or not.
+        /// </summary>
+        private static readonly string ApiUriAlive =
+            Configuration.ApiUriAlive.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+
+        /// <summary>
+        /// Retrieves an array of results based on given information.
+        /// </summary>
+        private static readonly string ApiUriResults = 
+            Configuration.ApiUriResults.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+
+        /// <summary>
+        /// Retrieves an array of templates based on given information.
+        /// </summary>
+        private static readonly string ApiUriGetTemplate =
+            Configuration.ApiUriGetTemplate.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+
+        /// <summary>
+        /// Validates whether the given template against serverside validation.
+        /// </summary>
+        private static readonly string ApiUriCreateTemplate =
+            Configuration.ApiUriCreateTemplate.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+
+        /// <summary>
+        /// Validates whether the given template against serverside validation.
+        /// </summary>
+        private static readonly string ApiUriGetStatus =
+            Configuration.ApiUriGetStatus.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+
+        #endregion
+
+        /// <summary>
+        /// The HttpClient used to communicate with the Metashield Engine Flat API.
+        /// </summary>
+        private readonly HttpClient _client = new HttpClient();
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Checks whether or not this instance is receiving HTTP responses from the in-place 
+        /// Metashield Engine Flat API.
+        /// </summary>
+        /// <returns>A boolean task indicating whether the request completes successfully.</returns>
+        public async Task<EngineHttpClientResponse> IsApiReceivingRequests()
+        {
+            // DefaultRequestHeaders is shared by every request on this client, so each call
+            // appends another Accept entry instead of replacing the previous one.
+            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+            // The response wrapper is created before the request so that the continuation can
+            // translate the status, reason, content and headers into an EngineHttpClientResponse.
+            var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
+            var result = await _client
+                .GetAsync(new Uri(_client.BaseAddress, ApiUriAlive))
+                .ContinueWith((task) =>
+                {
+                    // This runs only after the GET has already completed, so the extra headers
+                    // affect the next request made by this client rather than this one.
+                    AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+                    // task.Result throws AggregateException if the GET faulted or was cancelled,
+                    // so transport failures surface here and LastErrorMessage keeps its previous
+                    // value.
+                    CheckForError(task.Result);
+                    return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
+                        task.Result.Content, task.Result.Headers);
+                });
+
+            return result;
+        }
+
+        /// <summary>
+        /// Submits a template of intellectual property to the Metashield Engine Flat API
+        /// in order for it to begin the process of scanning the Web for potentional infringements.
+        /// </summary>
+        /// <param name="templateGuid">The client supplied identifier that represents the template.</param>
+        /// <returns>A task that returns an awaitable response that represents the result of the request.</returns>
+        public async Task<EngineHttpClientResponse> CreateTemplate(Guid templateGuid)
+        {
+            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+            // This uses BaseAddress while the GET methods use _client.BaseAddress, so the two must
+            // resolve to the same host for every endpoint to hit the same engine.
+            var url = new Uri(new Uri(BaseAddress), ApiUriCreateTemplate);
+            // These headers are added before the POST, so unlike the GET methods this request
+            // carries them, along with everything added by earlier calls.
+            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+            var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
+            var requestGuid = templateGuid.ToString();
+            // The GUID is sent as text/plain in its default hyphenated "D" format, not as JSON,
+            // even though the Accept header asks for JSON back.
+            var result = await _client
+                .PostAsync(url, new StringContent(requestGuid))
+                .ContinueWith((task) =>
+                {
+                    CheckForError(task.Result);
+                    return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
+                        task.Result.Content, task.Result.Headers);
+                });
+
+            return result;
+        }
+
+        /// <summary>
+        /// Submits a template of intellectual property to the Metashield Engine Flat API
+        /// in order for it to begin the process of scanning the Web for potentional infringements.
+        /// </summary>
+        /// <param name="template">The template as a request.</param>
+        /// <returns>A task that returns an awaitable response that represents the result of the request.</returns>
+        public async Task<EngineHttpClientResponse> CreateTemplate(TemplateResponseModel template)
+        {
+            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+            var url = new Uri(new Uri(BaseAddress), ApiUriCreateTemplate);
+            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+            var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
+            // PostAsJsonAsync serializes the template with the default JSON formatter from
+            // System.Net.Http.Formatting.
+            var result = await _client
+                .PostAsJsonAsync(url, template)
+                .ContinueWith((task) =>
+                {
+                    CheckForError(task.Result);
+                    return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
+                        task.Result.Content, task.Result.Headers);
+                });
+
+            return result;
+        }
+
+        /// <summary>
+        /// Indicates whether or not a template has results or not.
+        /// </summary>
+        /// <param name="guid"></param>
+        /// <returns>
+        /// A task that returns an awaitable string value of data that represents the request.
+        /// </returns>
+        public async Task<EngineHttpClientResponse> HasResults(Guid guid)
+        {
+            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+            // For example, if ApiUriResults is "results", the path becomes "results/" followed by
+            // the hyphenated GUID, resolved against the client base address.
+            var uri = string.Format("{0}/{1}", ApiUriResults, guid);
+            var url = new Uri(_client.BaseAddress, uri);
+            var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
+            var result = await _client
+                .GetAsync(url)
+                .ContinueWith((task) =>
+                {
+                    // The headers are added after the request finishes, so they only reach
+                    // whichever request this instance sends next.
+                    AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+                    CheckForError(task.Result);
+                    return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
+                        task.Result.Content, task.Result.Headers);
+                });
+
+            return result;
+        }
+
+        /// <summary>
+        /// Retrieves a template.
+        /// </summary>
+        /// <param name="templateGuid">The template guid to retrieve.</param>
+        /// <returns></returns>
+        public async Task<EngineHttpClientResponse> GetTemplate(Guid templateGuid)
+        {
+            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+            var uri = string.Format("{0}/{1}", ApiUriGetTemplate, templateGuid);
+            var url = new Uri(_client.BaseAddress, uri);
+            var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
+            var result = await _client
+                .GetAsync(url)
+                .ContinueWith((task) =>
+                {
+                    // The headers are added after the response arrives, so this request is sent
+                    // without them and every later one carries them.
+                    AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+                    CheckForError(task.Result);
+                    return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
+                        task.Result.Content, task.Result.Headers);
+                });
+
+            return result;
+        }
+
+        /// <summary>
+        /// Attemps to retrieve an awaitable collection of ResultResponseModel instances from the
+        /// Metashield Flat API Engine.
+        /// </summary>
+        /// <param name="webSite">The email address to set the starting date for the template search.</param>
+        /// <param name="startDate">The date of the start of the search.</param>
+        /// <param name="endDate">The date of the end of the search.</param>
+        /// <param name="numResults">The number of results to retrieve.</param>
+        /// <returns>An awaitable Task that contains a collection of ResultResponseModels.</returns>
+        public async Task<ICollection<ResultResponseModel>> GetResults(string webSite, DateTime startDate,
+            DateTime endDate, int numResults)
+        {
+            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+            // The values are placed after the query marker with no names and no encoding. The
+            // dates are written in the current culture's default format, so any spaces or slashes
+            // go into the URI exactly as produced.
+            var uri = string.Format("{0}?{1}&{2}&{3}&{4}", ApiUriResults, webSite, startDate, endDate,
+                numResults.ToString());
+            var url = new Uri(_client.BaseAddress, uri);
+            // ConfigureAwait(false) lets the rest of this method resume without the captured
+            // context, so callers must not expect to resume on their original thread here.
+            HttpResponseMessage response = await _client.GetAsync(url).ConfigureAwait(false);
+            CheckForError(response);
+            // CheckForError runs first so that LastErrorMessage holds the status text even when
+            // this line throws HttpRequestException on a non-success code.
+            response.EnsureSuccessStatusCode();
+            ICollection<ResultResponseModel> results =
+                await response.Content.ReadAsAsync<ICollection<ResultResponseModel>>().ConfigureAwait(false);
+            return results;
+        }
+
+        #endregion
+        #region Private Methods
+
+        /// <summary>
+        /// Adds required Metashield client headers.
+        /// </summary>
+        /// <param name="requestHeaders">The HTTP Headers to add the Metashield-related client headers.</param>
+        private void AddMetashieldClientHeaders(HttpRequestHeaders requestHeaders)
+        {
+            // Every call site adds this header again without clearing it first, so repeated calls
+            // on the same instance keep adding the same encoding values to the default headers of
+            // every later request.
+            requestHeaders.Add("Accept-Encoding", "gzip, deflate");
+        }
+
+        /// <summary>
+        /// Sets the LastErrorMessage property to the current error message based off
+        /// of the HTTP Response Message.
+        /// </summary>
+        /// <param name="response">The HTTP Response Message that contains revelant error message information.</param>
+        private void CheckForError(HttpResponseMessage response)
+        {
+            if (!response.IsSuccessStatusCode)
+            {
+                // For example, a 404 response is recorded as "404 NotFound" followed by the reason
+                // phrase.
+                LastErrorMessage = string.Format("{0} {1} {2}", ((int) response.StatusCode).ToString(),
+                    response.StatusCode.ToString(), response.ReasonPhrase);
+            }
+            else
+            {
+                // A successful response clears the message, so LastErrorMessage only ever reflects
+                // the most recent completed call.
+                LastErrorMessage = string.Empty;
+            }
+        }
+
+        #endregion
+
+        #region IDisposable Implementation
+
+        /// <summary>
+        /// Performs application-defined tasks associated with freeing, 
+        /// releasing, or resetting unmanaged resources.
+        /// </summary>
+        public void Dispose()
+        {
+            // Disposing the HttpClient ends this instance, and any request made on it afterwards
+            // throws ObjectDisposedException.
+            _client.Dispose();
+        }
+
+        #endregion
+    }
+}

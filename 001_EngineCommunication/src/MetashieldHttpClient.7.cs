@@ -1,0 +1,56 @@
+using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using EngineCommunication.ResponseMessages;
+using MetashieldConfiguration;
+using RequestResponseModels.ConsoleModels;
+using RequestResponseModels.EngineModels;
+using RequestResponseModels.RequestResponseModels;
+
+namespace EngineCommunication {
+    internal partial class MetashieldHttpClient : IDisposable {
+        /// <summary>
+        /// Reads the body as a JSON string literal, so a reply that is a JSON object or array fails
+        /// to deserialize here. Blocks on GetAsync's Result before awaiting the body.
+        /// </summary>
+        public async Task<string> GetDiagnosticsTextRequest() {
+            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            // Relative to BaseAddress: if BaseAddress has no trailing slash, its last segment is
+            // replaced by this path.
+            var uri = new Uri(new Uri(BaseAddress), @"api/v1/engines/diagnostics");
+            // HTTP GET
+            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var response = client.GetAsync(uri).Result;
+            // Runs before reading the body, so a failed status is never parsed as a model.
+            CheckHttpResponse(response);
+            var result = await response.Content.ReadAsAsync<string>();
+            return result;
+        }
+
+        /// <summary>
+        /// Unlike the text variant, this path has no "api/" prefix.
+        /// </summary>
+        public async Task<EngineDiagnosticsResponseModel> GetDiagnosticsRequest() {
+            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            var uri = new Uri(new Uri(BaseAddress), @"v1/engines/diagnostics");
+            // HTTP GET
+            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var response = client.GetAsync(uri).Result;
+            CheckHttpResponse(response);
+            var result = await response.Content.ReadAsAsync<EngineDiagnosticsResponseModel>();
+            return result;
+        }
+
+        public async Task<string> GetEngineTextRequest() {
+            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            var uri = new Uri(new Uri(BaseAddress), @"ENGINE_REQUEST_PATH");
+            // HTTP GET
+            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var response = client.GetAsync(uri).Result;
+            CheckHttpResponse(response);
+            var result = await response.Content.ReadAsAsync<string>();
+            return result;
+        }
+    }
+}

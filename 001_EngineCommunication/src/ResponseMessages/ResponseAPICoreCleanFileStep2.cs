@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+
+namespace EngineCommunication.ResponseMessages
+{
+    /// <summary>
+    /// Status table for the second cleaning step. Its entries match the analysis table except that
+    /// OK reports a clean rather than an analysis.
+    /// </summary>
+    public class ResponseAPICoreCleanFileStep2 : IResponseMessages
+    {
+        /// <summary>
+        /// Initialize DictionaryMessages
+        /// </summary>
+        /// <returns></returns>
+        public Dictionary<HttpStatusCode, EngineHttpClientResponse> InitializeMessages()
+        {
+            // As in the analysis table, PartialContent is reported as UpdateAvaliable.
+            // PreconditionFailed, NotAcceptable and NotImplemented get messages specific to the
+            // file.
+            return new Dictionary<HttpStatusCode, EngineHttpClientResponse>()
+            {
+                { HttpStatusCode.OK, new EngineHttpClientResponse( EngineReturnValuesType.OK, LanguageEC.File_clean_success, (HttpContent)null) },
+                { HttpStatusCode.PreconditionFailed, new EngineHttpClientResponse( EngineReturnValuesType.Error, LanguageEC.Error_maginc_number, (HttpContent)null)},
+                { HttpStatusCode.NotAcceptable, new EngineHttpClientResponse( EngineReturnValuesType.Error, LanguageEC.Error_resultId_not_Exist, (HttpContent)null)},
+                { HttpStatusCode.Unauthorized, new EngineHttpClientResponse( EngineReturnValuesType.Error, LanguageEC.Error_unauthorized, (HttpContent)null)},            
+                { HttpStatusCode.PartialContent, new EngineHttpClientResponse( EngineReturnValuesType.UpdateAvaliable, LanguageEC.There_are_task, (HttpContent)null)},            
+                { HttpStatusCode.PaymentRequired, new EngineHttpClientResponse( EngineReturnValuesType.Error, LanguageEC.Error_not_registered, (HttpContent)null)},
+                { HttpStatusCode.NotImplemented, new EngineHttpClientResponse( EngineReturnValuesType.Error, LanguageEC.Error_ReadOnlyDocument, (HttpContent)null)},
+                { HttpStatusCode.BadRequest, new EngineHttpClientResponse(EngineReturnValuesType.Error, LanguageEC.Error_processing_file, (HttpContent)null)}
+            };
+        }
+    }
+}

@@ -1,0 +1,196 @@
+using LenguageResources;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Profile.Model;
+using Profile.Pages;
+using Profile.Properties;
+using Profile.ViewModel;
+using Profile.Views;
+using RequestResponseModels.RequestResponseModels;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Threading;
+using MessageBox = System.Windows.Forms.MessageBox;
+using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
+using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
+
+namespace Profile.Pages
+{
+    /// <summary>
+    /// Lógica de interacción para ProfileEditControl.xaml
+    /// </summary>
+    public partial class ProfileEditControl : UserControl, INotifyPropertyChanged
+    {
+        private async void OnClickRemoveTemplate(object sender, RoutedEventArgs e)
+        {
+            var button = sender as Button;
+            if (button != null)
+            {
+                Guid? senderID = button.Tag as Guid?;
+
+                if (senderID.HasValue && senderID.Value != Guid.Empty)
+                {
+                    RequestResponseModels.RequestResponseModels.TemplateResponseModel template = this.TemplatesRaw.Where(t => t.Id == senderID).FirstOrDefault();
+                    if (template != null)
+                    {
+                        if (MessageBox.Show(LenguageResources.Language.Delete_template_text + "\n" + template.Name + "\n", LenguageResources.Language.Delete_template, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
+                        {
+                            await RemoveTemplateOnEngine(template).ContinueWith(async r =>
+                            {
+                                if (r.Result)
+                                {
+                                    var groups = new List<ObservableGroup>();
+                                    var extensions = new List<ObservableExtension>();
+                                    foreach (var group in this.ExtensionGroups)
+                                    {
+                                        if (group.Template.Id == template.Id)
+                                            groups.Add(group);
+                                        foreach (var extension in group.Extensions)
+                                        {
+                                            if (extension.Template.Id == template.Id)
+                                                extensions.Add(extension);
+                                        }
+                                    }
+                                    foreach (var group in groups)
+                                        group.Template = StaticTemplates.DefaultTemplate;
+                                    foreach (var extension in extensions)
+                                        extension.Template = StaticTemplates.DefaultTemplate;
+
+                                    this.Dispatcher.Invoke(() => this.TemplatesRaw.Remove(template));
+                                    this.settings.Profile = this.GetProfile();
+                                }
+                            });
+                        }
+                    }
+                }
+                else
+                {
+                    MessageBox.Show(LenguageResources.Language.Invalid_template, LenguageResources.Language.Error, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+
+                }
+            }
+        }
+        private async void OnClickNewTemplate(object sender, RoutedEventArgs e)
+        {
+            Views.EditTemplate window = new Views.EditTemplate();
+
+            bool? resu = window.ShowDialog();
+            if (resu.Value)
+            {
+                var template = window.TemplateResponse as RequestResponseModels.RequestResponseModels.TemplateResponseModel;
+                await AddTemplateOnEngine(template).ContinueWith(async r =>
+                {
+                    if (r.Result)
+                    {
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            this.TemplatesRaw.Add((RequestResponseModels.RequestResponseModels.TemplateResponseModel)window.TemplateResponse);
+                        });
+                    }
+                });
+            }
+        }
+        private async void OnClickSave(object sender, RoutedEventArgs e)
+        {
+            
+                Task[] tasks = new Task[2];
+                tasks[0] = Task.Run(async () =>
+                {
+
+                    bool fine = await SaveTemplatesOnEngine(new ObservableCollection<ObservableGroup>(this.ExtensionGroups.Select(g => (ObservableGroup)g.Clone()).ToList()));
+                    if (fine)
+                    {
+                        App.Current.Dispatcher.Invoke(() =>
+                        {
+                            App.Katalog = new ObservableCollection<ObservableGroup>(this.ExtensionGroups);
+                        });
+                    }
+                    else
+                    {
+                        MessageBox.Show(LenguageResources.Language.Error);
+
+                    }
+
+
+                });
+                tasks[1] = Task.Run(async () =>
+                {
+#if !debug
+                try{
+                bool result= await CommonControls.UpdaterControl.CheckForUpdatesAsync(false);
+                if (result)
+                 CommonControls.UpdaterControl.UpdateFromEngine();
+
+                     }
+                catch { }
+#endif
+
+                });
+                try
+                {
+                    await Task.WhenAll(tasks);
+                }
+                catch { }
+            try
+            {
+                Task[] tasks2 = new Task[2];
+                tasks2[0] = Task.Run(async () =>
+                        {
+                            TemplateController tempController = new TemplateController();
+                            var result2 = await tempController.GetTemplates();
+                            if (result2 != null)
+                            {
+#if !debug
+                var result3 = await this.GetSettingsAsync();
+                if(result3 != null)
+                App.Current.Dispatcher.Invoke(() =>
+            {
+                    App.Settings = result3;
+                    App.Settings.Profile = result2.Profile;
+
+                });
+
+#endif
+
+                App.Current.Dispatcher.Invoke(()=>{
+                   
+                WarmuxConfiguration.ResponseSender.MessageSender(WarmuxConfiguration.Messages.RequestTypes.Templates, System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(App.Katalog)));
+                this.TemplatesRaw = result2.Templates.ToObservableCollection();
+                                this.ProfilePanel.DataContext = result2.Profile;
+                    Dispatcher.Invoke(()=>
+                    App.Settings.Profile = result2.Profile);
+                });
+                            }
+                        });
+
+      tasks2[1] = Task.Run(async () =>
+                        {
+                            ProfileController prfController = new ProfileController();
+                            var result2 = await prfController.GetFeaturedGames();
+                            if (result2 != null)
+                              Dispatcher.Invoke(()=>  this.GamesPanel.DataContext = result2);
+                        });
+            await Task.WhenAll(tasks2);
+            LoadLayout();
+            MessageBox.Show(LenguageResources.Language.Save_success_text, LenguageResources.Language.Success);
+            }
+            catch
+            {
+
+            }
+            
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Windows;
+using System.Windows.Forms;
+using EngineCommunication;
+using RequestResponseModels;
+
+namespace Profile.Views
+{
+    /// <summary>
+    /// Interaction logic for Diagnostics.xaml
+    /// </summary>
+    public partial class Diagnostics
+    {
+        private string connectionString;
+        private System.Net.WebProxy proxy;
+        private bool validateCertificate;
+
+        private void Diagnostics_Loaded(object sender, RoutedEventArgs e)
+        {
+            string result;
+            try
+            {
+                MetashieldConstants metashieldConstants = new MetashieldConstants();
+                connectionString = string.Format("8006", Properties.Settings.Default.EnginePort);
+                // The client is disposed as soon as the diagnostics have been read, so no
+                // connection outlives this handler.
+                using (MetashieldHttpClient engineConect = new MetashieldHttpClient(this.connectionString,
+                           metashieldConstants.headers, this.proxy, this.validateCertificate))
+                {
+                    // Result blocks the UI thread until the engine answers, so the window stays
+                    // unresponsive meanwhile; a failed request surfaces as an AggregateException
+                    // and ends in the catch below.
+                    var diagnosicsEngine = engineConect.GetEngineDiagnostics().Result;
+                    txtDiagnostics.Clear();
+                    txtDiagnostics.Text = string.Format("{0}: ", diagnosicsEngine.EngineHardwareID, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{0}: ", diagnosicsEngine.ConnectionString, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{0}: ", diagnosicsEngine.IdRegisterInstance, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{0}: ", Environment.NewLine, string.Join(Environment.NewLine, diagnosicsEngine.Licenses.ToArray()));
+                    // Each engine setting goes on its own line, with key and value in single
+                    // quotes so that empty or space-padded values stay visible.
+                    foreach (var item in diagnosicsEngine.EngineSettings.Keys)
+                    {
+                        result = string.Empty;
+                        diagnosicsEngine.EngineSettings.TryGetValue(item, out result);
+                        txtDiagnostics.Text += string.Format("{0} '{1}': '{2}'", Environment.NewLine, item, result);
+                    }
+                }
+            }
+            catch
+            {
+                // Any failure while reading or formatting shows the same connection message; text
+                // already written to the box is left in place.
+                System.Windows.Forms.MessageBox.Show(LenguageResources.Language.Error_connection_engine, LenguageResources.Language.Connection_error, MessageBoxButtons.OK);
+            }
+        }
+    }
+}
