@@ -10,6 +10,9 @@ namespace EngineCommunication
 	using Newtonsoft.Json;
 	internal static class ECUtilities
 	{
+		internal const string cAESKey = Constants.vector;
+		internal const string cDummyPassword = Constants.valueForNotSave;
+
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static string EncryptStringToBytes_Aes(string plainText, string Key, string IV)
 		{

@@ -435,7 +435,7 @@ namespace EngineCommunication.Configuration
 
                 // The file is deleted only after this call returns; if reading or saving throws,
                 // the file stays and the import runs again on the next construction.
-                MetashieldHttpClient.SaveInstanceSpecificConfiguration(configurationFromIni, this.UnformattedInstanceIDString, false);
+                SaveConfiguration(configurationFromIni);
                 File.Delete(pipPathToiniFile);
             }
             catch (Exception ex)
