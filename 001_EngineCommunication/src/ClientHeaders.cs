@@ -9,7 +9,7 @@ namespace EngineCommunication
     /// <summary>
     /// Headers used for communication between Metashield client and engine
     /// </summary>
-    public class ClientHeaders
+    public partial class ClientHeaders
     {
         /// <summary>
         /// Name of the product

@@ -3,7 +3,7 @@ namespace EngineCommunication
     /// <summary>
     /// Constants of the library
     /// </summary>
-    public static class Constants
+    public static partial class Constants
     {
         // Standalone (single user) engine
         public const string ClientStandaloneID = "0F327F0E-F8F3-4954-852E-5C6D5AD33A1A";

@@ -36,7 +36,7 @@ namespace EngineCommunication
             {
                 // The per-user instance configuration exists only when ClientId parses as a GUID.
                 // Otherwise no token is loaded from it or written back to it.
-                instanceConfiguration = new InstanceConfiguration(clientId, EngineId, RegistryHive.CurrentUser, false);
+                instanceConfiguration = new InstanceConfiguration(clientId, registryView, RegistryHive.CurrentUser, false);
                 if (!string.IsNullOrEmpty(instanceConfiguration.AuthToken))
                 {
                     MetashieldConfigurationSettings.AuthToken = instanceConfiguration.AuthToken;
@@ -52,8 +52,8 @@ namespace EngineCommunication
                 return cleanFile;
             }
 
-            Uri requestUri = new Uri(new Uri(MetashieldEndPoint), string.Concat("api-path-part-1", "api-path-part-2"));
-            SetDefaultHeaders(httpClient.DefaultRequestHeaders);
+            Uri requestUri = new Uri(new Uri(BaseAddress), string.Concat("api-path-part-1", "api-path-part-2"));
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             // ReadResponse receives the finished task, so its handling also covers a faulted or
             // cancelled request.
             EngineHttpClientResponse response = await httpClient.GetAsync(string.Concat(requestUri, "query-separator", cleanFile.FileName)).ContinueWith(t => ReadResponse(t, mResponse));
@@ -67,13 +67,13 @@ namespace EngineCommunication
             }
             if (instanceConfiguration != null && response.AuthToken != null)
             {
-                instanceConfiguration.UpdateAuthToken(MetashieldConfigurationSettings.AuthToken);
+                instanceConfiguration.AuthToken = MetashieldConfigurationSettings.AuthToken;
             }
 
             // In this first step, any outcome other than NoError stops the upload.
-            if (response.IsValid != EngineReturnValuesType.NoError)
+            if (response.ResponseType != EngineReturnValuesType.OK)
             {
-                cleanFile.Error = response.Exception;
+                cleanFile.Error = response.ResponseMessage;
                 HttpStatusCode status = response.StatusCode;
                 switch (status)
                 {
@@ -114,12 +114,12 @@ namespace EngineCommunication
             ByteArrayContent bsonData = new ByteArrayContent(cleanFile.Content);
             bsonData.Headers.ContentType = new MediaTypeHeaderValue("application/bson");
             content.Add(bsonData, "content");
-            requestUri = new Uri(new Uri(MetashieldEndPoint), "api/core/clean-doc/");
+            requestUri = new Uri(new Uri(BaseAddress), "api/core/clean-doc/");
             // A separate client is used so the two-minute timeout applies only to this upload and
             // leaves the shared httpClient unchanged.
             var client = HttpClientFactory.Create(ClientHandler);
-            SetDefaultHeaders(client.DefaultRequestHeaders);
-            AddContentHeaders(client.DefaultRequestHeaders, cleanFile.Content);
+            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            AddMetashieldClientHeadersMD5File(client.DefaultRequestHeaders, cleanFile.Content);
             client.Timeout = TimeSpan.FromMinutes(2);
             mResponse = new MetashieldEngineResponse(new ResponseAPICoreCleanFileStep2());
             response = await client.PostAsync(requestUri, content).ContinueWith(t => ReadResponse(t, mResponse));
@@ -131,14 +131,14 @@ namespace EngineCommunication
             }
             if (instanceConfiguration != null && response.AuthToken != null)
             {
-                instanceConfiguration.UpdateAuthToken(string.Join(",", response.AuthToken));
+                instanceConfiguration.AuthToken = string.Join(",", response.AuthToken);
             }
 
             // Only Error counts as a failure here, unlike the first step, which stopped on any
             // value other than NoError.
-            if (response.IsValid == EngineReturnValuesType.Error)
+            if (response.ResponseType == EngineReturnValuesType.Error)
             {
-                cleanFileResponse.Error = response.Exception;
+                cleanFileResponse.Error = response.ResponseMessage;
                 cleanFileResponse.Result = RRS.ResultType.Undefined;
                 cleanFileResponse.Message = Resources.ServiceError;
                 // When the exception text equals the generic message, Error is cleared so the
@@ -157,14 +157,14 @@ namespace EngineCommunication
             cleanFileResponse.Result = RRS.ResultType.Undefined;
 
             IEnumerable<string> values;
-            if (!response.Headers.TryGetValues("header-name-1", out values))
+            if (!response.headers.TryGetValues("header-name-1", out values))
             {
                 return cleanFileResponse;
             }
             // Both headers are copied from the response onto its content, where the media-type
             // formatter reads them. If either header is missing, parsing is skipped.
             response.Content.Headers.Add("header-name-1", values);
-            if (!response.Headers.TryGetValues("header-name-2", out values))
+            if (!response.headers.TryGetValues("header-name-2", out values))
             {
                 return cleanFileResponse;
             }
@@ -182,6 +182,21 @@ namespace EngineCommunication
             // When the formatter yields null, null is returned to the caller, and no token or task
             // flag is carried over.
             return responseBody;
+        }
+
+        /// <summary>
+        /// The reply of a finished request mapped through the call's table; a failed or cancelled
+        /// request gives an Error reply with the failure's message.
+        /// </summary>
+        private EngineHttpClientResponse ReadResponse(Task<HttpResponseMessage> task, MetashieldEngineResponse mResponse)
+        {
+            if (task.IsFaulted || task.IsCanceled)
+            {
+                return new EngineHttpClientResponse(EngineReturnValuesType.Error, task.Exception?.GetBaseException().Message ?? Resources.ServiceError);
+            }
+            HttpResponseMessage httpResponse = task.Result;
+            LastStatusCode = httpResponse.StatusCode;
+            return mResponse.GetResponseMessage(httpResponse.StatusCode, httpResponse.ReasonPhrase, httpResponse.Content, httpResponse.Headers);
         }
 
         #endregion Public Methods

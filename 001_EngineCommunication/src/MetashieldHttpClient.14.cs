@@ -8,7 +8,6 @@ using System.Net.Http.Headers;
 
 using RequestResponseModels;
 using RequestResponseModels.RequestResponseModels;
-using Configuration;
 using EngineCommunication.ResponseMessages;
 
 namespace EngineCommunication

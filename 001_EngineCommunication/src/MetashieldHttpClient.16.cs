@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using EngineCommunication.Handlers;
 using EngineCommunication.ResponseMessages;
 using MetashieldConfiguration;
 using Newtonsoft.Json;
@@ -65,9 +64,10 @@ namespace EngineCommunication
         #endregion
 
         /// <summary>
-        /// The HttpClient used to communicate with the Metashield Engine Flat API.
+        /// The HttpClient used to communicate with the Metashield Engine Flat API: the one the
+        /// constructors build.
         /// </summary>
-        private readonly HttpClient _client = new HttpClient();
+        private HttpClient _client => instance;
 
         #endregion
 
@@ -258,18 +258,6 @@ namespace EngineCommunication
         #region Private Methods
 
         /// <summary>
-        /// Adds required Metashield client headers.
-        /// </summary>
-        /// <param name="requestHeaders">The HTTP Headers to add the Metashield-related client headers.</param>
-        private void AddMetashieldClientHeaders(HttpRequestHeaders requestHeaders)
-        {
-            // Every call site adds this header again without clearing it first, so repeated calls
-            // on the same instance keep adding the same encoding values to the default headers of
-            // every later request.
-            requestHeaders.Add("Accept-Encoding", "gzip, deflate");
-        }
-
-        /// <summary>
         /// Sets the LastErrorMessage property to the current error message based off
         /// of the HTTP Response Message.
         /// </summary>
@@ -289,21 +277,6 @@ namespace EngineCommunication
                 // the most recent completed call.
                 LastErrorMessage = string.Empty;
             }
-        }
-
-        #endregion
-
-        #region IDisposable Implementation
-
-        /// <summary>
-        /// Performs application-defined tasks associated with freeing, 
-        /// releasing, or resetting unmanaged resources.
-        /// </summary>
-        public void Dispose()
-        {
-            // Disposing the HttpClient ends this instance, and any request made on it afterwards
-            // throws ObjectDisposedException.
-            _client.Dispose();
         }
 
         #endregion

@@ -2,16 +2,13 @@ using System;
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using RequestResponseModels.AuthorizationModels;
 using RequestResponseModels.EngineModels;
 using RequestResponseModels.ConsoleModels;
 using System.Net.Http.Formatting;
 
 using MetashieldConfiguration;
-using MetashieldWebConfig.Configuration;
 using System.Web;
 using EngineCommunication.ResponseMessages;
-using EngineCommunication.Exceptions;
 using Newtonsoft.Json;
 
 

@@ -146,6 +146,11 @@ namespace EngineCommunication
             // otherwise Add would build up duplicate values across requests.
             headers.Clear();
             headers.Add("MetashieldInstanceID", RequestHeaders.InstanceId);
+            // Set by the registration calls just before the headers are built.
+            if (RequestHeaders.IdRegisterLicense != null)
+            {
+                headers.Add("MetashieldIdRegisterLicense", RequestHeaders.IdRegisterLicense);
+            }
             headers.Add("Metashield-Client-Os", RequestHeaders.ClientOs);
             headers.Add("Metashield-Client-Os-Details", RequestHeaders.ClientOsDetails);
             headers.Add("Metashield-Client-Product-Id", RequestHeaders.ClientProductId);
@@ -212,6 +217,34 @@ namespace EngineCommunication
             {
                 SaveVersions(version, "EngineSoftwareVersion");
             }
+        }
+
+        /// <summary>
+        /// Keeps the versions the engine reports under the product's registry key
+        /// </summary>
+        private static void SaveVersions(IEnumerable<string> version, string valueName)
+        {
+            RegistryHelper.SetRegistryValue(HttpClientConstants.TasksRegistryPath, valueName, string.Join(",", version), RegistryValueKind.String);
+        }
+
+        // The post-response hooks the parts call: error text and reported versions, the status
+        // code, or both.
+        private void HandleResponse(HttpResponseMessage response)
+        {
+            CheckForError(response);
+            LoadMetaShieldRequestData(response);
+        }
+
+        private void ProcessResponse(HttpResponseMessage response) => HandleResponse(response);
+        private void RHJK6BHscB(HttpResponseMessage response) => HandleResponse(response);
+        private void SaveClientHeaders(HttpResponseMessage response) => HandleResponse(response);
+        private void updateLastSucessComunicacionTime(HttpResponseMessage response) => HandleResponse(response);
+        private void UpdateLastStatusCode(HttpResponseMessage response) => LastStatusCode = response.StatusCode;
+
+        private void CheckHttpResponse(HttpResponseMessage response)
+        {
+            CheckForError(response);
+            response.EnsureSuccessStatusCode();
         }
 
         #region HttpClient requests
@@ -320,18 +353,22 @@ namespace EngineCommunication
             AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
             var response = await iynKv5gpNd.DeleteAsync("Unregister/" + id);
             // Failures return Fail and do not set LastErrorMessage.
-            return response.IsSuccessStatusCode
+            var result = response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
                 : EngineHttpClientResponse.Fail;
+            result.StatusCode = response.StatusCode;
+            return result;
         }
 
         public async Task<EngineHttpClientResponse> UnregisterInstanceOnlyInEngine(string id)
         {
             AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
             var response = await iynKv5gpNd.DeleteAsync("UnregisterInstanceOnlyInEngine/" + id);
-            return response.IsSuccessStatusCode
+            var result = response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
                 : EngineHttpClientResponse.Fail;
+            result.StatusCode = response.StatusCode;
+            return result;
         }
 
         public async Task<EngineHttpClientResponse> DeleteLicense(string licenseNumber)
@@ -360,17 +397,6 @@ namespace EngineCommunication
             LastErrorMessage = response.ReasonPhrase;
             LastStatusCode = response.StatusCode;
             return null;
-        }
-
-        public async Task<EngineHttpClientResponse> AddLicense(string licenseNumber)
-        {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            // The POST has no body; the dash-free license number in the path is all the data sent.
-            var response = await iynKv5gpNd.PostAsync("AddLicense/" + licenseNumber.Replace("-", ""), null);
-            // Any failed status maps to Incorrect and success to Added, not Success/Fail.
-            return response.IsSuccessStatusCode
-                ? EngineHttpClientResponse.Added
-                : EngineHttpClientResponse.Incorrect;
         }
 
         #endregion

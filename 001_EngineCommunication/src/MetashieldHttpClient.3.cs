@@ -23,39 +23,25 @@ namespace EngineCommunication
     internal partial class MetashieldHttpClient : IDisposable
     {
         /// <summary>
-        /// Sends the registration model and reports success whenever the request completes. Any
-        /// HTTP status, including an error status, yields an empty response, and only a thrown
-        /// exception produces a ConnectionFail entry.
+        /// The certificate callback shared by every client of this process
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<EngineHttpClientResponse> RegisterInstance(RequestResponseModels.RequestResponseModels.RegisterInstanceModel rInstanceModel)
+        private static RemoteCertificateValidationCallback UsSK2HDoPn;
+
+        /// <summary>
+        /// Cached configuration is dropped before a new registration.
+        /// </summary>
+        private static void DeleteCache()
         {
-            HttpResponseMessage httpResponseMessage;
-            Uri uri;
-            try
-            {
-                HttpClient client = this.iynKv5gpNd;
-                uri = new Uri(this.BaseAddress);
-                // The relative request string is resolved against the client's own BaseAddress.
-                // The uri built above is not used for the request.
-                HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(768), rInstanceModel);
-                httpResponseMessage = httpResponseMessage2;
-                return new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance());
-            }
-            catch (Exception ex)
-            {
-                return new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance
-                {
-                    Errors = new List<MetashieldEngineError>
-                    {
-                        new MetashieldEngineError
-                        {
-                            ErrorCode = MetashieldEngineErrors.ConnectionFail,
-                            ErrorMessage = ex.Message
-                        }
-                    }
-                });
-            }
+            InvalidateFileserverCache();
+        }
+
+        /// <summary>
+        /// Registers the instance again; true when the engine created or already holds it.
+        /// </summary>
+        private async Task<bool> RegisterNewInstance(RequestResponseModels.RequestResponseModels.RegisterInstanceModel registerInstanceModel)
+        {
+            EngineHttpClientResponse response = await this.RegisterInstance(registerInstanceModel);
+            return response.StatusCode == HttpStatusCode.Created || response.StatusCode == HttpStatusCode.OK;
         }
 
         /// <summary>
@@ -73,7 +59,7 @@ namespace EngineCommunication
                 // The base address and certificate callback are set up before the first request to
                 // the engine, so the GET below runs with them in place.
                 ClientManager.ConfigureBaseAddress(this.BaseAddress);
-                MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(this.CertificateValidationCallback);
+                MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
                 ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.UsSK2HDoPn);
                 uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8314)));
                 HttpResponseMessage httpResponseMessage2 = await this.iynKv5gpNd.GetAsync(uri);
@@ -125,7 +111,7 @@ namespace EngineCommunication
                 if ((await httpResponseMessage.Content.ReadAsStringAsync()).Contains(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8268)))
                 {
                     ClientManager.ConfigureBaseAddress(this.BaseAddress);
-                    MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(this.CertificateValidationCallback);
+                    MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
                     ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.UsSK2HDoPn);
                     uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8314)));
                     // Only the status request is guarded. A failure here returns false and does
@@ -480,7 +466,7 @@ namespace EngineCommunication
             {
                 // The static callback is created once and reused, so repeated calls combine the
                 // same delegate instance.
-                MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(this.CertificateValidationCallback);
+                MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
             }
             // With a combined RemoteCertificateValidationCallback, only the last delegate's return
             // value decides the result. The earlier callbacks still run.
@@ -508,8 +494,8 @@ namespace EngineCommunication
         }
 
         /// <summary>
-        /// As in RegisterInstance, any completed POST counts as success. Only exceptions are
-        /// reported, with ConnectionFail.
+        /// A completed POST gives the status mapped through the profile table. Exceptions are
+        /// reported with ConnectionFail.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<EngineHttpClientResponse> SetProfileResponseModel(ProfileResponseModel profile)
@@ -522,7 +508,7 @@ namespace EngineCommunication
                 HttpClient client = this.iynKv5gpNd;
                 HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(uri, profile);
                 httpResponseMessage = httpResponseMessage2;
-                return new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance());
+                return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
             }
             catch (Exception ex)
             {
@@ -621,8 +607,8 @@ namespace EngineCommunication
         }
 
         /// <summary>
-        /// This has no try block, so connection errors reach the caller. Any status that does come
-        /// back is reported as success.
+        /// This has no try block, so connection errors reach the caller. The status that comes
+        /// back is mapped through the profile table.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<EngineHttpClientResponse> SetTemplateResponseModel(TemplateResponseModel template)
@@ -633,7 +619,7 @@ namespace EngineCommunication
             HttpClient client = this.iynKv5gpNd;
             HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(uri, template);
             httpResponseMessage = httpResponseMessage2;
-            return new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance());
+            return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -651,7 +637,7 @@ namespace EngineCommunication
                 httpResponseMessage = httpResponseMessage2;
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
-                    result = new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance());
+                    result = new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance()) { StatusCode = httpResponseMessage.StatusCode };
                     return result;
                 }
             }

@@ -5,6 +5,7 @@ using RequestResponseModels.ConsoleModels;
 using RequestResponseModels.EngineModels;
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace EngineCommunication
@@ -128,19 +129,77 @@ namespace EngineCommunication
             return task;
         }
 
-        public async Task<EngineHttpClientResponse> RegisterInstanceModule(string data)
+        /// <summary>
+        /// GET of an engine route; the reply carries the status, reason, content and headers.
+        /// </summary>
+        private async Task<EngineHttpClientResponse> PrivateGetAsync(string requestUri)
         {
-            return await PrivatePostAsync(MetaConfig.Instance.CommonProperties.EngineConnection.RegisterEndPoint + "/" + data, null);
+            AddMetashieldClientHeaders(instance.DefaultRequestHeaders);
+            return ToEngineResponse(await instance.GetAsync(requestUri));
         }
 
         /// <summary>
-        /// Unregisters the specified instance module from the engine.
+        /// GET of an engine route read as T; default when the status is not a success.
         /// </summary>
-        /// <param name="instanceModuleId">Instance module identifier.</param>
-        /// <returns> The response from the engine</returns>
-        public async Task<EngineHttpClientResponse> UnregisterInstanceModule(string instanceModuleId)
+        private async Task<T> GetAsync<T>(string requestUri)
         {
-            return await PrivateDeleteAsJsonAsync(MetaConfig.Instance.CommonProperties.EngineConnection.UnregisterEndPoint.Replace("{id}", instanceModuleId), null);
+            AddMetashieldClientHeaders(instance.DefaultRequestHeaders);
+            HttpResponseMessage response = await instance.GetAsync(requestUri);
+            HandleResponse(response);
+            LastStatusCode = response.StatusCode;
+            return response.IsSuccessStatusCode ? await response.Content.ReadAsAsync<T>() : default(T);
+        }
+
+        /// <summary>
+        /// POST of the value as JSON to an engine route.
+        /// </summary>
+        private async Task<EngineHttpClientResponse> PrivatePostAsJsonAsync<T>(string requestUri, T value)
+        {
+            AddMetashieldClientHeaders(instance.DefaultRequestHeaders);
+            return ToEngineResponse(await instance.PostAsJsonAsync(requestUri, value));
+        }
+
+        private EngineHttpClientResponse ToEngineResponse(HttpResponseMessage response)
+        {
+            HandleResponse(response);
+            LastStatusCode = response.StatusCode;
+            return new EngineHttpClientResponse(response.IsSuccessStatusCode ? EngineReturnValuesType.OK : EngineReturnValuesType.Error, response.ReasonPhrase, response.Content)
+            {
+                StatusCode = response.StatusCode,
+                headers = response.Headers
+            };
+        }
+
+        /// <summary>
+        /// The instance the update was delivered for.
+        /// </summary>
+        private static string GetUpdateAuthData(UpdateData updateData)
+        {
+            return updateData?.InstanceId;
+        }
+
+        /// <summary>
+        /// A new headers token from the request headers.
+        /// </summary>
+        private static string GetHeaderCredentials(ClientHeaders headers)
+        {
+            return headers?.GenerateHeaderToken();
+        }
+
+        /// <summary>
+        /// Sends the next requests as the given instance with the given headers token; false when
+        /// either is missing.
+        /// </summary>
+        private bool ApplyAuthHeaders(string instanceId, string headersToken)
+        {
+            if (string.IsNullOrEmpty(instanceId) || string.IsNullOrEmpty(headersToken) || RequestHeaders == null)
+            {
+                return false;
+            }
+            RequestHeaders.InstanceId = instanceId;
+            RequestHeaders.HeadersToken = headersToken;
+            AddMetashieldClientHeaders(instance.DefaultRequestHeaders);
+            return true;
         }
 
         /// <summary>

@@ -13,7 +13,6 @@ using EngineCommunication.Configuration;
 using MetashieldConfiguration;
 using Newtonsoft.Json;
 using RequestResponseModels.ConsoleModels;
-using RequestResponseModels.ConsoleModels.Responses;
 using RequestResponseModels.RequestResponseModels;
 using Console = System.Console;
 using FileAttributes = System.IO.FileAttributes;
@@ -434,7 +433,7 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ResolveValue(object e)
         {
-            return xHaKqP5mUi(e);
+            return ResolveHostAddress(e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

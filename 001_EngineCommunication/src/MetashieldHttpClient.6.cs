@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using RequestResponseModels.ConsoleModels;
-using RequestResponseModels.Models;
 using RequestResponseModels.RequestResponseModels;
 using EngineCommunication.Helpers;
 using System;
@@ -14,14 +13,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using RequestResponseModels.EngineModels;
-using Metashield.Domain;
-using EngineCommunication.Constants;
 using EngineCommunication.ResponseMessages;
-using Metashield.Domain.Services.AuthenticationService;
-using MetashieldConfiguration.ConfigurationManagement;
-using MetashieldConfiguration.ConfigurationManagement.Utilities;
-using EngineCommunication.Extensions;
-using Named = MetashieldConfiguration.ConfigurationManagement.AttributeValueNames;
 
 namespace EngineCommunication
 {
@@ -59,7 +51,7 @@ namespace EngineCommunication
                 // A second client with the same base address, headers, proxy and certificate check
                 // sends the follow-up requests. It is disposed once both task kinds have been
                 // handled.
-                MetashieldHttpClient auxClient = new MetashieldHttpClient(this.BaseAddress, this.RequestHeaders, (WebProxy)this.ClientHandler.Proxy, this.isValidCertificate);
+                MetashieldHttpClient auxClient = new MetashieldHttpClient(this.BaseAddress, this.RequestHeaders, (WebProxy)this.ClientHandler.Proxy, this.validateCertificate);
 
                 CommunicationTaskModel task = auxClient.GetNotificacion().Result;
 
@@ -161,25 +153,25 @@ namespace EngineCommunication
                             var registryRootPath = RegistryHelper.GetRegistryValue(DefaultValues.InstanceRegistryKeyPrefix + this.RequestHeaders.InstanceId.ToUpper() + DefaultValues.InstanceRegistryKeySuffix, DefaultValues.UpdateIndexValueName, RegistryHive.LocalMachine, RegistryView.Default).ToString();
 
                             UpdateData updateData = new UpdateData();
-                            updateData.Path = filePath;
-                            updateData.LastTimeArrived = DateTime.Now.ToString();
-                            updateData.Tenant = this.RequestHeaders.InstanceId;
+                            updateData.UpdateFilePath = filePath;
+                            updateData.Date = DateTime.Now.ToString();
+                            updateData.InstanceId = this.RequestHeaders.InstanceId;
 
                             UpdateData updateNode = updateData;
 
                             // ToList snapshots the matches so removing them does not alter the
                             // collection being enumerated. Dropping earlier entries keeps one
                             // update entry per tenant.
-                            foreach (var node in Manager.XmlSerializeToStringUpdateIndex(registryRootPath).Updates.Where(x => x.Tenant == this.RequestHeaders.InstanceId).ToList())
+                            foreach (var node in UpdateModel.GetConfig(registryRootPath).Updates.Where(x => x.InstanceId == this.RequestHeaders.InstanceId).ToList())
                             {
-                                Manager.XmlSerializeToStringUpdateIndex(registryRootPath).Updates.Remove(node);
+                                UpdateModel.GetConfig(registryRootPath).Updates.Remove(node);
                             }
 
-                            Manager.XmlSerializeToStringUpdateIndex(registryRootPath).Updates.Add(updateNode);
+                            UpdateModel.GetConfig(registryRootPath).Updates.Add(updateNode);
 
                             // The index is persisted only after the old entries are removed and
                             // the new one is added.
-                            Manager.SerializeUpdateIndex();
+                            UpdateModel.Save();
 
                             // Success is set only after the file is written and the index is
                             // saved.

@@ -52,7 +52,7 @@ namespace EngineCommunication
                 if (Guid.TryParse(RequestHeaders.InstanceId, out temp))
                 {
                     // CurrentUser keeps the saved token per Windows user rather than per machine.
-                    ic = new InstanceConfiguration(temp, baseAddress, RegistryHive.CurrentUser, false);
+                    ic = new InstanceConfiguration(temp, registryView, RegistryHive.CurrentUser, false);
                     // Multiple token values are saved as one comma-separated string, so ["a","b"]
                     // becomes "a,b".
                     if (retVal.AuthToken != null)

@@ -58,7 +58,7 @@ namespace EngineCommunication
             new MediaTypeWithQualityHeaderValue(NET.CloudAPI.MEDIA_TYPE));
 
             var mResponse = new MetashieldEngineResponse(new ResponseAPISecurityAddLicense());
-            var response = await this.httpClient.PostAsync(url, new StringContent(licenseNumber)).ContinueWith
+            var response = await this.httpClient.PostAsync(url, new StringContent(licenseNumber.Replace("-", ""))).ContinueWith
                 ((task) =>
                 {
                     // Headers returned by the service are saved before mapping so later calls can

@@ -27,6 +27,11 @@ namespace EngineCommunication
         public string BaseAddress { get; set; }
 
         private HttpClient instance;
+        // The parts name the one HttpClient the constructors build under these names too.
+        private HttpClient iynKv5gpNd => instance;
+        private HttpClient httpClient => instance;
+        private HttpClient client => instance;
+        private HttpClient _httpClient => instance;
         private bool initialized = false;
         private bool isDisposed = false;
         private RegistryView registryView;
@@ -129,7 +134,7 @@ namespace EngineCommunication
             this.validateCertificate = validateCertificate;
             this.BaseAddress = baseAddress;
             this.instance.BaseAddress = new Uri(this.BaseAddress);
-            this.rcfK9gu5tH(validateCertificate);
+            this.SetCertificateValidation(validateCertificate);
             this.initialized = true;
             if (requestHeaders != null)
                 this.RequestHeaders = requestHeaders;
@@ -174,18 +179,18 @@ namespace EngineCommunication
                 EngineConnectionConfig engineConfigReg = (EngineConnectionConfig)EngineConfigurationManager.FromRegistry(EngineConfigurationManager.Current.InstanceId);
                 WebProxy proxy = null;
                 this.ClientHandler = new HttpClientHandler();
-                this.BaseAddress = string.Format("{0}://{1}:{2}", engineConfigReg.SSL ? "https" : "http", engineConfigReg.Address, engineConfigReg.Port);
-                if (engineConfigReg.Proxy)
+                this.BaseAddress = string.Format("{0}://{1}:{2}", engineConfigReg.UseSSL ? "https" : "http", engineConfigReg.Host, engineConfigReg.Port);
+                if (engineConfigReg.UseProxy)
                 {
-                    proxy = new WebProxy(string.Format("{0}://{1}:{2}", engineConfigReg.SSL ? "https" : "http", engineConfigReg.ProxyAddress, engineConfigReg.Port), false);
-                    if (!string.IsNullOrEmpty(engineConfigReg.Login) && !string.IsNullOrEmpty(engineConfigReg.Password))
-                        proxy.Credentials = new NetworkCredential(engineConfigReg.Login, engineConfigReg.Password);
+                    proxy = new WebProxy(string.Format("{0}://{1}:{2}", engineConfigReg.UseSSL ? "https" : "http", engineConfigReg.ProxyHost, engineConfigReg.Port), false);
+                    if (!string.IsNullOrEmpty(engineConfigReg.ProxyUsername) && !string.IsNullOrEmpty(engineConfigReg.ProxyPassword))
+                        proxy.Credentials = new NetworkCredential(engineConfigReg.ProxyUsername, engineConfigReg.ProxyPassword);
                     this.ClientHandler.Proxy = proxy;
                     this.ClientHandler.UseProxy = true;
                 }
                 else
                     this.ClientHandler.UseProxy = false;
-                this.rcfK9gu5tH(engineConfigReg.ValidateCertificate);
+                this.SetCertificateValidation(engineConfigReg.ValidateCertificate);
                 this.instance = new HttpClient(this.ClientHandler);
                 this.instance.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
@@ -243,7 +248,7 @@ namespace EngineCommunication
                 instance = new HttpClient(ClientHandler);
                 instance.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
-                this.rcfK9gu5tH(validateCertificate);
+                this.SetCertificateValidation(validateCertificate);
             }
             catch (Exception ex)
             {
@@ -280,7 +285,7 @@ namespace EngineCommunication
                 }
                 else
                     ClientHandler.UseProxy = false;
-                this.rcfK9gu5tH(!e.IgnoreCertificate);
+                this.SetCertificateValidation(!e.IgnoreCertificate);
                 instance = new HttpClient(ClientHandler);
                 this.instance.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;

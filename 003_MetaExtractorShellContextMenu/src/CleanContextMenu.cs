@@ -147,7 +147,7 @@ namespace MetaExtractor.ShellContextMenu
                 if (configurateClient())
                 {
                     using MetashieldHttpClient metashieldHttpClient = new MetashieldHttpClient(_urlAddress, _clientSettings.Headers, null, false);
-                    Task<string[]> task = metashieldHttpClient.CleaningExtensionsNames();
+                    Task<ICollection<string>> task = metashieldHttpClient.CleaningExtensionsNames();
                     return task.Result;
                 }
             }

@@ -9,7 +9,7 @@ namespace EngineCommunication.ResponseMessages
 	/// <summary>
 	/// The return message from the engine API's informing of the request status
 	/// </summary>
-    public class EngineHttpClientResponse
+    public partial class EngineHttpClientResponse
 	{
 		/// <summary>
 		/// Nullable so that "not reported" is kept apart from false.

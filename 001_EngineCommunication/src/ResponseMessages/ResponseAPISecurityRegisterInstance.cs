@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace EngineCommunication.ResponseMessages
 {
-    public class ResponseAPISecurityRegisterInstance: IResponseMessages
+    public partial class ResponseAPISecurityRegisterInstance: IResponseMessages
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Dictionary<HttpStatusCode, EngineHttpClientResponse> InitializeMessages()
