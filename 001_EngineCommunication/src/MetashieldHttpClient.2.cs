@@ -99,7 +99,7 @@ namespace EngineCommunication
             {
                 // This branch reads per-user settings from the CurrentUser hive with the default
                 // registry view, keyed by the trimmed ID.
-                InstanceConfiguration refConf = new InstanceConfiguration(idInstance.Trim(), RegistryView.Default,
+                InstanceConfiguration refConf = new InstanceConfiguration(Guid.Parse(idInstance.Trim()), RegistryView.Default,
                     RegistryHive.CurrentUser, false);
                 return new InstanceConfigurationTaskModel(refConf);
             }
