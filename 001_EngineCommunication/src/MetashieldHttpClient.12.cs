@@ -47,7 +47,7 @@ namespace EngineCommunication
             // the request is rejected here.
             if (string.IsNullOrEmpty(cleanFile.FileName))
             {
-                cleanFile.Result = RRS.ResultType.Undefined;
+                cleanFile.ResultType = RRS.ResultType.Undefined;
                 cleanFile.Error = Resources.FileNameMissing;
                 return cleanFile;
             }
@@ -78,23 +78,23 @@ namespace EngineCommunication
                 switch (status)
                 {
                     case HttpStatusCode.Unauthorized:
-                        cleanFile.Result = RRS.ResultType.Unauthorized;
-                        cleanFile.Message = Resources.AuthenticationFailed;
+                        cleanFile.ResultType = RRS.ResultType.Unauthorized;
+                        cleanFile.MessageToClient = Resources.AuthenticationFailed;
                         break;
 
                     case HttpStatusCode.NotAcceptable:
-                        cleanFile.Result = RRS.ResultType.NotSupported;
-                        cleanFile.Message = Resources.RequestNotAcceptable;
+                        cleanFile.ResultType = RRS.ResultType.NotSupported;
+                        cleanFile.MessageToClient = Resources.RequestNotAcceptable;
                         break;
 
                     case HttpStatusCode.PreconditionFailed:
-                        cleanFile.Result = RRS.ResultType.UsageExceeded;
-                        cleanFile.Message = Resources.VersionNotSupported;
+                        cleanFile.ResultType = RRS.ResultType.UsageExceeded;
+                        cleanFile.MessageToClient = Resources.VersionNotSupported;
                         break;
 
                     default:
-                        cleanFile.Result = RRS.ResultType.Undefined;
-                        cleanFile.Message = Resources.ServiceError;
+                        cleanFile.ResultType = RRS.ResultType.Undefined;
+                        cleanFile.MessageToClient = Resources.ServiceError;
                         break;
                 }
                 return cleanFile;
@@ -111,7 +111,7 @@ namespace EngineCommunication
                 ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
             });
             content.Add(new StringContent(data, Encoding.UTF8, "application/json"), "json");
-            ByteArrayContent bsonData = new ByteArrayContent(cleanFile.Content);
+            ByteArrayContent bsonData = new ByteArrayContent(cleanFile.FileData);
             bsonData.Headers.ContentType = new MediaTypeHeaderValue("application/bson");
             content.Add(bsonData, "content");
             requestUri = new Uri(new Uri(BaseAddress), "api/core/clean-doc/");
@@ -119,7 +119,7 @@ namespace EngineCommunication
             // leaves the shared httpClient unchanged.
             var client = HttpClientFactory.Create(ClientHandler);
             AddMetashieldClientHeaders(client.DefaultRequestHeaders);
-            AddMetashieldClientHeadersMD5File(client.DefaultRequestHeaders, cleanFile.Content);
+            AddMetashieldClientHeadersMD5File(client.DefaultRequestHeaders, cleanFile.FileData);
             client.Timeout = TimeSpan.FromMinutes(2);
             mResponse = new MetashieldEngineResponse(new ResponseAPICoreCleanFileStep2());
             response = await client.PostAsync(requestUri, content).ContinueWith(t => ReadResponse(t, mResponse));
@@ -139,11 +139,11 @@ namespace EngineCommunication
             if (response.ResponseType == EngineReturnValuesType.Error)
             {
                 cleanFileResponse.Error = response.ResponseMessage;
-                cleanFileResponse.Result = RRS.ResultType.Undefined;
-                cleanFileResponse.Message = Resources.ServiceError;
+                cleanFileResponse.ResultType = RRS.ResultType.Undefined;
+                cleanFileResponse.MessageToClient = Resources.ServiceError;
                 // When the exception text equals the generic message, Error is cleared so the
                 // caller does not see the same text twice.
-                if (cleanFileResponse.Error == cleanFileResponse.Message)
+                if (cleanFileResponse.Error == cleanFileResponse.MessageToClient)
                 {
                     cleanFileResponse.Error = string.Empty;
                 }
@@ -152,9 +152,9 @@ namespace EngineCommunication
 
             // These invalid-response values are set first, so every early return below reports an
             // invalid response.
-            cleanFileResponse.Message = Resources.InvalidResponse;
+            cleanFileResponse.MessageToClient = Resources.InvalidResponse;
             cleanFileResponse.Error = Resources.InvalidResponseError;
-            cleanFileResponse.Result = RRS.ResultType.Undefined;
+            cleanFileResponse.ResultType = RRS.ResultType.Undefined;
 
             IEnumerable<string> values;
             if (!response.headers.TryGetValues("header-name-1", out values))

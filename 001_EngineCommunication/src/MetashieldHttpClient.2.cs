@@ -53,7 +53,7 @@ namespace EngineCommunication
                     // task; task configurations keep the proxy values already stored.
                     if (!isConfigurationFromTask)
                     {
-                        refConf.ProxyAddress = configuration.ProxyAddress;
+                        refConf.ProxyAddress = configuration.ProxyHost;
                         refConf.ProxyPort = configuration.ProxyPort;
                         // An empty password keeps the stored one; non-empty passwords are stored
                         // only in protected form.
@@ -91,7 +91,7 @@ namespace EngineCommunication
                 // Reloads the configuration manager before the fileserver configuration is read
                 // from its saved source.
                 ConfigurationManager.Reload();
-                FileserverConfiguration fileServerConf = FileserverConfiguration.LoadSavedConfiguration();
+                FileserverConfiguration fileServerConf = FileserverConfiguration.GetConfig();
                 return new InstanceConfigurationTaskModel(fileServerConf);
             }
 
@@ -128,7 +128,7 @@ namespace EngineCommunication
             // The file name uses the upper-case "D" form so it is the same whatever case the
             // caller used, e.g. "Server00000000-0000-0000-0000-000000000004".
             string serverConfigFileName = string.Format("Server{0}", tryParsedGuid.ToString("D").ToUpperInvariant());
-            ServerConfiguration servConf = ServerConfiguration.LoadSavedConfiguration(serverConfigFileName);
+            ServerConfiguration servConf = ServerConfiguration.Load(serverConfigFileName);
             return new InstanceConfigurationTaskModel(servConf);
         }
 

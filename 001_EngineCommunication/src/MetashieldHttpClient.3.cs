@@ -287,7 +287,7 @@ namespace EngineCommunication
             httpResponseMessage = this.iynKv5gpNd.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
             if (httpResponseMessage.IsSuccessStatusCode)
             {
-                string text2 = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8598) + analyzeFile.filename;
+                string text2 = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8598) + analyzeFile.FileName;
                 // Reading the body as a stream only for its length, before ReadAsAsync, depends on
                 // the content being buffered, which HttpClient does by default.
                 Console.WriteLine(text2 + (await httpResponseMessage.Content.ReadAsStreamAsync()).Length);

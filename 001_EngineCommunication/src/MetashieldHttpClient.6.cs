@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using Microsoft.Win32;
 using RequestResponseModels.EngineModels;
 using EngineCommunication.ResponseMessages;
+using MetashieldConfiguration;
 
 namespace EngineCommunication
 {
@@ -30,6 +31,39 @@ namespace EngineCommunication
             bool response = await this.isRegistered(registerModel);
 
             return response;
+        }
+
+        /// <summary>
+        /// Writes the engine connection of a new configuration to the stored configuration. A
+        /// configuration from a task keeps the stored proxy values, as in
+        /// SaveInstanceSpecificConfiguration.
+        /// </summary>
+        private static void WriteEngineConfigurationValuesToRegistry(InstanceConfigurationTaskModel configuration, bool isConfigurationFromTask)
+        {
+            EngineConnectionConfig connection = MetaConfig.Instance.CommonProperties.EngineConnection;
+            connection.Host = configuration.HostEngine;
+            connection.Port = ToUInt16(configuration.PortEngine);
+            connection.IdRegisterLicense = configuration.IdRegisterLicense;
+            connection.UseSSL = configuration.ForceSSL;
+            connection.ValidateCertificate = !configuration.IgnoreSSLErrors;
+            if (!isConfigurationFromTask)
+            {
+                connection.UseProxy = configuration.UseProxy;
+                connection.ProxyHost = configuration.ProxyHost;
+                connection.ProxyPort = ToUInt16(configuration.ProxyPort);
+                connection.ProxySSL = configuration.ProxySSL;
+                connection.ProxyUsername = configuration.ProxyUsername;
+                connection.ProxyPassword = configuration.ProxyPassword;
+            }
+            MetaConfig.Instance.Save();
+        }
+
+        /// <summary>
+        /// A new configuration is usable when it names an engine host and a valid port.
+        /// </summary>
+        private Task<bool> ValidateConfigurationModels(InstanceConfigurationTaskModel configuration)
+        {
+            return Task.FromResult(configuration != null && !string.IsNullOrEmpty(configuration.HostEngine) && ushort.TryParse(configuration.PortEngine, out _));
         }
 
         /// <summary>

@@ -211,19 +211,8 @@ namespace EngineCommunication
         {
             if (iConfig != null)
             {
-                var config = new RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel();
-                config.Port = iConfig.Port;
-                config.ProxyAddress = iConfig.ProxyAddress;
-                config.UseProxy = iConfig.UseProxy;
-                config.IgnoreCertificate = !iConfig.ValidateCertificate;
-                config.Address = iConfig.Address;
-                config.Guid = iConfig.Guid;
-                config.ConnectionType = iConfig.ConnectionType;
-                config.SSL = iConfig.Ssl;
-                config.Credentials = iConfig.Credentials;
-                config.Login = iConfig.Login;
-                config.Password = iConfig.Password;
-                config.Name = iConfig.Name;
+                // The configuration class's own conversion fills the model.
+                var config = new RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel(iConfig);
                 return config;
             }
             else return null;
@@ -267,25 +256,25 @@ namespace EngineCommunication
                 System.Net.WebProxy prox = null;
                 ClientHandler = new HttpClientHandler();
                 this.BaseAddress = string.Format("{0}://{1}:{2}",
-                                      e.SSL ? "https" : "http",
-                                      e.Address,
-                                      e.Port
+                                      e.ForceSSL ? "https" : "http",
+                                      e.HostEngine,
+                                      e.PortEngine
                                       );
                 if (!ignoreProxy && e.UseProxy)
                 {
                     prox = new System.Net.WebProxy(string.Format("{0}://{1}:{2}",
-                                   e.SSL ? "https" : "http",
-                                   e.ProxyAddress,
-                                   e.Port
+                                   e.ForceSSL ? "https" : "http",
+                                   e.ProxyHost,
+                                   e.PortEngine
                                    ), false);
-                    if (!string.IsNullOrEmpty(e.Login) && !string.IsNullOrEmpty(e.Password))
-                        prox.Credentials = new NetworkCredential(e.Login, e.Password);
+                    if (!string.IsNullOrEmpty(e.ProxyUsername) && !string.IsNullOrEmpty(e.ProxyPassword))
+                        prox.Credentials = new NetworkCredential(e.ProxyUsername, e.ProxyPassword);
                     ClientHandler.Proxy = prox;
                     ClientHandler.UseProxy = true;
                 }
                 else
                     ClientHandler.UseProxy = false;
-                this.SetCertificateValidation(!e.IgnoreCertificate);
+                this.SetCertificateValidation(!e.IgnoreSSLErrors);
                 instance = new HttpClient(ClientHandler);
                 this.instance.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
@@ -310,14 +299,14 @@ namespace EngineCommunication
                 if (config.UseProxy)
                 {
                     proxy = new System.Net.WebProxy(string.Format("{0}://{1}:{2}",
-                                   config.SSL ? "https" : "http",
-                                   config.ProxyAddress,
-                                   config.Port
+                                   config.ForceSSL ? "https" : "http",
+                                   config.ProxyHost,
+                                   config.PortEngine
                                    ), false);
                     ClientHandler.UseProxy = true;
                     ClientHandler.Proxy = proxy;
-                    if (config.Credentials)
-                        proxy.Credentials = new NetworkCredential(config.Login, config.Password);
+                    if (!string.IsNullOrEmpty(config.ProxyUsername))
+                        proxy.Credentials = new NetworkCredential(config.ProxyUsername, config.ProxyPassword);
                 }
                 else
                     ClientHandler.UseProxy = false;
@@ -325,12 +314,12 @@ namespace EngineCommunication
                 ClientHandler.ClientCertificates.Add(System.Security.Cryptography.X509Certificates.X509Certificate.CreateFromCertFile(System.AppDomain.CurrentDomain.BaseDirectory + @"Certificate.cer"));
                 this.instance = new HttpClient(ClientHandler);
                 this.BaseAddress = string.Format("{0}://{1}:{2}",
-                                      config.SSL ? "https" : "http",
-                                      config.Address,
-                                      config.Port
+                                      config.ForceSSL ? "https" : "http",
+                                      config.HostEngine,
+                                      config.PortEngine
                                       );
                 this.instance.BaseAddress = new Uri(this.BaseAddress);
-                HttpResponseMessage response = await instance.PostAsJsonAsync("api/Activation/Register", config.Guid);
+                HttpResponseMessage response = await instance.PostAsJsonAsync("api/Activation/Register", config.IdRegisterLicense);
                 this.LastStatusCode = response.StatusCode;
                 if (response.IsSuccessStatusCode)
                 {

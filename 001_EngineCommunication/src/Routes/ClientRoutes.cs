@@ -190,7 +190,7 @@ namespace EngineCommunication.Helpers
     {
         public const string SafeResponseHeader = HttpClientConstants.TasksHeaderName;
         public const string UniqueFileNameGuidFormat = "N";
-        public const string InstanceRegistryKeyPrefix = HttpClientConstants.TasksRegistryPath + "\\";
+        public const string InstanceRegistryKeyPrefix = ECConstants.InstanceKeyPathPrefix + "\\";
         public const string InstanceRegistryKeySuffix = "";
         public const string UpdateIndexValueName = "UpdateIndex";
     }
