@@ -182,14 +182,18 @@ namespace Tests.Client
             {
                 Assert.False(client.IsEngineConnectionAvailable());
                 Assert.False(client.isRegistered().Result);
-                Assert.Null(client.GetProfileResponseModel().Result);
                 Assert.Null(client.GetTemplates().Result);
                 Assert.Null(client.CleanFile(new CleanFileResponseModel { FileName = "a.docx" }).Result);
-                // These two build their route outside any try block, so the failure reaches the caller.
-                var profile = Assert.Throws<AggregateException>(() => client.SetProfileResponseModel(new ProfileResponseModel()).Result);
-                Assert.IsType<NotSupportedException>(profile.GetBaseException());
-                var extensions = Assert.Throws<AggregateException>(() => client.CleaningExtensionsNames().Result);
-                Assert.IsType<NotSupportedException>(extensions.GetBaseException());
+                // These build their route outside any try block, or their catch block writes a hidden
+                // text too, so the failure reaches the caller.
+                var failures = new Func<object>[]
+                {
+                    () => client.SetProfileResponseModel(new ProfileResponseModel()).Result,
+                    () => client.GetProfileResponseModel().Result,
+                    () => client.CleaningExtensionsNames().Result
+                };
+                foreach (var call in failures)
+                    Assert.IsType<NotSupportedException>(Assert.Throws<AggregateException>(call).GetBaseException());
                 Assert.Empty(engine.Requests);
             }
         }
