@@ -36,7 +36,7 @@ namespace EngineCommunication
             {
                 // The per-user instance configuration exists only when ClientId parses as a GUID.
                 // Otherwise no token is loaded from it or written back to it.
-                instanceConfiguration = new InstanceConfiguration(clientId, EngineId, RegistryHive.CurrentUser, false);
+                instanceConfiguration = new InstanceConfiguration(clientId, registryView, RegistryHive.CurrentUser, false);
                 if (!string.IsNullOrEmpty(instanceConfiguration.AuthToken))
                 {
                     MetashieldConfigurationSettings.AuthToken = instanceConfiguration.AuthToken;
@@ -47,13 +47,13 @@ namespace EngineCommunication
             // the request is rejected here.
             if (string.IsNullOrEmpty(cleanFile.FileName))
             {
-                cleanFile.Result = RRS.ResultType.Undefined;
+                cleanFile.ResultType = RRS.ResultType.Undefined;
                 cleanFile.Error = Resources.FileNameMissing;
                 return cleanFile;
             }
 
-            Uri requestUri = new Uri(new Uri(MetashieldEndPoint), string.Concat("api-path-part-1", "api-path-part-2"));
-            SetDefaultHeaders(httpClient.DefaultRequestHeaders);
+            Uri requestUri = new Uri(new Uri(BaseAddress), string.Concat("api-path-part-1", "api-path-part-2"));
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             // ReadResponse receives the finished task, so its handling also covers a faulted or
             // cancelled request.
             EngineHttpClientResponse response = await httpClient.GetAsync(string.Concat(requestUri, "query-separator", cleanFile.FileName)).ContinueWith(t => ReadResponse(t, mResponse));
@@ -67,34 +67,34 @@ namespace EngineCommunication
             }
             if (instanceConfiguration != null && response.AuthToken != null)
             {
-                instanceConfiguration.UpdateAuthToken(MetashieldConfigurationSettings.AuthToken);
+                instanceConfiguration.AuthToken = MetashieldConfigurationSettings.AuthToken;
             }
 
             // In this first step, any outcome other than NoError stops the upload.
-            if (response.IsValid != EngineReturnValuesType.NoError)
+            if (response.ResponseType != EngineReturnValuesType.OK)
             {
-                cleanFile.Error = response.Exception;
+                cleanFile.Error = response.ResponseMessage;
                 HttpStatusCode status = response.StatusCode;
                 switch (status)
                 {
                     case HttpStatusCode.Unauthorized:
-                        cleanFile.Result = RRS.ResultType.Unauthorized;
-                        cleanFile.Message = Resources.AuthenticationFailed;
+                        cleanFile.ResultType = RRS.ResultType.Unauthorized;
+                        cleanFile.MessageToClient = Resources.AuthenticationFailed;
                         break;
 
                     case HttpStatusCode.NotAcceptable:
-                        cleanFile.Result = RRS.ResultType.NotSupported;
-                        cleanFile.Message = Resources.RequestNotAcceptable;
+                        cleanFile.ResultType = RRS.ResultType.NotSupported;
+                        cleanFile.MessageToClient = Resources.RequestNotAcceptable;
                         break;
 
                     case HttpStatusCode.PreconditionFailed:
-                        cleanFile.Result = RRS.ResultType.UsageExceeded;
-                        cleanFile.Message = Resources.VersionNotSupported;
+                        cleanFile.ResultType = RRS.ResultType.UsageExceeded;
+                        cleanFile.MessageToClient = Resources.VersionNotSupported;
                         break;
 
                     default:
-                        cleanFile.Result = RRS.ResultType.Undefined;
-                        cleanFile.Message = Resources.ServiceError;
+                        cleanFile.ResultType = RRS.ResultType.Undefined;
+                        cleanFile.MessageToClient = Resources.ServiceError;
                         break;
                 }
                 return cleanFile;
@@ -111,15 +111,15 @@ namespace EngineCommunication
                 ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
             });
             content.Add(new StringContent(data, Encoding.UTF8, "application/json"), "json");
-            ByteArrayContent bsonData = new ByteArrayContent(cleanFile.Content);
+            ByteArrayContent bsonData = new ByteArrayContent(cleanFile.FileData);
             bsonData.Headers.ContentType = new MediaTypeHeaderValue("application/bson");
             content.Add(bsonData, "content");
-            requestUri = new Uri(new Uri(MetashieldEndPoint), "api/core/clean-doc/");
+            requestUri = new Uri(new Uri(BaseAddress), "api/core/clean-doc/");
             // A separate client is used so the two-minute timeout applies only to this upload and
             // leaves the shared httpClient unchanged.
             var client = HttpClientFactory.Create(ClientHandler);
-            SetDefaultHeaders(client.DefaultRequestHeaders);
-            AddContentHeaders(client.DefaultRequestHeaders, cleanFile.Content);
+            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            AddMetashieldClientHeadersMD5File(client.DefaultRequestHeaders, cleanFile.FileData);
             client.Timeout = TimeSpan.FromMinutes(2);
             mResponse = new MetashieldEngineResponse(new ResponseAPICoreCleanFileStep2());
             response = await client.PostAsync(requestUri, content).ContinueWith(t => ReadResponse(t, mResponse));
@@ -131,19 +131,19 @@ namespace EngineCommunication
             }
             if (instanceConfiguration != null && response.AuthToken != null)
             {
-                instanceConfiguration.UpdateAuthToken(string.Join(",", response.AuthToken));
+                instanceConfiguration.AuthToken = string.Join(",", response.AuthToken);
             }
 
             // Only Error counts as a failure here, unlike the first step, which stopped on any
             // value other than NoError.
-            if (response.IsValid == EngineReturnValuesType.Error)
+            if (response.ResponseType == EngineReturnValuesType.Error)
             {
-                cleanFileResponse.Error = response.Exception;
-                cleanFileResponse.Result = RRS.ResultType.Undefined;
-                cleanFileResponse.Message = Resources.ServiceError;
+                cleanFileResponse.Error = response.ResponseMessage;
+                cleanFileResponse.ResultType = RRS.ResultType.Undefined;
+                cleanFileResponse.MessageToClient = Resources.ServiceError;
                 // When the exception text equals the generic message, Error is cleared so the
                 // caller does not see the same text twice.
-                if (cleanFileResponse.Error == cleanFileResponse.Message)
+                if (cleanFileResponse.Error == cleanFileResponse.MessageToClient)
                 {
                     cleanFileResponse.Error = string.Empty;
                 }
@@ -152,19 +152,19 @@ namespace EngineCommunication
 
             // These invalid-response values are set first, so every early return below reports an
             // invalid response.
-            cleanFileResponse.Message = Resources.InvalidResponse;
+            cleanFileResponse.MessageToClient = Resources.InvalidResponse;
             cleanFileResponse.Error = Resources.InvalidResponseError;
-            cleanFileResponse.Result = RRS.ResultType.Undefined;
+            cleanFileResponse.ResultType = RRS.ResultType.Undefined;
 
             IEnumerable<string> values;
-            if (!response.Headers.TryGetValues("header-name-1", out values))
+            if (!response.headers.TryGetValues("header-name-1", out values))
             {
                 return cleanFileResponse;
             }
             // Both headers are copied from the response onto its content, where the media-type
             // formatter reads them. If either header is missing, parsing is skipped.
             response.Content.Headers.Add("header-name-1", values);
-            if (!response.Headers.TryGetValues("header-name-2", out values))
+            if (!response.headers.TryGetValues("header-name-2", out values))
             {
                 return cleanFileResponse;
             }
@@ -182,6 +182,21 @@ namespace EngineCommunication
             // When the formatter yields null, null is returned to the caller, and no token or task
             // flag is carried over.
             return responseBody;
+        }
+
+        /// <summary>
+        /// The reply of a finished request mapped through the call's table; a failed or cancelled
+        /// request gives an Error reply with the failure's message.
+        /// </summary>
+        private EngineHttpClientResponse ReadResponse(Task<HttpResponseMessage> task, MetashieldEngineResponse mResponse)
+        {
+            if (task.IsFaulted || task.IsCanceled)
+            {
+                return new EngineHttpClientResponse(EngineReturnValuesType.Error, task.Exception?.GetBaseException().Message ?? Resources.ServiceError);
+            }
+            HttpResponseMessage httpResponse = task.Result;
+            LastStatusCode = httpResponse.StatusCode;
+            return mResponse.GetResponseMessage(httpResponse.StatusCode, httpResponse.ReasonPhrase, httpResponse.Content, httpResponse.Headers);
         }
 
         #endregion Public Methods

@@ -53,7 +53,7 @@ namespace EngineCommunication
                     // task; task configurations keep the proxy values already stored.
                     if (!isConfigurationFromTask)
                     {
-                        refConf.ProxyAddress = configuration.ProxyAddress;
+                        refConf.ProxyAddress = configuration.ProxyHost;
                         refConf.ProxyPort = configuration.ProxyPort;
                         // An empty password keeps the stored one; non-empty passwords are stored
                         // only in protected form.
@@ -91,7 +91,7 @@ namespace EngineCommunication
                 // Reloads the configuration manager before the fileserver configuration is read
                 // from its saved source.
                 ConfigurationManager.Reload();
-                FileserverConfiguration fileServerConf = FileserverConfiguration.LoadSavedConfiguration();
+                FileserverConfiguration fileServerConf = FileserverConfiguration.GetConfig();
                 return new InstanceConfigurationTaskModel(fileServerConf);
             }
 
@@ -99,7 +99,7 @@ namespace EngineCommunication
             {
                 // This branch reads per-user settings from the CurrentUser hive with the default
                 // registry view, keyed by the trimmed ID.
-                InstanceConfiguration refConf = new InstanceConfiguration(idInstance.Trim(), RegistryView.Default,
+                InstanceConfiguration refConf = new InstanceConfiguration(Guid.Parse(idInstance.Trim()), RegistryView.Default,
                     RegistryHive.CurrentUser, false);
                 return new InstanceConfigurationTaskModel(refConf);
             }
@@ -128,7 +128,7 @@ namespace EngineCommunication
             // The file name uses the upper-case "D" form so it is the same whatever case the
             // caller used, e.g. "Server00000000-0000-0000-0000-000000000004".
             string serverConfigFileName = string.Format("Server{0}", tryParsedGuid.ToString("D").ToUpperInvariant());
-            ServerConfiguration servConf = ServerConfiguration.LoadSavedConfiguration(serverConfigFileName);
+            ServerConfiguration servConf = ServerConfiguration.Load(serverConfigFileName);
             return new InstanceConfigurationTaskModel(servConf);
         }
 
@@ -146,6 +146,11 @@ namespace EngineCommunication
             // otherwise Add would build up duplicate values across requests.
             headers.Clear();
             headers.Add("MetashieldInstanceID", RequestHeaders.InstanceId);
+            // Set by the registration calls just before the headers are built.
+            if (RequestHeaders.IdRegisterLicense != null)
+            {
+                headers.Add("MetashieldIdRegisterLicense", RequestHeaders.IdRegisterLicense);
+            }
             headers.Add("Metashield-Client-Os", RequestHeaders.ClientOs);
             headers.Add("Metashield-Client-Os-Details", RequestHeaders.ClientOsDetails);
             headers.Add("Metashield-Client-Product-Id", RequestHeaders.ClientProductId);
@@ -212,6 +217,34 @@ namespace EngineCommunication
             {
                 SaveVersions(version, "EngineSoftwareVersion");
             }
+        }
+
+        /// <summary>
+        /// Keeps the versions the engine reports under the product's registry key
+        /// </summary>
+        private static void SaveVersions(IEnumerable<string> version, string valueName)
+        {
+            RegistryHelper.SetRegistryValue(HttpClientConstants.TasksRegistryPath, valueName, string.Join(",", version), RegistryValueKind.String);
+        }
+
+        // The post-response hooks the parts call: error text and reported versions, the status
+        // code, or both.
+        private void HandleResponse(HttpResponseMessage response)
+        {
+            CheckForError(response);
+            LoadMetaShieldRequestData(response);
+        }
+
+        private void ProcessResponse(HttpResponseMessage response) => HandleResponse(response);
+        private void RHJK6BHscB(HttpResponseMessage response) => HandleResponse(response);
+        private void SaveClientHeaders(HttpResponseMessage response) => HandleResponse(response);
+        private void updateLastSucessComunicacionTime(HttpResponseMessage response) => HandleResponse(response);
+        private void UpdateLastStatusCode(HttpResponseMessage response) => LastStatusCode = response.StatusCode;
+
+        private void CheckHttpResponse(HttpResponseMessage response)
+        {
+            CheckForError(response);
+            response.EnsureSuccessStatusCode();
         }
 
         #region HttpClient requests
@@ -320,18 +353,22 @@ namespace EngineCommunication
             AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
             var response = await iynKv5gpNd.DeleteAsync("Unregister/" + id);
             // Failures return Fail and do not set LastErrorMessage.
-            return response.IsSuccessStatusCode
+            var result = response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
                 : EngineHttpClientResponse.Fail;
+            result.StatusCode = response.StatusCode;
+            return result;
         }
 
         public async Task<EngineHttpClientResponse> UnregisterInstanceOnlyInEngine(string id)
         {
             AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
             var response = await iynKv5gpNd.DeleteAsync("UnregisterInstanceOnlyInEngine/" + id);
-            return response.IsSuccessStatusCode
+            var result = response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
                 : EngineHttpClientResponse.Fail;
+            result.StatusCode = response.StatusCode;
+            return result;
         }
 
         public async Task<EngineHttpClientResponse> DeleteLicense(string licenseNumber)
@@ -360,17 +397,6 @@ namespace EngineCommunication
             LastErrorMessage = response.ReasonPhrase;
             LastStatusCode = response.StatusCode;
             return null;
-        }
-
-        public async Task<EngineHttpClientResponse> AddLicense(string licenseNumber)
-        {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            // The POST has no body; the dash-free license number in the path is all the data sent.
-            var response = await iynKv5gpNd.PostAsync("AddLicense/" + licenseNumber.Replace("-", ""), null);
-            // Any failed status maps to Incorrect and success to Added, not Success/Fail.
-            return response.IsSuccessStatusCode
-                ? EngineHttpClientResponse.Added
-                : EngineHttpClientResponse.Incorrect;
         }
 
         #endregion

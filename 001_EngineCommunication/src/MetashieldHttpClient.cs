@@ -27,6 +27,11 @@ namespace EngineCommunication
         public string BaseAddress { get; set; }
 
         private HttpClient instance;
+        // The parts name the one HttpClient the constructors build under these names too.
+        private HttpClient iynKv5gpNd => instance;
+        private HttpClient httpClient => instance;
+        private HttpClient client => instance;
+        private HttpClient _httpClient => instance;
         private bool initialized = false;
         private bool isDisposed = false;
         private RegistryView registryView;
@@ -129,7 +134,7 @@ namespace EngineCommunication
             this.validateCertificate = validateCertificate;
             this.BaseAddress = baseAddress;
             this.instance.BaseAddress = new Uri(this.BaseAddress);
-            this.rcfK9gu5tH(validateCertificate);
+            this.SetCertificateValidation(validateCertificate);
             this.initialized = true;
             if (requestHeaders != null)
                 this.RequestHeaders = requestHeaders;
@@ -174,18 +179,18 @@ namespace EngineCommunication
                 EngineConnectionConfig engineConfigReg = (EngineConnectionConfig)EngineConfigurationManager.FromRegistry(EngineConfigurationManager.Current.InstanceId);
                 WebProxy proxy = null;
                 this.ClientHandler = new HttpClientHandler();
-                this.BaseAddress = string.Format("{0}://{1}:{2}", engineConfigReg.SSL ? "https" : "http", engineConfigReg.Address, engineConfigReg.Port);
-                if (engineConfigReg.Proxy)
+                this.BaseAddress = string.Format("{0}://{1}:{2}", engineConfigReg.UseSSL ? "https" : "http", engineConfigReg.Host, engineConfigReg.Port);
+                if (engineConfigReg.UseProxy)
                 {
-                    proxy = new WebProxy(string.Format("{0}://{1}:{2}", engineConfigReg.SSL ? "https" : "http", engineConfigReg.ProxyAddress, engineConfigReg.Port), false);
-                    if (!string.IsNullOrEmpty(engineConfigReg.Login) && !string.IsNullOrEmpty(engineConfigReg.Password))
-                        proxy.Credentials = new NetworkCredential(engineConfigReg.Login, engineConfigReg.Password);
+                    proxy = new WebProxy(string.Format("{0}://{1}:{2}", engineConfigReg.UseSSL ? "https" : "http", engineConfigReg.ProxyHost, engineConfigReg.Port), false);
+                    if (!string.IsNullOrEmpty(engineConfigReg.ProxyUsername) && !string.IsNullOrEmpty(engineConfigReg.ProxyPassword))
+                        proxy.Credentials = new NetworkCredential(engineConfigReg.ProxyUsername, engineConfigReg.ProxyPassword);
                     this.ClientHandler.Proxy = proxy;
                     this.ClientHandler.UseProxy = true;
                 }
                 else
                     this.ClientHandler.UseProxy = false;
-                this.rcfK9gu5tH(engineConfigReg.ValidateCertificate);
+                this.SetCertificateValidation(engineConfigReg.ValidateCertificate);
                 this.instance = new HttpClient(this.ClientHandler);
                 this.instance.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
@@ -206,19 +211,8 @@ namespace EngineCommunication
         {
             if (iConfig != null)
             {
-                var config = new RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel();
-                config.Port = iConfig.Port;
-                config.ProxyAddress = iConfig.ProxyAddress;
-                config.UseProxy = iConfig.UseProxy;
-                config.IgnoreCertificate = !iConfig.ValidateCertificate;
-                config.Address = iConfig.Address;
-                config.Guid = iConfig.Guid;
-                config.ConnectionType = iConfig.ConnectionType;
-                config.SSL = iConfig.Ssl;
-                config.Credentials = iConfig.Credentials;
-                config.Login = iConfig.Login;
-                config.Password = iConfig.Password;
-                config.Name = iConfig.Name;
+                // The configuration class's own conversion fills the model.
+                var config = new RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel(iConfig);
                 return config;
             }
             else return null;
@@ -243,7 +237,7 @@ namespace EngineCommunication
                 instance = new HttpClient(ClientHandler);
                 instance.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
-                this.rcfK9gu5tH(validateCertificate);
+                this.SetCertificateValidation(validateCertificate);
             }
             catch (Exception ex)
             {
@@ -262,25 +256,25 @@ namespace EngineCommunication
                 System.Net.WebProxy prox = null;
                 ClientHandler = new HttpClientHandler();
                 this.BaseAddress = string.Format("{0}://{1}:{2}",
-                                      e.SSL ? "https" : "http",
-                                      e.Address,
-                                      e.Port
+                                      e.ForceSSL ? "https" : "http",
+                                      e.HostEngine,
+                                      e.PortEngine
                                       );
                 if (!ignoreProxy && e.UseProxy)
                 {
                     prox = new System.Net.WebProxy(string.Format("{0}://{1}:{2}",
-                                   e.SSL ? "https" : "http",
-                                   e.ProxyAddress,
-                                   e.Port
+                                   e.ForceSSL ? "https" : "http",
+                                   e.ProxyHost,
+                                   e.PortEngine
                                    ), false);
-                    if (!string.IsNullOrEmpty(e.Login) && !string.IsNullOrEmpty(e.Password))
-                        prox.Credentials = new NetworkCredential(e.Login, e.Password);
+                    if (!string.IsNullOrEmpty(e.ProxyUsername) && !string.IsNullOrEmpty(e.ProxyPassword))
+                        prox.Credentials = new NetworkCredential(e.ProxyUsername, e.ProxyPassword);
                     ClientHandler.Proxy = prox;
                     ClientHandler.UseProxy = true;
                 }
                 else
                     ClientHandler.UseProxy = false;
-                this.rcfK9gu5tH(!e.IgnoreCertificate);
+                this.SetCertificateValidation(!e.IgnoreSSLErrors);
                 instance = new HttpClient(ClientHandler);
                 this.instance.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
@@ -305,14 +299,14 @@ namespace EngineCommunication
                 if (config.UseProxy)
                 {
                     proxy = new System.Net.WebProxy(string.Format("{0}://{1}:{2}",
-                                   config.SSL ? "https" : "http",
-                                   config.ProxyAddress,
-                                   config.Port
+                                   config.ForceSSL ? "https" : "http",
+                                   config.ProxyHost,
+                                   config.PortEngine
                                    ), false);
                     ClientHandler.UseProxy = true;
                     ClientHandler.Proxy = proxy;
-                    if (config.Credentials)
-                        proxy.Credentials = new NetworkCredential(config.Login, config.Password);
+                    if (!string.IsNullOrEmpty(config.ProxyUsername))
+                        proxy.Credentials = new NetworkCredential(config.ProxyUsername, config.ProxyPassword);
                 }
                 else
                     ClientHandler.UseProxy = false;
@@ -320,12 +314,12 @@ namespace EngineCommunication
                 ClientHandler.ClientCertificates.Add(System.Security.Cryptography.X509Certificates.X509Certificate.CreateFromCertFile(System.AppDomain.CurrentDomain.BaseDirectory + @"Certificate.cer"));
                 this.instance = new HttpClient(ClientHandler);
                 this.BaseAddress = string.Format("{0}://{1}:{2}",
-                                      config.SSL ? "https" : "http",
-                                      config.Address,
-                                      config.Port
+                                      config.ForceSSL ? "https" : "http",
+                                      config.HostEngine,
+                                      config.PortEngine
                                       );
                 this.instance.BaseAddress = new Uri(this.BaseAddress);
-                HttpResponseMessage response = await instance.PostAsJsonAsync("api/Activation/Register", config.Guid);
+                HttpResponseMessage response = await instance.PostAsJsonAsync("api/Activation/Register", config.IdRegisterLicense);
                 this.LastStatusCode = response.StatusCode;
                 if (response.IsSuccessStatusCode)
                 {
