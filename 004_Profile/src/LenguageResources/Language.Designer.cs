@@ -1354,5 +1354,113 @@ namespace LenguageResources {
                 return ResourceManager.GetString("WriteLogCache", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add license.
+        /// </summary>
+        public static string AddLicenseButton {
+            get {
+                return ResourceManager.GetString("AddLicenseButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Login error: {0}.
+        /// </summary>
+        public static string App_login_error {
+            get {
+                return ResourceManager.GetString("App_login_error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default instance.
+        /// </summary>
+        public static string DefaultInstanceName {
+            get {
+                return ResourceManager.GetString("DefaultInstanceName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error processing the request..
+        /// </summary>
+        public static string ErrorProcessingRequest {
+            get {
+                return ResourceManager.GetString("ErrorProcessingRequest", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error: {0}.
+        /// </summary>
+        public static string Error__ {
+            get {
+                return ResourceManager.GetString("Error__", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred: {0}.
+        /// </summary>
+        public static string Generic_error {
+            get {
+                return ResourceManager.GetString("Generic_error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value should be between 1 and 65535. .
+        /// </summary>
+        public static string OPTION_NOT_VALID {
+            get {
+                return ResourceManager.GetString("OPTION_NOT_VALID", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Registered with license.
+        /// </summary>
+        public static string RegisteredWithLicense {
+            get {
+                return ResourceManager.GetString("RegisteredWithLicense", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Registered with no license.
+        /// </summary>
+        public static string Registered_with_no_license {
+            get {
+                return ResourceManager.GetString("Registered_with_no_license", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Settings saved successfully..
+        /// </summary>
+        public static string Save_success_text {
+            get {
+                return ResourceManager.GetString("Save_success_text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Settings saved..
+        /// </summary>
+        public static string Saved_settings {
+            get {
+                return ResourceManager.GetString("Saved_settings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Success.
+        /// </summary>
+        public static string Success {
+            get {
+                return ResourceManager.GetString("Success", resourceCulture);
+            }
+        }
     }
 }
