@@ -53,5 +53,82 @@ namespace Profile.Properties
                 return (Bitmap)obj;
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to SOFTWARE\BeldeNix\Metashield\{0}
+        /// </summary>
+        internal static string IISConfigFile
+        {
+            get
+            {
+                return ResourceManager.GetString("IISConfigFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Exception on the UI thread: {0}
+        /// </summary>
+        internal static string LoggingUIThreadException
+        {
+            get
+            {
+                return ResourceManager.GetString("LoggingUIThreadException", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Error reading the configuration init file: {0}
+        /// </summary>
+        internal static string ReadError
+        {
+            get
+            {
+                return ResourceManager.GetString("ReadError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to ' must be written as settingname~value.
+        /// </summary>
+        internal static string SettingFormatError
+        {
+            get
+            {
+                return ResourceManager.GetString("SettingFormatError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to configureInit.txt: line '
+        /// </summary>
+        internal static string SettingFormatInitFileError
+        {
+            get
+            {
+                return ResourceManager.GetString("SettingFormatInitFileError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to ' is not a setting or its value does not fit the setting.
+        /// </summary>
+        internal static string SettingNameError
+        {
+            get
+            {
+                return ResourceManager.GetString("SettingNameError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to There are no profile changes to save.
+        /// </summary>
+        internal static string WarnNoProfileChange
+        {
+            get
+            {
+                return ResourceManager.GetString("WarnNoProfileChange", resourceCulture);
+            }
+        }
     }
 }
