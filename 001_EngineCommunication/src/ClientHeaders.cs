@@ -59,6 +59,11 @@ namespace EngineCommunication
         public string Tasks { get; set; }
 
         /// <summary>
+        /// Whether the instance uses the engine (web instances without it have no engine settings).
+        /// </summary>
+        public bool EngineEnabled { get; set; } = true;
+
+        /// <summary>
         /// Get the local engine architecture (32-Bit/64-Bit)
         /// </summary>
         public string GetArchictecture(string instanceId)

@@ -15,6 +15,8 @@ namespace Profile
 
         #region Properties
         internal ClientHeaders headers;
+
+        internal static readonly string errorMessage = LenguageResources.Language.Exception_error;
         #endregion
 
         #region Static properties

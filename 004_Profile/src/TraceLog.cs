@@ -16,6 +16,11 @@ namespace Profile
         #region Private Attributes
 
         /// <summary>
+        /// Separates a setting's name from its value in a configureInit.txt line.
+        /// </summary>
+        internal const string ParamsSeparator = "~";
+
+        /// <summary>
         /// Field to store the singleton instance of this class.
         /// </summary>
         private static object instance;

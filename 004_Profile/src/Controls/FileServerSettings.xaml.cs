@@ -1,4 +1,5 @@
 using MetashieldConfiguration;
+using EngineCommunication.Configuration;
 using Profile.Views;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using System.Xml.Serialization;
 using System.ComponentModel;
 using RequestResponseModels.RequestResponseModels;
-using MessagingAndSecurityService;
 using System.Runtime.CompilerServices;
-using Profile.ConfigurationModel;
 
 namespace Profile.Model
 {
@@ -60,6 +58,31 @@ namespace Profile.Model
 
 
 
+
+        /// <summary>
+        /// The template as set, without the default that Template falls back to.
+        /// </summary>
+        public TemplateResponseModel TemplateRaw
+        {
+            get { return _template; }
+            set { Template = value; }
+        }
+
+        public System.Guid ConfigurationKey { get; set; }
+
+        public bool Checked { get; set; }
+
+        public bool MultipleActions { get; set; }
+
+        public bool IsKnowExtension { get; set; }
+
+        /// <summary>
+        /// The name its icon file is looked up by.
+        /// </summary>
+        public string ExtensionName
+        {
+            get { return Title; }
+        }
 
         #region INotifyPropertyChanged Members
 

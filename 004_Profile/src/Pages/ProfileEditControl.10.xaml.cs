@@ -3,7 +3,6 @@ using EngineCommunication;
 using EngineCommunication.ResponseMessages;
 using Microsoft.Win32;
 using MetashieldConfiguration;
-using Model;
 using RequestResponseModels.RequestResponseModels;
 using System;
 using System.ComponentModel;
@@ -31,7 +30,7 @@ namespace Profile.Pages
         {
             // The continuation runs on a pool thread, so control updates must be marshalled
             // through Dispatcher.Invoke; task.Result rethrows if the registration query faulted.
-            await isRegistered().ContinueWith(task =>
+            await UpdateVisualRegisterData().ContinueWith(task =>
             {
                 var isRegistered = task.Result;
 
@@ -65,7 +64,7 @@ namespace Profile.Pages
         /// </summary>
         private async void StartService()
         {
-            Dispatcher.Invoke<bool>(el);
+            Dispatcher.Invoke<bool>(DisableSaveAndApply);
 
             // The handler is attached on every call, so repeated starts add it again and it fires
             // once per attachment.
@@ -131,7 +130,7 @@ namespace Profile.Pages
             }
             catch (Exception e)
             {
-                Log.Write(MetaConfig.Instance.Message, String.Format(LenguageResources.Language.Error__, e.Message));
+                TraceLog.Instance.TraceError(String.Format(LenguageResources.Language.Error__, e.Message));
                 MessageBox.Show(LenguageResources.Language.ErrorProcessingRequest, LenguageResources.Language.AddLicenseButton, MessageBoxButtons.OK);
                 btnAddLicense.IsEnabled = true;
             }

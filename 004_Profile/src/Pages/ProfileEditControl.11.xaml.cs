@@ -13,8 +13,6 @@ namespace Profile.Pages
 {
     public partial class ProfileEditControl : UserControl, INotifyPropertyChanged
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-
         /// <summary>
         /// The list row's Index is used directly as a position in TemplatesRaw, so the two must
         /// stay aligned; with no row selected the cast yields null and the handler throws.

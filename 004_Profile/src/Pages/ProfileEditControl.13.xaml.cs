@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Profile.Model;
 using Profile.Pages;
 using Profile.Properties;
-using Profile.ViewModel;
 using Profile.Views;
 using RequestResponseModels.RequestResponseModels;
 using System;

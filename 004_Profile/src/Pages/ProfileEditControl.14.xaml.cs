@@ -1,5 +1,3 @@
-using Profile.Engine.Communication;
-using Profile.Log;
 using Profile.Model;
 using Profile.Views;
 using RequestResponseModels.RequestResponseModels;
@@ -51,22 +49,22 @@ namespace Profile.Pages
                             {
                                 try
                                 {
-                                    await this.refreshingProfile();
-                                    await this.refreshingTemplates();
-                                    await this.refreshingEngine();
+                                    await this.RefreshProfile();
+                                    await this.RefreshTemplates();
+                                    await this.UpdateVisualRegisterData();
 
                                     // The selected tab's view is refreshed a second time after the
                                     // full pass.
                                     if (this.tabTemplate.IsSelected)
-                                        await this.refreshingTemplates();
+                                        await this.RefreshTemplates();
                                     if (this.tabProfile.IsSelected)
-                                        await this.refreshingProfile();
+                                        await this.RefreshProfile();
                                     if (this.tabEngine.IsSelected)
-                                        await this.refreshingEngine();
+                                        await this.UpdateVisualRegisterData();
 
                                     updated = true;
                                 }
-                                catch (Exception ex) { RequestLogger.logger.Error($"Could not refresh UI after adding or editing a template. {ex.ToString()} , retrying.."); }
+                                catch (Exception ex) { TraceLog.Instance.TraceError($"Could not refresh UI after adding or editing a template. {ex.ToString()} , retrying.."); }
                             }
                         }
                     });

@@ -2,14 +2,10 @@ using System;
 using System.Net;
 using System.Windows;
 using System.Windows.Controls;
-using Metashield;
 using MetashieldConfiguration;
 using System.ServiceProcess;
-using App.Windows;
 using System.Windows.Forms;
 using System.Threading.Tasks;
-using App.Resources;
-using App.Utils;
 using RequestResponseModels.RequestResponseModels;
 using System.Security;
 using System.ComponentModel;
@@ -32,7 +28,7 @@ namespace Profile.Pages
             // work sees it and returns.
             refreshingTemplates = true;
 
-            await Task.Run(new Action(eq));
+            await Task.Run(new Action(DoRefreshTemplates));
         }
 
         private async void btnTestConnection_Click(object sender, RoutedEventArgs e)

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.Win32;
 using MetashieldConfiguration;
-using Profile.Wizard;
 using WForms = System.Windows.Forms;
 using LenguageResources;
 using EngineCommunication;
@@ -25,7 +24,7 @@ namespace Profile.Pages
         /// </summary>
         private async void btnRegister_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            string idRegisterLicense = null;
+            string idRegisterLicense = txtID.Text;
             btnRegister.IsEnabled = false;
 
             await Task.Run(() =>

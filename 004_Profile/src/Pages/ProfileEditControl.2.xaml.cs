@@ -1,8 +1,6 @@
 using Microsoft.Win32;
-using MetashieldConfiguration.Configuration;
 using Profile.Controls;
-using Profile.Dialogs;
-using Profile.Helpers;
+using Profile.Views;
 using Profile.Model;
 using RequestResponseModels.RequestResponseModels;
 using System;
@@ -16,8 +14,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using static MetashieldConfiguration.Configuration.Settings;
-using static Profile.MainServices;
 
 namespace Profile.Pages
 {
@@ -97,7 +93,7 @@ namespace Profile.Pages
             {
                 // Errors are logged with the type name only, and the caller decides what to do
                 // with the false result.
-                log.Error(string.Concat(nameof(ProfileEditControl), ": ", ex));
+                TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl), ": ", ex));
                 return false;
             }
         }
@@ -122,7 +118,7 @@ namespace Profile.Pages
                                                          select groupActionsListItem.Group;
                 // Groups repeat once per extension, so they are deduplicated by key before
                 // ordering; with several groups sharing a key, the first one met is kept.
-                foreach (GroupResponseModel group in groups.DistinctBy(group => group.Key).OrderBy(group => group.Order))
+                foreach (GroupResponseModel group in groups.DistinctBy(group => group.Key, null).OrderBy(group => group.Order))
                 {
                     ObservableGroup observableGroup;
                     observableGroup = new ObservableGroup
@@ -195,7 +191,7 @@ namespace Profile.Pages
             }
             catch (Exception ex)
             {
-                log.Error(string.Concat(nameof(ProfileEditControl), ": ", ex));
+                TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl), ": ", ex));
             }
         }
 
@@ -236,7 +232,7 @@ namespace Profile.Pages
                             Extension = extension
                         };
                         groupControl.ExtensionControlList.Add(extensionControl);
-                        extensionControl.ValueChanged += new System.EventHandler(delegate
+                        extensionControl.ConfigurationChanged += new System.EventHandler(delegate
                         {
                             // Any change in a child control marks both the configuration and the
                             // profile as changed.
@@ -253,7 +249,7 @@ namespace Profile.Pages
             }
             catch (Exception ex)
             {
-                log.Error(string.Concat(nameof(ProfileEditControl), ": ", ex));
+                TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl), ": ", ex));
             }
         }
 
@@ -261,6 +257,14 @@ namespace Profile.Pages
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             BackToMain();
+        }
+
+        /// <summary>
+        /// Leaves the editor: closes the window that hosts it.
+        /// </summary>
+        private void BackToMain()
+        {
+            Window.GetWindow(this)?.Close();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -279,40 +283,14 @@ namespace Profile.Pages
                 }
 
                 // Try to make changes live.
-                await System.Threading.Tasks.Task.Factory.StartNew(delegate
-                {
-                    string result, resultMessage;
-                    bool? success;
-                    // The call runs on a worker thread, and an exception thrown inside it is
-                    // rethrown by the await and logged below.
-                    success = EngineCommunication.Communication.ApplyProfile(Settings.ServerName, Settings.ServerPort, Settings.LicenseKey, Settings.SourceIP, Settings.AntiCSRFCookie, Profile, out result, out resultMessage);
-
-                    // .Value throws if the call returns null; that exception is then logged in the
-                    // same way as a failure.
-                    if (success.Value == true)
-                    {
-                        // Show a succeed confirmation screen.
-                        Notification msg;
-                        // The notification window is created on this worker thread and not through
-                        // the Dispatcher.
-                        msg = new Notification("Success applying policy", result);
-                        msg.Show();
-                        msg.Focus();
-                        msg.Activate();
-                    }
-                    else
-                    {
-                        // Show the error window.
-                        throw new Exception($"{result}\r\n\r\n{resultMessage}");
-                    }
-                }, System.Threading.CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default);
+                SaveChangesOnEngine(Profile, true);
 
                 // Back to main/details.
                 SettingsSavedOnEngine += OnSettingsSavedOnEngine;
             }
             catch (Exception ex)
             {
-                log.Error(string.Concat(nameof(ProfileEditControl), ": ", ex));
+                TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl), ": ", ex));
             }
         }
 
@@ -330,35 +308,14 @@ namespace Profile.Pages
                 }
 
                 // Try to make changes live.
-                await System.Threading.Tasks.Task.Factory.StartNew(delegate
-                {
-                    string result, resultMessage;
-                    bool? success;
-                    // This makes the same call as Apply; only the confirmation text differs.
-                    success = EngineCommunication.Communication.ApplyProfile(Settings.ServerName, Settings.ServerPort, Settings.LicenseKey, Settings.SourceIP, Settings.AntiCSRFCookie, Profile, out result, out resultMessage);
-
-                    if (success.Value == true)
-                    {
-                        // Show a succeed confirmation screen.
-                        Notification msg;
-                        msg = new Notification("Success saving policy and disabling browsing", result);
-                        msg.Show();
-                        msg.Focus();
-                        msg.Activate();
-                    }
-                    else
-                    {
-                        // Show the error window.
-                        throw new Exception($"{result}\r\n\r\n{resultMessage}");
-                    }
-                }, System.Threading.CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default);
+                SaveChangesOnEngine(Profile, true);
 
                 // Back to main/details.
                 SettingsSavedOnEngine += OnSettingsSavedOnEngine;
             }
             catch (Exception ex)
             {
-                log.Error(string.Concat(nameof(ProfileEditControl), ": ", ex));
+                TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl), ": ", ex));
             }
         }
 
@@ -394,7 +351,7 @@ namespace Profile.Pages
             }
             catch (Exception ex)
             {
-                log.Error(string.Concat(nameof(ProfileEditControl) + " - " + nameof(btnLog_Click), ": ", ex));
+                TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl) + " - " + nameof(btnLog_Click), ": ", ex));
             }
         }
     }

@@ -26,7 +26,7 @@ namespace Profile.Pages
         {
             // Each read resyncs from settings, so a value assigned through the setter only lasts
             // until the next get if it differs from settings.MachineID.
-            get => _machineId == null || !_machineId.Equals(settings.MachineID) ? _machineId = settings.MachineID : _machineId;
+            get => _machineId == null || !_machineId.Equals(settings.HardwareId) ? _machineId = settings.HardwareId : _machineId;
             set
             {
                 _machineId = value;
@@ -44,12 +44,6 @@ namespace Profile.Pages
             }
         }
 
-        private async Task UpdateVisualRegisterData()
-        {
-            bool isRegistered = await this.isRegistered();
-            UpdateVisualRegisterData(isRegistered);
-        }
-
         private void UpdateVisualRegisterData(bool isRegistered)
         {
             // Invoke marshals to the UI thread, so this is safe to call from an await continuation
@@ -64,7 +58,7 @@ namespace Profile.Pages
         {
             // Assigning through the property raises PropertyChanged so bound controls show the new
             // licence.
-            License = await Engine.GetLicenseFromIDAsync(MachineID);
+            AddLicense();
         }
         
         private void btnClipboard_Click(object sender, RoutedEventArgs e)
@@ -78,34 +72,23 @@ namespace Profile.Pages
             e.Handled = true;
         }
 
-        private async Task<bool> isRegistered()
-        {
-            // The server response is written to settings and saved before the check, so even error
-            // sentinels get persisted as the stored licence.
-            License = settings.License = await Engine.GetRegistrationInfoAsync(MachineID);
-            settings.Save();
-            // Any response other than the three sentinel values counts as registered, so an
-            // unexpected server string would be read as a valid licence.
-            return License != Engine.Response.ERROR && License != Engine.Response.FALSE && License != Engine.Response.NO_SERVER_CONNECTION;
-        }
-
         private async void btnEditTemplate_Click(object sender, RoutedEventArgs e)
         {
-            await Engine.ModifyTemplateAsync("sdg gdfdf", "fgdg fgf", "ojgpiejgpwj");
+            ExtensionButtonClick(sender, e);
             await RefreshTemplates();
             await RefreshProfile();
         }
 
         private async void btnRemoveTemplate_Click(object sender, RoutedEventArgs e)
         {
-            await Engine.RemoveTemplateAsync("sdg gdfdf");
+            OnClickRemoveTemplate(sender, e);
             await RefreshTemplates();
             await RefreshProfile();
         }
 
         private async void btnNewTemplate_Click(object sender, RoutedEventArgs e)
         {
-            await Engine.CreateTemplateAsync("sdg gdfdf", "fgdg fgf", "ojgpiejgpwj");
+            modifyTemplates_Click(sender, e);
             await RefreshTemplates();
             await RefreshProfile();
         }
@@ -115,18 +98,12 @@ namespace Profile.Pages
             await RefreshProfile();
         }
 
-        private async Task RefreshTemplates()
-        {
-            await this.Dispatcher.Invoke(async () =>
-            {
-            });
-        }
-
         private async Task RefreshProfile()
         {
-            string profile = await Engine.GetConfigurationAsync();
+            await Task.Run(RefreshData);
             this.Dispatcher.Invoke(() =>
             {
+                PaintUiFromData();
             });
         }
 
@@ -136,43 +113,14 @@ namespace Profile.Pages
         private void SaveEngineConfiguration(bool autoRegister)
         { }
 
-        private async void btnTestConnection_Click(object sender, RoutedEventArgs e)
-        {
-            bool result = await Engine.TestConnectionAsync();
-            if(result)
-                UpdateVisualRegisterData();
-            // Runs before the awaited registration check (which is not awaited here) finishes, so
-            // UpdateVisualRegisterData may later overwrite these enabled states with the
-            // registration result.
-            txtID.IsEnabled = btnRegister.IsEnabled = !result;
-            RefreshProfile();
-        }
-
         private void btnUnregister_Click(object sender, RoutedEventArgs e)
         {
             // Disabled to block repeated clicks; nothing in this handler re-enables it.
             btnRemoveLicense.IsEnabled = false;
             this.Dispatcher.Invoke(async () =>
             {
-                await Engine.RemoveLicense();
-                // The licence is cleared only in memory; the following registration check
-                // overwrites and saves settings.License anyway.
-                settings.License = "";
-                await UpdateVisualRegisterData();
-            });
-        }
-
-        private void btnRegister_Click(object sender, RoutedEventArgs e)
-        {
-            // Disabled first so a second click cannot start another registration;
-            // UpdateVisualRegisterData re-enables it only if the machine is not registered.
-            btnRegister.IsEnabled = false;
-            // The ID text is captured on the UI thread before the dispatched lambda runs, so later
-            // edits to the box do not affect this registration.
-            string idRegisterLicense = this.txtID.Text;
-            this.Dispatcher.Invoke(async () =>
-            {
-                await Engine.RegisterLicense((string)btnRegister.Tag, idRegisterLicense);
+                await Task.Run(DoUnregister);
+                MetaConfig.Instance.License = "";
                 await UpdateVisualRegisterData();
             });
         }
@@ -203,11 +151,6 @@ namespace Profile.Pages
             // composition passes if it ends in a digit.
             if (!char.IsDigit(e.Text, e.Text.Length - 1))
                 e.Handled = true;
-        }
-
-        private void LoadConnectionString()
-        {
-            connectionString = string.Format("Profile.Properties.Settings.MetaShieldConnectionString", Path.GetDirectoryName(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)));
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace Profile.Pages
                 mdrSettings = (FileServerSettings)tabInstanceSpecific.Content;
 
             if (mdrSettings != null)
-                mdrSettings.SaveSettingsChanges(false);
+                mdrSettings.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -88,7 +88,7 @@ namespace Profile.Pages
                 mdrSettings = (OutlookSettings)tabInstanceSpecific.Content;
 
             if (mdrSettings != null)
-                mdrSettings.SaveSettingsChangesQuietly(false);
+                mdrSettings.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -101,13 +101,13 @@ namespace Profile.Pages
                 mdrSettings = (SharepointSettings)tabInstanceSpecific.Content;
 
             if (mdrSettings != null)
-                mdrSettings.SaveSettingsChanges(false);
+                mdrSettings.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static System.Windows.Forms.DialogResult InvalidSettings()
         {
-            return System.Windows.Forms.MessageBox.Show(Strings.LoadFailTitle, Strings.CannotLoadDataQuestion, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.None);
+            return System.Windows.Forms.MessageBox.Show(LenguageResources.Language.Error_loading_settings, LenguageResources.Language.Error, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.None);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -219,7 +219,7 @@ namespace Profile.Pages
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void CheckMetashieldActivation()
         {
-            registered.Refresh();
+            UpdateVisualRegisterData().ContinueWith(Registered_Refreshed);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -241,7 +241,7 @@ namespace Profile.Pages
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void RefreshTemplates()
+        private void DoRefreshTemplates()
         {
             try
             {
@@ -318,6 +318,16 @@ namespace Profile.Pages
             }
         }
 
+        /// <summary>
+        /// Runs on the UI thread once an unregister request has ended: the licence buttons come
+        /// back and show the engine's registration state.
+        /// </summary>
+        private async void UnregisterFinished(bool success)
+        {
+            btnRemoveLicense.IsEnabled = btnUnregister.IsEnabled = true;
+            await UpdateLicenseState();
+        }
+
         // Run on a seperate thread.
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DoUnregister()
@@ -344,15 +354,15 @@ namespace Profile.Pages
                     }
                     else
                     {
-                        MessageBox.Show(Strings.UnregisterFailed, string.Empty, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                        MessageBox.Show(LenguageResources.Language.Unregister_instance_failure, string.Empty, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     }
                 }
 
             }
             catch (Exception ex)
             {
-                MessageBox.Show(Strings.UnregisterError, string.Empty, MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                Log.WriteMessage(string.Format(Strings.EngineEndOfLifeFmt, ex.Message));
+                MessageBox.Show(LenguageResources.Language.Error_connection_engine, string.Empty, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                TraceLog.Instance.TraceError(string.Format(LenguageResources.Language.Error__, ex.Message));
             }
             finally
             {

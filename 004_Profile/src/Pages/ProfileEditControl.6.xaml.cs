@@ -120,13 +120,13 @@ namespace Profile.Pages
                     // even when the engine is not reached.
                     MetaConfig.Instance.Save();
                     SaveInstanceSpecificSettings();
-                    if (this.isRegistered().Result)
+                    if (this.UpdateVisualRegisterData().Result)
                     {
                         // A null profile means there is nothing to push; forceClose then ends the
                         // save, otherwise settings are reloaded.
                         var responseProfile = GetProfile();
                         if (responseProfile!=null)
-                            SetProfileOnEngine(responseProfile, showSavedMessage);
+                            SaveChangesOnEngine(responseProfile, showSavedMessage);
                         else if (forceClose)
                             OnSettingsSavedOnEngine();
                         else

@@ -1,19 +1,10 @@
 namespace Profile.Pages
 {
-    using Communication;
     using EngineCommunication;
     using EngineCommunication.ResponseMessages;
     using LenguageResources;
-    using log4net;
     using MetashieldConfiguration;
-    using Monikens;
-    using NSLibrary;
-    using NSLibrary.null4SL;
-    using NSLibrary.NSControls.WPFControls.UiElements;
-    using Profile.ListItem;
-    using RequestResponseModels.models;
     using RequestResponseModels.RequestResponseModels;
-    using Services.BackupSchedulerService;
     using System;
     using System.ComponentModel;
     using System.Management;

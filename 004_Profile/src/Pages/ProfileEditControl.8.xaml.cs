@@ -9,8 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows;
 using System.ServiceProcess;
 using System.Management;
-using Profile.Pages.Fingerprint;
-using Profile.Helpers;
 using System.Net;
 using LenguageResources;
 namespace Profile.Pages

@@ -20,6 +20,7 @@ using System.Windows.Documents;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using System.Xaml;
+using MetashieldConfiguration;
 using MessageBox = System.Windows.Forms.MessageBox;
 using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
 
@@ -58,7 +59,7 @@ namespace Profile.Pages
 
             InitializeComponent();
 
-            this.Loaded += ProfileEditControl_Loaded;
+            this.Loaded += SetSettings;
 
             TemplatesRaw = new ObservableCollection<TemplateResponseModel>();
             TemplatesRaw.CollectionChanged += (s, e) =>
@@ -146,13 +147,13 @@ namespace Profile.Pages
             // engine update does not succeed.
             SaveInstanceSpecificSettings();
 
-            SetProfileOnEngine(Profile, showSavedMessage);
+            SaveChangesOnEngine(Profile, showSavedMessage);
         }
 
         private void SaveInstanceSpecificSettings()
         {
             // Stores the profile-changed flag, not IsConfigurationDirty.
-            settings.IsConfigurationDirty = hasProfileChanged;
+            settings.ProfileChanged = hasProfileChanged;
 
             if (this.tabInstanceSpecific != null &&
                 !this.tabInstanceSpecific.IsEnabled)
@@ -177,24 +178,6 @@ namespace Profile.Pages
         }
 
         /// <summary>
-        /// async void: the caller in SaveSettings cannot await or observe exceptions, so
-        /// SaveSettings completes before the engine update finishes.
-        /// </summary>
-        private async void SetProfileOnEngine(ProfileResponseModel profile, bool showSavedMessage)
-        {
-            var success = await Task.Run(() =>
-            {
-                Engine_Interface.Profile.UpdateProfileRequest();
-                return true;
-            });
-
-            if (success)
-            {
-                OnSettingsSavedOnEngine();
-            }
-        }
-
-        /// <summary>
         /// The identifier is accepted only when non-blank; otherwise the previous MachineID and
         /// stored setting are kept.
         /// </summary>
@@ -202,13 +185,13 @@ namespace Profile.Pages
         {
             try
             {
-                string idString = Engine_Interface.Client.GetMachineIdentifier();
+                string idString = HardwareId.Value();
 
                 if (!String.IsNullOrWhiteSpace(idString))
                 {
                     if (settings != null)
                     {
-                        settings.MachineIdentifier = idString;
+                        settings.HardwareId = idString;
                     }
 
                     MachineID = idString;
@@ -217,17 +200,14 @@ namespace Profile.Pages
             catch (Exception ex)
             {
                 MessageBox.Show("Die lokale Gerätekennung kann nicht abgefragt werden!", string.Empty, MessageBoxButtons.OK);
-                Logging.LogEntry(string.Format(Properties.Resources.LoggingUIThreadException, ex.Message));
+                TraceLog.Instance.TraceError(string.Format(Properties.Resources.LoggingUIThreadException, ex.Message));
             }
         }
 
         private async Task<bool> SetTemplateOnEngine(TemplateResponseModel template)
         {
-            // Registration and removal use the same request, distinguished only by the HTTP
-            // method.
-            var response = Engine_Interface.Template.RegisterTemplateRequest(template.Path, RequestMethod.POST);
-
-            if (response.IsSuccess)
+            // Registration goes through SaveServerData and removal through RemoveServerData.
+            if (await SaveServerData(template))
             {
                 return true;
             }
@@ -246,9 +226,7 @@ namespace Profile.Pages
         {
             try
             {
-                var response = Engine_Interface.Template.RegisterTemplateRequest(template.Path, RequestMethod.DELETE);
-
-                if (response.IsSuccess)
+                if (await RemoveServerData(template))
                 {
                     return true;
                 }
@@ -293,21 +271,6 @@ namespace Profile.Pages
                 _templatesRaw = value;
                 RaisePropertyChanged("Templates");
                 RaisePropertyChanged("TemplatesRaw");
-            }
-        }
-
-        /// <summary>
-        /// Enumerates lazily over the current TemplatesRaw, so bindings see the collection as it is
-        /// when they read it.
-        /// </summary>
-        public IEnumerable<TemplateResponseModel> Templates
-        {
-            get
-            {
-                foreach (var template in TemplatesRaw)
-                {
-                    yield return template;
-                }
             }
         }
 

@@ -17,6 +17,14 @@ namespace Profile.Views
 
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
+        public EditTemplate() : this(new TemplateResponseModel { Editable = true, Active = true })
+        {
+        }
+
+        public EditTemplate(TemplateResponseModel template) : this(template, Enumerable.Empty<ActionResponseModel>())
+        {
+        }
+
         public EditTemplate(TemplateResponseModel template, IEnumerable<ActionResponseModel> availableActions)
         {
             InitializeComponent();

@@ -1,4 +1,4 @@
-using MetashieldConfiguration;
+using EngineCommunication.Configuration;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -14,6 +14,12 @@ namespace Profile.Views
     public partial class FileServerAddFolder : Controls.BorderlessWindow
     {
         public DirectoryData Directory { get; set; }
+
+        public FileServerAddFolder(bool isBackupEnabled)
+        {
+            InitializeComponent();
+            chkBackups.IsEnabled = isBackupEnabled;
+        }
 
         private void btnAddFolder_Click(object sender, RoutedEventArgs e)
         {

@@ -18,6 +18,11 @@ namespace Profile.Views
     {
         private ICommand showDiagnostics;
 
+        /// <summary>
+        /// Display names of extension groups by group key; a group not listed shows its own title.
+        /// </summary>
+        internal readonly Dictionary<Guid, string> extensions = new Dictionary<Guid, string>();
+
         public MainWindow()
         {
             InitializeComponent();
