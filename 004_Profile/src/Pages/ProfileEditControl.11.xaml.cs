@@ -26,10 +26,10 @@ namespace Profile.Pages
             var templateResponseModel = TemplatesRaw[templateIndex].Clone() as TemplateResponseModel;
 
             //Se crea la instancia de la view que mostrara el popup
-            Profile.Views.EditTemplate window = new Profile.Views.EditTemplate(templateResponseModel);
+            Views.EditTemplate window = new Views.EditTemplate(templateResponseModel);
 
             //Se abren la vista y se espera el resultado de cerrarla
-            if (await window.ShowDialog())
+            if (window.ShowDialog() == true)
             {
                 //Se elimina el objeto anterior y se mete el actualizado en su "index" determinado
                 TemplatesRaw.RemoveAt(templateIndex);

@@ -32,7 +32,7 @@ namespace Profile.Views
             {
                 // Any exception from reading the UI, including the empty-folder check, keeps the
                 // dialog open and shows this message.
-                System.Windows.MessageBox.Show(Language.Invalid_parameter, Language.Error, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                System.Windows.MessageBox.Show(LenguageResources.Language.Invalid_parameter, LenguageResources.Language.Error, MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
         }
 
@@ -86,7 +86,7 @@ namespace Profile.Views
             // Backup is unavailable.
             if(!chkBackups.IsEnabled)
             {
-                System.Windows.Forms.MessageBox.Show(Language.Select_Backup, Language.Error, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                System.Windows.Forms.MessageBox.Show(LenguageResources.Language.Select_Backup, LenguageResources.Language.Error, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
             }
         }
     }
