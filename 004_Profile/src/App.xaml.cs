@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ProfileInvoker;
 using System;
+using System.Collections.ObjectModel;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
@@ -17,6 +18,13 @@ namespace Profile
     public partial class App : Application
     {
         public string InstanceId { get; set; }
+
+        /// <summary>
+        /// The extension groups last saved on the engine.
+        /// </summary>
+        public static ObservableCollection<ObservableGroup> Katalog { get; set; }
+
+        public static Profile.Properties.Settings Settings { get; set; } = Profile.Properties.Settings.Default;
 
         /// <summary>
         /// Stored configuration is cleared before the single-instance check, so even a duplicate

@@ -2,6 +2,14 @@ using RequestResponseModels.RequestResponseModels;
 
 namespace Profile.Model
 {
+    public static class CollectionExtensions
+    {
+        public static System.Collections.ObjectModel.ObservableCollection<T> ToObservableCollection<T>(this System.Collections.Generic.IEnumerable<T> items)
+        {
+            return new System.Collections.ObjectModel.ObservableCollection<T>(items);
+        }
+    }
+
     public static class StaticTemplates
     {
         #region Default templates

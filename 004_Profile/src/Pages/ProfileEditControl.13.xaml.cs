@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Profile.Model;
 using Profile.Pages;
 using Profile.Properties;
+using Profile.ViewModel;
 using Profile.Views;
 using RequestResponseModels.RequestResponseModels;
 using System;
@@ -32,6 +33,29 @@ namespace Profile.Pages
     /// </summary>
     public partial class ProfileEditControl : UserControl, INotifyPropertyChanged
     {
+        /// <summary>
+        /// Takes the featured items OnClickSave asks for; no screen shows them.
+        /// </summary>
+        private readonly FrameworkElement GamesPanel = new FrameworkElement();
+
+        /// <summary>
+        /// Sends the profile built from these groups to the engine; false when it cannot be built.
+        /// </summary>
+        private Task<bool> SaveTemplatesOnEngine(ObservableCollection<ObservableGroup> groups)
+        {
+            ExtensionGroups = groups.ToList();
+            var profile = GetProfile();
+            if (profile == null)
+                return Task.FromResult(false);
+            SaveChangesOnEngine(profile, false);
+            return Task.FromResult(true);
+        }
+
+        private Task<Settings> GetSettingsAsync()
+        {
+            return Task.FromResult(settings);
+        }
+
         private async void OnClickRemoveTemplate(object sender, RoutedEventArgs e)
         {
             var button = sender as Button;
@@ -89,7 +113,7 @@ namespace Profile.Pages
             if (resu.Value)
             {
                 var template = window.TemplateResponse as RequestResponseModels.RequestResponseModels.TemplateResponseModel;
-                await AddTemplateOnEngine(template).ContinueWith(async r =>
+                await SetTemplateOnEngine(template).ContinueWith(async r =>
                 {
                     if (r.Result)
                     {
@@ -167,7 +191,7 @@ namespace Profile.Pages
                    
                 WarmuxConfiguration.ResponseSender.MessageSender(WarmuxConfiguration.Messages.RequestTypes.Templates, System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(App.Katalog)));
                 this.TemplatesRaw = result2.Templates.ToObservableCollection();
-                                this.ProfilePanel.DataContext = result2.Profile;
+                                this.stkRoot.DataContext = result2.Profile;
                     Dispatcher.Invoke(()=>
                     App.Settings.Profile = result2.Profile);
                 });
@@ -182,7 +206,7 @@ namespace Profile.Pages
                               Dispatcher.Invoke(()=>  this.GamesPanel.DataContext = result2);
                         });
             await Task.WhenAll(tasks2);
-            LoadLayout();
+            PaintUiFromData();
             MessageBox.Show(LenguageResources.Language.Save_success_text, LenguageResources.Language.Success);
             }
             catch
