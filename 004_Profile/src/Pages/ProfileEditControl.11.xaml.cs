@@ -20,7 +20,7 @@ namespace Profile.Pages
         private async void IconStockAdd_Click(object sender, RoutedEventArgs e)
         {
             //Se recoge el index del template a modificar
-            int templateIndex = (ServiceTemplatesGrid.SelectedItem as TemplateResponseModel).Index;
+            int templateIndex = ((sender as FrameworkElement)?.DataContext as TemplateResponseModel).Index;
 
             //Se clona el objeto para poder modificarlo en la vista sin que cambie en el objeto original
             var templateResponseModel = TemplatesRaw[templateIndex].Clone() as TemplateResponseModel;
