@@ -129,7 +129,7 @@ namespace RequestResponseModels.RequestResponseModels
     {
         public List<ExtensionResponseModel> Extensions { get; set; } = new List<ExtensionResponseModel>();
         public List<GroupActionsResponseModel> GroupActions { get; set; } = new List<GroupActionsResponseModel>();
-        public List<TemplateResponseModel> Templates { get; set; } = new List<TemplateResponseModel>();
+        public ICollection<TemplateResponseModel> Templates { get; set; } = new List<TemplateResponseModel>();
         public List<ActionResponseModel> Actions { get; set; } = new List<ActionResponseModel>();
     }
 
@@ -175,7 +175,7 @@ namespace RequestResponseModels.RequestResponseModels
         public Guid ConnectorKey { get; set; }
         public string DictionaryName { get; set; }
         public string Title { get; set; }
-        public string Template { get; set; }
+        public TemplateResponseModel Template { get; set; }
         public bool Active { get; set; }
         public GroupResponseModel Group { get; set; }
         public Guid ConfigurationKey { get; set; }

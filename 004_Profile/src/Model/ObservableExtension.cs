@@ -62,24 +62,16 @@ namespace Profile.Model
         /// <summary>
         /// The template as set, without the default that Template falls back to.
         /// </summary>
-        public TemplateResponseModel TemplateRaw
+        public new TemplateResponseModel TemplateRaw
         {
             get { return _template; }
             set { Template = value; }
         }
 
-        public System.Guid ConfigurationKey { get; set; }
-
-        public bool Checked { get; set; }
-
-        public bool MultipleActions { get; set; }
-
-        public bool IsKnowExtension { get; set; }
-
         /// <summary>
         /// The name its icon file is looked up by.
         /// </summary>
-        public string ExtensionName
+        public new string ExtensionName
         {
             get { return Title; }
         }

@@ -10,31 +10,6 @@ namespace Profile.Model
         private bool _active;
         public ICollection<ObservableExtension> Extensions { get; set; }
 
-        /// <summary>
-        /// The group's display name.
-        /// </summary>
-        public string GroupId { get; set; }
-
-        public System.Guid GroupKey { get; set; }
-
-        public List<GroupActionsResponseModel> GroupActions { get; set; }
-
-        /// <summary>
-        /// True when one of the group's extensions is a known one.
-        /// </summary>
-        public bool IsKnown { get; set; }
-
-        /// <summary>
-        /// A copy of the group with its own list of extensions.
-        /// </summary>
-        public object Clone()
-        {
-            var clone = (ObservableGroup)MemberwiseClone();
-            clone.Extensions = Extensions?.ToList();
-            clone.PropertyChanged = null;
-            return clone;
-        }
-
         public bool Active
         {
             get 

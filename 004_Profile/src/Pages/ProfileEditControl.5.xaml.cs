@@ -17,6 +17,7 @@ using RequestResponseModels.RequestResponseModels;
 using MetashieldConfiguration;
 using EngineCommunication;
 using System.ServiceProcess;
+using OutlookSettings = Profile.Controls.OutlookSettings;
 
 namespace Profile.Pages
 {

@@ -164,15 +164,15 @@ namespace Profile.Pages
                 {
                     // Invoked on the dispatcher because SaveSettings may run off the UI thread and
                     // these methods touch controls.
-                    Dispatcher.Invoke(SaveFileserverInstanceSettings);
+                    Dispatcher.Invoke(SaveActiveSettings);
                 }
                 else if (isOutlookInstance)
                 {
-                    Dispatcher.Invoke(SaveOutlookInstanceSettings);
+                    Dispatcher.Invoke(SaveActiveSettingsQuietly);
                 }
                 else if (isSharepointOrIisGeneralInstance)
                 {
-                    Dispatcher.Invoke(SaveSharepointOrIisGeneralInstanceSettings);
+                    Dispatcher.Invoke(SaveActiveSettingsSpecial);
                 }
             }
         }

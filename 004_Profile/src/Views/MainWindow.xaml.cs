@@ -11,6 +11,7 @@ using System.Collections.Generic;
 
 using Forms = System.Windows.Forms;
 using EngineCommunication;
+using OutlookSettings = Profile.Controls.OutlookSettings;
 
 namespace Profile.Views
 {
