@@ -82,6 +82,7 @@ namespace Profile.Controls
         /// </summary>
         public void Save()
         {
+            MetaConfig.Instance.Save();
             IsConfigurationDirty = false;
         }
 

@@ -80,16 +80,14 @@ namespace Profile.Pages
         }
 
         /// <summary>
-        /// Metodo que se encarga de guardar en la propeidades del control los datos del cliente http para la llamda a a la app login. Esto solo es 
-        /// la cadena url donde esta a la espera para recibir los mensajes, junto con si se tiene que preparar un proxy o validar certificado de lo contrario no se debe
-        /// mostrar ponerlo null
+        /// Metodo que se encarga de guardar en la propeidades del control los datos del cliente http para la llamda al motor: la url
+        /// del motor, el proxy (null si no se usa) y si se valida el certificado, tal como los guarda la configuracion de la instancia.
         /// </summary>
         private void LoadConnectionString()
         {
-            connectionString = MetaConfig.Instance.CommonProperties.EngineConnection.IdRegisterLicense;
-            // No proxy is used and the certificate is always validated for this call.
-            proxy = null;
-            validateCertificate = true;
+            connectionString = ConfigManager.Instance.EngineConnectionString;
+            proxy = ConfigManager.Instance.EngineProxy;
+            validateCertificate = ConfigManager.Instance.ValidateCertificate;
         }
     }
 }

@@ -282,6 +282,11 @@ namespace Profile.Pages
                     throw new Exception("An error occurred while reading all configuration data from the profile, aborting.");
                 }
 
+                // The edition page and the engine tab are kept in the instance's configuration.
+                SaveInstanceSpecificSettings();
+                if (engineConfigurationDirty)
+                    SaveEngineConfiguration(false);
+
                 // Try to make changes live.
                 SaveChangesOnEngine(Profile, true);
 
@@ -306,6 +311,11 @@ namespace Profile.Pages
                     // Show the error window.
                     throw new Exception("An error occurred while reading all configuration data from the profile, aborting.");
                 }
+
+                // The edition page and the engine tab are kept in the instance's configuration.
+                SaveInstanceSpecificSettings();
+                if (engineConfigurationDirty)
+                    SaveEngineConfiguration(false);
 
                 // Try to make changes live.
                 SaveChangesOnEngine(Profile, true);

@@ -107,11 +107,52 @@ namespace Profile.Pages
             });
         }
 
+        /// <summary>
+        /// Shows the engine connection kept in the instance's configuration on the engine tab.
+        /// </summary>
         private void LoadEngineConfiguration()
-        { }
+        {
+            var engine = MetaConfig.Instance.CommonProperties.EngineConnection;
+            loadingEngineConfiguration = true;
+            txtHost.Text = engine.Host;
+            txtPort.Text = engine.Port.ToString();
+            chkForceSSL.IsChecked = engine.UseSSL;
+            chkValidateCertificate.IsChecked = engine.ValidateCertificate;
+            chkUseProxy.IsChecked = engine.UseProxy;
+            txtProxyHost.Text = engine.ProxyHost;
+            txtProxyPort.Text = engine.ProxyPort.ToString();
+            chkProxySSL.IsChecked = engine.ProxySSL;
+            txtProxyUsername.Text = engine.ProxyUsername;
+            txtProxyPassword.Password = engine.ProxyPassword ?? string.Empty;
+            txtID.Text = engine.IdRegisterLicense;
+            loadingEngineConfiguration = false;
+            engineConfigurationDirty = false;
+        }
 
+        /// <summary>
+        /// Keeps the engine tab's values in the instance's configuration; the controls are read on
+        /// the UI thread, so it may be called from a worker.
+        /// </summary>
         private void SaveEngineConfiguration(bool autoRegister)
-        { }
+        {
+            var engine = MetaConfig.Instance.CommonProperties.EngineConnection;
+            Dispatcher.Invoke(() =>
+            {
+                engine.Host = txtHost.Text;
+                engine.Port = ushort.TryParse(txtPort.Text, out ushort port) ? port : engine.Port;
+                engine.UseSSL = chkForceSSL.IsChecked == true;
+                engine.ValidateCertificate = chkValidateCertificate.IsChecked == true;
+                engine.UseProxy = chkUseProxy.IsChecked == true;
+                engine.ProxyHost = txtProxyHost.Text;
+                engine.ProxyPort = ushort.TryParse(txtProxyPort.Text, out ushort proxyPort) ? proxyPort : engine.ProxyPort;
+                engine.ProxySSL = chkProxySSL.IsChecked == true;
+                engine.ProxyUsername = txtProxyUsername.Text;
+                engine.ProxyPassword = txtProxyPassword.Password;
+                engine.IdRegisterLicense = txtID.Text;
+            });
+            MetaConfig.Instance.Save();
+            engineConfigurationDirty = false;
+        }
 
         private void btnUnregister_Click(object sender, RoutedEventArgs e)
         {

@@ -24,6 +24,7 @@ namespace Profile.Pages
     /// </summary>
     private void SetSettings(object s, global::System.Windows.RoutedEventArgs e) {
       GetHardwareId();
+      LoadEngineConfiguration();
       var response = new MetashieldConstants();
       var profile = response.headers;
       string instanceType = profile.InstanceId;

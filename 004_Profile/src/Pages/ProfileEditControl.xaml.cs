@@ -156,7 +156,7 @@ namespace Profile.Pages
             settings.ProfileChanged = hasProfileChanged;
 
             if (this.tabInstanceSpecific != null &&
-                !this.tabInstanceSpecific.IsEnabled)
+                this.tabInstanceSpecific.IsEnabled)
             {
                 // Only one instance type is saved; the checks run in this order, so fileserver
                 // takes precedence over Outlook, and Outlook over SharePoint/IIS.

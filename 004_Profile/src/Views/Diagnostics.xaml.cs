@@ -15,13 +15,21 @@ namespace Profile.Views
         private System.Net.WebProxy proxy;
         private bool validateCertificate;
 
+        public Diagnostics()
+        {
+            InitializeComponent();
+            Loaded += Diagnostics_Loaded;
+        }
+
         private void Diagnostics_Loaded(object sender, RoutedEventArgs e)
         {
             string result;
             try
             {
                 MetashieldConstants metashieldConstants = new MetashieldConstants();
-                connectionString = string.Format("8006", Properties.Settings.Default.EnginePort);
+                connectionString = ConfigManager.Instance.EngineConnectionString;
+                proxy = ConfigManager.Instance.EngineProxy;
+                validateCertificate = ConfigManager.Instance.ValidateCertificate;
                 // The client is disposed as soon as the diagnostics have been read, so no
                 // connection outlives this handler.
                 using (MetashieldHttpClient engineConect = new MetashieldHttpClient(this.connectionString,
