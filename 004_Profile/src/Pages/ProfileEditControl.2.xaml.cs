@@ -274,6 +274,12 @@ namespace Profile.Pages
             {
                 ((Button)sender).IsEnabled = ((Button)sender).IsHitTestVisible = false;
 
+                // The edition page and the engine tab are kept in the instance's configuration, even when
+                // the engine's profile cannot be read.
+                SaveInstanceSpecificSettings();
+                if (engineConfigurationDirty)
+                    SaveEngineConfiguration(false);
+
                 // A failed update has already emptied or partly rebuilt the profile's
                 // configurations, so the send is aborted instead.
                 if (UpdateProfileFromData() == false)
@@ -281,11 +287,6 @@ namespace Profile.Pages
                     // Show the error window.
                     throw new Exception("An error occurred while reading all configuration data from the profile, aborting.");
                 }
-
-                // The edition page and the engine tab are kept in the instance's configuration.
-                SaveInstanceSpecificSettings();
-                if (engineConfigurationDirty)
-                    SaveEngineConfiguration(false);
 
                 // Try to make changes live.
                 SaveChangesOnEngine(Profile, true);
@@ -306,16 +307,17 @@ namespace Profile.Pages
             {
                 ((Button)sender).IsEnabled = ((Button)sender).IsHitTestVisible = false;
 
+                // The edition page and the engine tab are kept in the instance's configuration, even when
+                // the engine's profile cannot be read.
+                SaveInstanceSpecificSettings();
+                if (engineConfigurationDirty)
+                    SaveEngineConfiguration(false);
+
                 if (UpdateProfileFromData() == false)
                 {
                     // Show the error window.
                     throw new Exception("An error occurred while reading all configuration data from the profile, aborting.");
                 }
-
-                // The edition page and the engine tab are kept in the instance's configuration.
-                SaveInstanceSpecificSettings();
-                if (engineConfigurationDirty)
-                    SaveEngineConfiguration(false);
 
                 // Try to make changes live.
                 SaveChangesOnEngine(Profile, true);
