@@ -1,4 +1,5 @@
 using MetashieldConfiguration;
+using EngineCommunication.Configuration;
 using Profile.Views;
 using System;
 using System.Collections.Generic;
@@ -81,6 +82,7 @@ namespace Profile.Controls
         /// </summary>
         public void Save()
         {
+            MetaConfig.Instance.Save();
             IsConfigurationDirty = false;
         }
 

@@ -118,6 +118,11 @@ namespace Profile.Model
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        public void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            PropertyChanged?.Invoke(sender, e);
+        }
+
         private void OnPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)

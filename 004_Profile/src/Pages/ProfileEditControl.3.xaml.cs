@@ -26,7 +26,7 @@ namespace Profile.Pages
         {
             // Each read resyncs from settings, so a value assigned through the setter only lasts
             // until the next get if it differs from settings.MachineID.
-            get => _machineId == null || !_machineId.Equals(settings.MachineID) ? _machineId = settings.MachineID : _machineId;
+            get => _machineId == null || !_machineId.Equals(settings.HardwareId) ? _machineId = settings.HardwareId : _machineId;
             set
             {
                 _machineId = value;
@@ -44,12 +44,6 @@ namespace Profile.Pages
             }
         }
 
-        private async Task UpdateVisualRegisterData()
-        {
-            bool isRegistered = await this.isRegistered();
-            UpdateVisualRegisterData(isRegistered);
-        }
-
         private void UpdateVisualRegisterData(bool isRegistered)
         {
             // Invoke marshals to the UI thread, so this is safe to call from an await continuation
@@ -64,7 +58,7 @@ namespace Profile.Pages
         {
             // Assigning through the property raises PropertyChanged so bound controls show the new
             // licence.
-            License = await Engine.GetLicenseFromIDAsync(MachineID);
+            AddLicense();
         }
         
         private void btnClipboard_Click(object sender, RoutedEventArgs e)
@@ -78,34 +72,23 @@ namespace Profile.Pages
             e.Handled = true;
         }
 
-        private async Task<bool> isRegistered()
-        {
-            // The server response is written to settings and saved before the check, so even error
-            // sentinels get persisted as the stored licence.
-            License = settings.License = await Engine.GetRegistrationInfoAsync(MachineID);
-            settings.Save();
-            // Any response other than the three sentinel values counts as registered, so an
-            // unexpected server string would be read as a valid licence.
-            return License != Engine.Response.ERROR && License != Engine.Response.FALSE && License != Engine.Response.NO_SERVER_CONNECTION;
-        }
-
         private async void btnEditTemplate_Click(object sender, RoutedEventArgs e)
         {
-            await Engine.ModifyTemplateAsync("sdg gdfdf", "fgdg fgf", "ojgpiejgpwj");
+            ExtensionButtonClick(sender, e);
             await RefreshTemplates();
             await RefreshProfile();
         }
 
         private async void btnRemoveTemplate_Click(object sender, RoutedEventArgs e)
         {
-            await Engine.RemoveTemplateAsync("sdg gdfdf");
+            OnClickRemoveTemplate(sender, e);
             await RefreshTemplates();
             await RefreshProfile();
         }
 
         private async void btnNewTemplate_Click(object sender, RoutedEventArgs e)
         {
-            await Engine.CreateTemplateAsync("sdg gdfdf", "fgdg fgf", "ojgpiejgpwj");
+            modifyTemplates_Click(sender, e);
             await RefreshTemplates();
             await RefreshProfile();
         }
@@ -115,37 +98,60 @@ namespace Profile.Pages
             await RefreshProfile();
         }
 
-        private async Task RefreshTemplates()
-        {
-            await this.Dispatcher.Invoke(async () =>
-            {
-            });
-        }
-
         private async Task RefreshProfile()
         {
-            string profile = await Engine.GetConfigurationAsync();
+            await Task.Run(RefreshData);
             this.Dispatcher.Invoke(() =>
             {
+                PaintUiFromData();
             });
         }
 
+        /// <summary>
+        /// Shows the engine connection kept in the instance's configuration on the engine tab.
+        /// </summary>
         private void LoadEngineConfiguration()
-        { }
-
-        private void SaveEngineConfiguration(bool autoRegister)
-        { }
-
-        private async void btnTestConnection_Click(object sender, RoutedEventArgs e)
         {
-            bool result = await Engine.TestConnectionAsync();
-            if(result)
-                UpdateVisualRegisterData();
-            // Runs before the awaited registration check (which is not awaited here) finishes, so
-            // UpdateVisualRegisterData may later overwrite these enabled states with the
-            // registration result.
-            txtID.IsEnabled = btnRegister.IsEnabled = !result;
-            RefreshProfile();
+            var engine = MetaConfig.Instance.CommonProperties.EngineConnection;
+            loadingEngineConfiguration = true;
+            txtHost.Text = engine.Host;
+            txtPort.Text = engine.Port.ToString();
+            chkForceSSL.IsChecked = engine.UseSSL;
+            chkValidateCertificate.IsChecked = engine.ValidateCertificate;
+            chkUseProxy.IsChecked = engine.UseProxy;
+            txtProxyHost.Text = engine.ProxyHost;
+            txtProxyPort.Text = engine.ProxyPort.ToString();
+            chkProxySSL.IsChecked = engine.ProxySSL;
+            txtProxyUsername.Text = engine.ProxyUsername;
+            txtProxyPassword.Password = engine.ProxyPassword ?? string.Empty;
+            txtID.Text = engine.IdRegisterLicense;
+            loadingEngineConfiguration = false;
+            engineConfigurationDirty = false;
+        }
+
+        /// <summary>
+        /// Keeps the engine tab's values in the instance's configuration; the controls are read on
+        /// the UI thread, so it may be called from a worker.
+        /// </summary>
+        private void SaveEngineConfiguration(bool autoRegister)
+        {
+            var engine = MetaConfig.Instance.CommonProperties.EngineConnection;
+            Dispatcher.Invoke(() =>
+            {
+                engine.Host = txtHost.Text;
+                engine.Port = ushort.TryParse(txtPort.Text, out ushort port) ? port : engine.Port;
+                engine.UseSSL = chkForceSSL.IsChecked == true;
+                engine.ValidateCertificate = chkValidateCertificate.IsChecked == true;
+                engine.UseProxy = chkUseProxy.IsChecked == true;
+                engine.ProxyHost = txtProxyHost.Text;
+                engine.ProxyPort = ushort.TryParse(txtProxyPort.Text, out ushort proxyPort) ? proxyPort : engine.ProxyPort;
+                engine.ProxySSL = chkProxySSL.IsChecked == true;
+                engine.ProxyUsername = txtProxyUsername.Text;
+                engine.ProxyPassword = txtProxyPassword.Password;
+                engine.IdRegisterLicense = txtID.Text;
+            });
+            MetaConfig.Instance.Save();
+            engineConfigurationDirty = false;
         }
 
         private void btnUnregister_Click(object sender, RoutedEventArgs e)
@@ -154,25 +160,8 @@ namespace Profile.Pages
             btnRemoveLicense.IsEnabled = false;
             this.Dispatcher.Invoke(async () =>
             {
-                await Engine.RemoveLicense();
-                // The licence is cleared only in memory; the following registration check
-                // overwrites and saves settings.License anyway.
-                settings.License = "";
-                await UpdateVisualRegisterData();
-            });
-        }
-
-        private void btnRegister_Click(object sender, RoutedEventArgs e)
-        {
-            // Disabled first so a second click cannot start another registration;
-            // UpdateVisualRegisterData re-enables it only if the machine is not registered.
-            btnRegister.IsEnabled = false;
-            // The ID text is captured on the UI thread before the dispatched lambda runs, so later
-            // edits to the box do not affect this registration.
-            string idRegisterLicense = this.txtID.Text;
-            this.Dispatcher.Invoke(async () =>
-            {
-                await Engine.RegisterLicense((string)btnRegister.Tag, idRegisterLicense);
+                await Task.Run(DoUnregister);
+                MetaConfig.Instance.License = "";
                 await UpdateVisualRegisterData();
             });
         }
@@ -203,11 +192,6 @@ namespace Profile.Pages
             // composition passes if it ends in a digit.
             if (!char.IsDigit(e.Text, e.Text.Length - 1))
                 e.Handled = true;
-        }
-
-        private void LoadConnectionString()
-        {
-            connectionString = string.Format("Profile.Properties.Settings.MetaShieldConnectionString", Path.GetDirectoryName(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)));
         }
 
         /// <summary>

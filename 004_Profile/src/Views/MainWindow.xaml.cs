@@ -11,12 +11,18 @@ using System.Collections.Generic;
 
 using Forms = System.Windows.Forms;
 using EngineCommunication;
+using OutlookSettings = Profile.Controls.OutlookSettings;
 
 namespace Profile.Views
 {
     public partial class MainWindow
     {
         private ICommand showDiagnostics;
+
+        /// <summary>
+        /// Display names of extension groups by group key; a group not listed shows its own title.
+        /// </summary>
+        internal readonly Dictionary<Guid, string> extensions = new Dictionary<Guid, string>();
 
         public MainWindow()
         {
