@@ -20,7 +20,7 @@ namespace MetaExtractor.ShellContextMenu
             {
                 return Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                    "MetaShield Protection Center", "ShellContextMenu.config");
+                    "Metashield", "ShellContextMenu.config");
             }
         }
 
