@@ -15,6 +15,7 @@ using SharpShell.SharpContextMenu;
 namespace MetaExtractor.ShellContextMenu
 {
     [ComVisible(true)]
+    [Guid("FC259048-08A6-4046-90A8-20305D961E37")]
     [COMServerAssociation(AssociationType.AllFiles)]
     public class CleanContextMenu : SharpContextMenu
     {

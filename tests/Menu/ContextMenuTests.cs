@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using MetaExtractor.ShellContextMenu;
+using MetashieldConfiguration;
 using Microsoft.Win32;
 using RequestResponseModels.RequestResponseModels;
 using Tests.Registrator;
@@ -59,6 +60,9 @@ namespace Tests.Menu
             Explorer menu = new Explorer();
             menu.Initialize(new[] { file });
             Assert.Null(menu.QueryContextMenu());
+            // It got as far as asking: its configuration was loaded and the machine id saved.
+            Assert.EndsWith("ShellContextMenu.config", MetaConfig.Instance.ConfigFilePath);
+            Assert.Equal(HardwareId.Value(), MetaConfig.Instance.CommonProperties.Machine.HardwareId);
         }
 
         [Fact]
