@@ -13,8 +13,6 @@ namespace Profile.Pages
 {
     public partial class ProfileEditControl : UserControl, INotifyPropertyChanged
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-
         /// <summary>
         /// The list row's Index is used directly as a position in TemplatesRaw, so the two must
         /// stay aligned; with no row selected the cast yields null and the handler throws.
@@ -22,16 +20,16 @@ namespace Profile.Pages
         private async void IconStockAdd_Click(object sender, RoutedEventArgs e)
         {
             //Se recoge el index del template a modificar
-            int templateIndex = (ServiceTemplatesGrid.SelectedItem as TemplateResponseModel).Index;
+            int templateIndex = ((sender as FrameworkElement)?.DataContext as TemplateResponseModel).Index;
 
             //Se clona el objeto para poder modificarlo en la vista sin que cambie en el objeto original
             var templateResponseModel = TemplatesRaw[templateIndex].Clone() as TemplateResponseModel;
 
             //Se crea la instancia de la view que mostrara el popup
-            Profile.Views.EditTemplate window = new Profile.Views.EditTemplate(templateResponseModel);
+            Views.EditTemplate window = new Views.EditTemplate(templateResponseModel);
 
             //Se abren la vista y se espera el resultado de cerrarla
-            if (await window.ShowDialog())
+            if (window.ShowDialog() == true)
             {
                 //Se elimina el objeto anterior y se mete el actualizado en su "index" determinado
                 TemplatesRaw.RemoveAt(templateIndex);
@@ -82,16 +80,14 @@ namespace Profile.Pages
         }
 
         /// <summary>
-        /// Metodo que se encarga de guardar en la propeidades del control los datos del cliente http para la llamda a a la app login. Esto solo es 
-        /// la cadena url donde esta a la espera para recibir los mensajes, junto con si se tiene que preparar un proxy o validar certificado de lo contrario no se debe
-        /// mostrar ponerlo null
+        /// Metodo que se encarga de guardar en la propeidades del control los datos del cliente http para la llamda al motor: la url
+        /// del motor, el proxy (null si no se usa) y si se valida el certificado, tal como los guarda la configuracion de la instancia.
         /// </summary>
         private void LoadConnectionString()
         {
-            connectionString = MetaConfig.Instance.CommonProperties.EngineConnection.IdRegisterLicense;
-            // No proxy is used and the certificate is always validated for this call.
-            proxy = null;
-            validateCertificate = true;
+            connectionString = ConfigManager.Instance.EngineConnectionString;
+            proxy = ConfigManager.Instance.EngineProxy;
+            validateCertificate = ConfigManager.Instance.ValidateCertificate;
         }
     }
 }
