@@ -78,7 +78,7 @@ namespace Profile.Controls
         }
 
         /// <summary>
-        /// Only clears the dirty flag; writing the settings out is left to the caller.
+        /// Writes the instance's configuration (folders and backup path included) and clears the dirty flag.
         /// </summary>
         public void Save()
         {

@@ -65,10 +65,11 @@ namespace Profile.Pages
                                 }
                                 var dispatcher = Dispatcher;
                                 // Collection changes and repainting must run on the UI thread;
-                                // removing by the saved index assumes the list did not change
-                                // while the dialog was open.
+                                // the edited template takes its old place by the saved index, which
+                                // assumes the list did not change while the dialog was open.
                                 dispatcher.Invoke(() => {
                                     TemplatesRaw.RemoveAt(templateIndex);
+                                    TemplatesRaw.Insert(templateIndex, window.TemplateResponse);
                                     PaintUiFromData();
                                 });
 

@@ -25,7 +25,7 @@ namespace Profile.Pages
         public string MachineID
         {
             // Each read resyncs from settings, so a value assigned through the setter only lasts
-            // until the next get if it differs from settings.MachineID.
+            // until the next get if it differs from settings.HardwareId.
             get => _machineId == null || !_machineId.Equals(settings.HardwareId) ? _machineId = settings.HardwareId : _machineId;
             set
             {
@@ -36,10 +36,11 @@ namespace Profile.Pages
 
         public string License
         {
-            get => _license;
+            // The licence entered here is the instance's stored licence.
+            get => MetaConfig.Instance.License;
             set
             {
-                _license = value;
+                MetaConfig.Instance.License = value;
                 RaisePropertyChanged("License");
             }
         }
@@ -56,8 +57,7 @@ namespace Profile.Pages
 
         private async void btnAddLicense_Click(object sender, RoutedEventArgs e)
         {
-            // Assigning through the property raises PropertyChanged so bound controls show the new
-            // licence.
+            // Sends the licence typed in txtLicense (bound to License) to the engine.
             AddLicense();
         }
         
@@ -152,6 +152,8 @@ namespace Profile.Pages
             });
             MetaConfig.Instance.Save();
             engineConfigurationDirty = false;
+            // Later engine calls go to the address just kept.
+            LoadConnectionString();
         }
 
         private void btnUnregister_Click(object sender, RoutedEventArgs e)

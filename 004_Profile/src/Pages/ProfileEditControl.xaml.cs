@@ -195,6 +195,8 @@ namespace Profile.Pages
                     }
 
                     MachineID = idString;
+                    // The id shown is the one the engine calls send as ComputerId.
+                    MetaConfig.Instance.CommonProperties.Machine.HardwareId = idString;
                 }
             }
             catch (Exception ex)

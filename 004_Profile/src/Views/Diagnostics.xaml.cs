@@ -36,9 +36,10 @@ namespace Profile.Views
                            metashieldConstants.headers, this.proxy, this.validateCertificate))
                 {
                     // Result blocks the UI thread until the engine answers, so the window stays
-                    // unresponsive meanwhile; a failed request surfaces as an AggregateException
-                    // and ends in the catch below.
-                    var diagnosicsEngine = engineConect.GetEngineDiagnostics().Result;
+                    // unresponsive meanwhile; the request runs on a pool thread, since its awaits
+                    // would wait for this blocked thread. A failed request surfaces as an
+                    // AggregateException and ends in the catch below.
+                    var diagnosicsEngine = System.Threading.Tasks.Task.Run(() => engineConect.GetEngineDiagnostics()).Result;
                     txtDiagnostics.Clear();
                     txtDiagnostics.Text = string.Format("{0}: ", diagnosicsEngine.EngineHardwareID, Environment.NewLine);
                     txtDiagnostics.Text += string.Format("{0}: ", diagnosicsEngine.ConnectionString, Environment.NewLine);
