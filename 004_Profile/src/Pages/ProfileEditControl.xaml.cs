@@ -259,8 +259,8 @@ namespace Profile.Pages
         public List<ObservableGroup> ExtensionGroups { get; set; }
 
         /// <summary>
-        /// Replacing the collection raises change notifications but does not carry over the
-        /// CollectionChanged handler attached in the constructor.
+        /// Replacing the collection raises change notifications, and changes to the new collection
+        /// refresh Templates (an iterator, which the templates tab shows) as the first one does.
         /// </summary>
         public ObservableCollection<TemplateResponseModel> TemplatesRaw
         {
@@ -271,6 +271,7 @@ namespace Profile.Pages
             set
             {
                 _templatesRaw = value;
+                _templatesRaw.CollectionChanged += (s, e) => RaisePropertyChanged("Templates");
                 RaisePropertyChanged("Templates");
                 RaisePropertyChanged("TemplatesRaw");
             }
