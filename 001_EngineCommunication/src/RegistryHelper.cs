@@ -11,8 +11,8 @@ namespace EngineCommunication
     /// </summary>
     public static class RegistryHelper
     {
-        private static readonly object ReadLock = new object();
-        private static readonly object WriteLock = new object();
+        private static readonly object ReadLock;
+        private static readonly object WriteLock;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static object GetRegistryValue(string registryPath, string keyName, RegistryHive registryHive = RegistryHive.CurrentUser, RegistryView registryView = RegistryView.Default)

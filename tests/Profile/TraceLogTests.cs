@@ -12,13 +12,7 @@ namespace Tests.Profile
     /// </summary>
     public class TraceLogTests
     {
-        private static string LogText()
-        {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MetaShield Protection Center Logs");
-            return Directory.Exists(folder)
-                ? string.Concat(Directory.GetFiles(folder, "MPCLog*").Select(File.ReadAllText))
-                : string.Empty;
-        }
+        private static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MetaShield Protection Center Logs");
 
         [Fact]
         public void ErrorsReachTheLogFileOnlyWhenLoggingIsOn()
@@ -28,6 +22,9 @@ namespace Tests.Profile
             object log = traceLog.GetProperty("Instance").GetValue(null);
             MethodInfo traceError = traceLog.GetMethod("TraceError", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(string), typeof(object[]) }, null);
             string on = "on-" + Guid.NewGuid(), off = "off-" + Guid.NewGuid();
+            // On Windows the user's application data folder is always there; Mono's listener does
+            // not create it.
+            Directory.CreateDirectory(Folder);
             try
             {
                 settings.WriteLogFileCheckBox = false;
@@ -35,7 +32,7 @@ namespace Tests.Profile
                 settings.WriteLogFileCheckBox = true;
                 traceError.Invoke(log, new object[] { "{0} {1}", new object[] { on, 1 } });
 
-                string text = LogText();
+                string text = string.Concat(Directory.GetFiles(Folder, "MPCLog*").Select(File.ReadAllText));
                 Assert.Contains("Error: ", text);
                 Assert.Contains(on + " 1", text);
                 Assert.DoesNotContain(off, text);
