@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 
 namespace Profile.Pages
 {
@@ -34,7 +35,8 @@ namespace Profile.Pages
                 if (window.ShowDialog() == true)
                 {
                     // Awaiting ContinueWith with an async lambda completes when the lambda hits
-                    // its first await, not when the refresh loop ends.
+                    // its first await, not when the refresh loop ends. The continuation runs on
+                    // the UI thread, where the tabs can be read.
                     await this.SetTemplateOnEngine(window.TemplateResponse).ContinueWith(async (a) =>
                     {
                         // Reading Result rethrows if SetTemplateOnEngine faulted, so nothing is
@@ -67,7 +69,7 @@ namespace Profile.Pages
                                 catch (Exception ex) { TraceLog.Instance.TraceError($"Could not refresh UI after adding or editing a template. {ex.ToString()} , retrying.."); }
                             }
                         }
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
         }

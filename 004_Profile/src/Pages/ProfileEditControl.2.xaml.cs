@@ -123,7 +123,7 @@ namespace Profile.Pages
                     ObservableGroup observableGroup;
                     observableGroup = new ObservableGroup
                     {
-                        GroupId = ((MainWindow)Application.Current.MainWindow).extensions.ContainsKey(group.Key) == true ? ((MainWindow)Application.Current.MainWindow).extensions[group.Key] : group.Title,
+                        GroupId = Dispatcher.Invoke(() => ((MainWindow)Application.Current.MainWindow).extensions.ContainsKey(group.Key) == true ? ((MainWindow)Application.Current.MainWindow).extensions[group.Key] : group.Title),
                         GroupKey = group.Key,
                         GroupActions = ((ProfileResourcesResponseModel)Profile).GroupActions.Where(item => item.GroupKey == group.Key).Select(item => item).ToList(),
                         Extensions = ((ProfileResourcesResponseModel)Profile).Extensions.Where(item => item.Group.Key == group.Key).Select(extResponseModel => new ObservableExtension

@@ -22,7 +22,7 @@ namespace Profile.Pages
     /// Builds the tabs for the installed instance type, then loads the connection string and
     /// settings; those loads run last so they see the flags set here.
     /// </summary>
-    private void SetSettings(object s, global::System.Windows.RoutedEventArgs e) {
+    private async void SetSettings(object s, global::System.Windows.RoutedEventArgs e) {
       GetHardwareId();
       LoadEngineConfiguration();
       var response = new MetashieldConstants();
@@ -76,6 +76,12 @@ namespace Profile.Pages
 
       LoadConnectionString();
       LoadSettings();
+
+      // With the tabs set, the engine and licence tabs show the registration state; then a
+      // visible tab is selected.
+      CheckMetashieldActivation();
+      await UpdateLicenseState();
+      SelectVisibleTab();
     }
 
     /// <summary>

@@ -41,10 +41,10 @@ namespace Profile.Views
                     // AggregateException and ends in the catch below.
                     var diagnosicsEngine = System.Threading.Tasks.Task.Run(() => engineConect.GetEngineDiagnostics()).Result;
                     txtDiagnostics.Clear();
-                    txtDiagnostics.Text = string.Format("{0}: ", diagnosicsEngine.EngineHardwareID, Environment.NewLine);
-                    txtDiagnostics.Text += string.Format("{0}: ", diagnosicsEngine.ConnectionString, Environment.NewLine);
-                    txtDiagnostics.Text += string.Format("{0}: ", diagnosicsEngine.IdRegisterInstance, Environment.NewLine);
-                    txtDiagnostics.Text += string.Format("{0}: ", Environment.NewLine, string.Join(Environment.NewLine, diagnosicsEngine.Licenses.ToArray()));
+                    txtDiagnostics.Text = string.Format("{0}{1}", diagnosicsEngine.EngineHardwareID, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{0}{1}", diagnosicsEngine.ConnectionString, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{0}{1}", diagnosicsEngine.IdRegisterInstance, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{1}", Environment.NewLine, string.Join(Environment.NewLine, diagnosicsEngine.Licenses.ToArray()));
                     // Each engine setting goes on its own line, with key and value in single
                     // quotes so that empty or space-padded values stay visible.
                     foreach (var item in diagnosicsEngine.EngineSettings.Keys)
