@@ -77,7 +77,10 @@ namespace EngineCommunication
             }
             catch (Exception ex)
             {
-                // Read failures are returned as a result with a message, not thrown to the caller.
+                // Read failures are returned as a result with a message, not thrown to the caller;
+                // an empty description deserializes to null, so a fresh model carries the result.
+                if (responcemodel == null)
+                    responcemodel = new CleanFileResponseModel();
                 responcemodel.Messages = "Problem with getting responce.Message: " + ex.Message;
                 responcemodel.ResultType = ResultType.Exception;
 

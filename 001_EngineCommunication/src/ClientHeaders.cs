@@ -70,12 +70,13 @@ namespace EngineCommunication
         {
             try
             {
-                RegistryKey localMachineKey = Registry.LocalMachine;
-                localMachineKey = localMachineKey.OpenSubKey(@"SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion".Replace("{InstanceId}", instanceId));
-                object productName = localMachineKey.GetValue("ProductName");
-                if (productName == null)
-                    return "";
-                return (string)productName;
+                using (RegistryKey localMachineKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion".Replace("{InstanceId}", instanceId)))
+                {
+                    object productName = localMachineKey.GetValue("ProductName");
+                    if (productName == null)
+                        return "";
+                    return (string)productName;
+                }
             }
             catch
             {

@@ -24,17 +24,17 @@ namespace EngineCommunication
             {
                 try
                 {
-                    RegistryKey key = RegistryKey.OpenBaseKey(registryHive, registryView);
-                    // The base key is replaced by the subkey, so only the subkey reference is
-                    // kept; neither key is disposed here.
-                    key = key.OpenSubKey(registryPath);
-                    if (key == null)
+                    using (RegistryKey baseKey = RegistryKey.OpenBaseKey(registryHive, registryView))
+                    using (RegistryKey key = baseKey.OpenSubKey(registryPath))
                     {
-                        value = null;
-                    }
-                    else
-                    {
-                        value = key.GetValue(keyName);
+                        if (key == null)
+                        {
+                            value = null;
+                        }
+                        else
+                        {
+                            value = key.GetValue(keyName);
+                        }
                     }
                 }
                 catch (Exception)
@@ -75,7 +75,10 @@ namespace EngineCommunication
                         key = baseKey.CreateSubKey(registryPath);
                     }
 
-                    key.SetValue(keyName, value, valueKind);
+                    using (key)
+                    {
+                        key.SetValue(keyName, value, valueKind);
+                    }
                     return true;
                 }
                 catch (Exception exception)
@@ -103,24 +106,27 @@ namespace EngineCommunication
                 for (int i = 0; i < parts.Length; i++)
                 {
                     string part = parts[i];
-                    // Subkeys are opened read-only; that is enough to walk, since creation goes
-                    // through the parent.
-                    currentKey = currentKey.OpenSubKey(part);
+                    // Subkeys are opened writable, since a missing segment is created through its
+                    // parent; each key is closed once the walk has moved past it.
+                    currentKey = currentKey.OpenSubKey(part, true);
                     if (currentKey == null)
                     {
-                        parentKey.CreateSubKey(part, RegistryKeyPermissionCheck.ReadWriteSubTree);
-                        currentKey = parentKey.OpenSubKey(part);
+                        parentKey.CreateSubKey(part, RegistryKeyPermissionCheck.ReadWriteSubTree).Close();
+                        currentKey = parentKey.OpenSubKey(part, true);
                         if (currentKey == null)
                         {
                             // A segment that still cannot be opened after creation stops the walk;
                             // the caller then falls back to CreateSubKey.
+                            parentKey.Close();
                             return false;
                         }
                     }
 
+                    parentKey.Close();
                     parentKey = currentKey;
                 }
 
+                parentKey.Close();
                 return true;
             }
             catch (Exception exception)

@@ -104,6 +104,9 @@ namespace EngineCommunication
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine(String.Format(MetashieldConfiguration.Constants.Instance.ExceptionXmlRead, ex.Message));
+                // An existing file that cannot be read must not be replaced by an empty list:
+                // GetConfig then gives null and Save writes nothing.
+                throw;
             }
         }
 
@@ -117,6 +120,8 @@ namespace EngineCommunication
                 // Save writes the cached instance, loading it from this path only when nothing is
                 // cached, so edits made to the returned list are what get persisted.
                 UpdateModel o = GetConfig((String)e);
+                if (o == null)
+                    return;
 
                 lock (syncRoot)
                 {

@@ -72,6 +72,19 @@ namespace Tests.Lib
         }
 
         [Fact]
+        public void InstanceConfiguration_ReadsBackWhatItWrites()
+        {
+            var inLocalMachine = new InstanceConfiguration(Guid.NewGuid(), RegistryView.Default, RegistryHive.LocalMachine);
+            inLocalMachine.TimeStamp = "12345";
+            Assert.Equal("12345", inLocalMachine.TimeStamp);
+
+            string folder = Path.Combine(Root, "install-" + Guid.NewGuid().ToString("N"));
+            var inCurrentUser = new InstanceConfiguration(Guid.NewGuid(), RegistryView.Default);
+            inCurrentUser.InstallPath = folder;
+            Assert.Equal(folder, inCurrentUser.InstallPath);
+        }
+
+        [Fact]
         public void FileserverConfiguration_SaveAndGetConfig_KeepTheXmlFile()
         {
             var config = FileserverConfiguration.GetConfig();
@@ -104,7 +117,10 @@ namespace Tests.Lib
             config.Engine.Host = "iis.engine";
             config.Engine.Port = "12003";
             config.sites.Add(new SiteConfig { Name = "site1", Cache = true });
+            config.Engine.ProxyPassword = "proxy-pass";
             config.Save(registryPath);
+            config.Save(registryPath);
+            Assert.Equal("proxy-pass", config.Engine.ProxyPassword);
 
             var read = ServerConfiguration.Load(registryPath);
             Assert.Equal(new object[] { "Memory", 900L, 30, true, "iis.engine", "12003", "site1" },
@@ -160,6 +176,29 @@ namespace Tests.Lib
         }
 
         [Fact]
+        public void TaskModelConversions_KeepEngineIpAndIgnoredCertificateErrors()
+        {
+            var model = new InstanceConfigurationTaskModel { HostEngine = "engine.local", IPHostEngine = "10.0.0.7", PortEngine = "12001", IgnoreSSLErrors = true };
+            var fileserver = new FileserverConfiguration();
+            fileserver.LoadFromInstanceConfiguration(model);
+            Assert.True(new InstanceConfigurationTaskModel(fileserver).IgnoreSSLErrors);
+
+            var server = new ServerConfiguration();
+            server.LoadFromInstanceConfiguration(model);
+            var fromServer = new InstanceConfigurationTaskModel(server);
+            Assert.Equal("10.0.0.7|True", fromServer.IPHostEngine + "|" + fromServer.IgnoreSSLErrors);
+
+            var instance = new InstanceConfiguration(Guid.NewGuid(), RegistryView.Default);
+            instance.SaveConfiguration(model);
+            var fromInstance = new InstanceConfigurationTaskModel(instance);
+            Assert.Equal("10.0.0.7|True", fromInstance.IPHostEngine + "|" + fromInstance.IgnoreSSLErrors);
+
+            Registry.CurrentUser.CreateSubKey("Software\\GalbeZa\\iStartCAS");
+            OutlookSettingsModel.LoadFromInstanceConfiguration(model);
+            Assert.True(InstanceConfigurationTaskModel.LoadDefault().IgnoreSSLErrors);
+        }
+
+        [Fact]
         public void UpdateModel_SaveAndGetConfig_KeepTheUpdateList()
         {
             string path = Path.Combine(Root, "updates.xml");
@@ -169,6 +208,13 @@ namespace Tests.Lib
             UpdateModel.InvalidateCachedData();
             var read = UpdateModel.GetConfig(path).Updates.Single();
             Assert.Equal("I1|2020-01-01|/u/1.zip", read.InstanceId + "|" + read.Date + "|" + read.UpdateFilePath);
+
+            // A file that cannot be read gives no list, and Save leaves the file as it is.
+            File.WriteAllText(path, "<UpdatesAvailable><Updates>");
+            UpdateModel.InvalidateCachedData();
+            Assert.Null(UpdateModel.GetConfig(path));
+            UpdateModel.Save();
+            Assert.Equal("<UpdatesAvailable><Updates>", File.ReadAllText(path));
         }
 
         [Fact]
@@ -237,6 +283,11 @@ namespace Tests.Lib
             var shortReply = Read(description.Concat(file.Take(2)).ToArray());
             Assert.Equal(ResultType.Exception, shortReply.ResultType);
             Assert.StartsWith("Problem with getting responce.Message: ", shortReply.Messages);
+
+            var noDescription = new ByteArrayContent(file);
+            noDescription.Headers.Add("FileSize", file.Length.ToString());
+            var noDescriptionReply = (CleanFileResponseModel)new CleanFileMediaType().ReadFromStreamAsync(typeof(CleanFileResponseModel), new MemoryStream(file), noDescription, null).Result;
+            Assert.Equal(ResultType.Exception, noDescriptionReply.ResultType);
         }
 
         [Fact]

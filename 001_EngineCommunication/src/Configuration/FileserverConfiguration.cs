@@ -298,6 +298,7 @@ namespace EngineCommunication.Configuration
             {
                 InstanceConfigurationTaskModel configurationTaskModel = new InstanceConfigurationTaskModel();
                 configurationTaskModel.ForceSSL = configuration.ForceSSL;
+                configurationTaskModel.IgnoreSSLErrors = !configuration.ValidateCertificate;
 
                 configurationTaskModel.ProxyUsername = (string)configuration.ProxyUsername;
                 configurationTaskModel.ProxyHost = (string)configuration.ProxyHost;

@@ -118,9 +118,8 @@ namespace EngineCommunication.Configuration
         {
             get
             {
-                // The read always comes from LocalMachine, whatever RegHive is, while the setter
-                // writes to RegHive; with the default CurrentUser hive, a value set here is not
-                // what is read back.
+                // The read always comes from LocalMachine, whatever RegHive is, and so does the
+                // setter write.
                 string instanceInstallPath = RegistryHelper.GetRegistryValue(KeyPathToInstance, @"InstallPath", RegistryHive.LocalMachine, RegView) as string;
                 if (null == instanceInstallPath)
                 {
@@ -130,7 +129,7 @@ namespace EngineCommunication.Configuration
             }
             set
             {
-                RegistryHelper.SetRegistryValue(KeyPathToInstance, @"InstallPath", ((value == null) ? string.Empty : value), RegistryValueKind.String, RegHive, RegView);
+                RegistryHelper.SetRegistryValue(KeyPathToInstance, @"InstallPath", ((value == null) ? string.Empty : value), RegistryValueKind.String, RegistryHive.LocalMachine, RegView);
             }
         }
         public string AuthToken
@@ -161,9 +160,8 @@ namespace EngineCommunication.Configuration
             }
             set
             {
-                // A null value stores the current time in ToBinary form, and this property always
-                // writes to CurrentUser regardless of RegHive.
-                RegistryHelper.SetRegistryValue(KeyPathToInstance, @"Timestamp", ((value == null) ? DateTime.Now.ToBinary().ToString() : value), RegistryValueKind.String, RegistryHive.CurrentUser, RegView);
+                // A null value stores the current time in ToBinary form.
+                RegistryHelper.SetRegistryValue(KeyPathToInstance, @"Timestamp", ((value == null) ? DateTime.Now.ToBinary().ToString() : value), RegistryValueKind.String, RegHive, RegView);
             }
         }
         public bool ForceSSL
@@ -367,6 +365,8 @@ namespace EngineCommunication.Configuration
                 InstanceConfigurationTaskModel configurationTaskModel = new InstanceConfigurationTaskModel();
                 configurationTaskModel.ForceSSL = configuration.ForceSSL;
                 configurationTaskModel.HostEngine = configuration.HostEngine;
+                configurationTaskModel.IPHostEngine = configuration.IPHostEngine;
+                configurationTaskModel.IgnoreSSLErrors = !configuration.ValidateCertificate;
                 configurationTaskModel.IdRegisterLicense = configuration.IdRegisterLicense;
                 configurationTaskModel.PortEngine = configuration.PortEngine;
                 configurationTaskModel.ProxyHost = configuration.ProxyHost;
@@ -400,9 +400,9 @@ namespace EngineCommunication.Configuration
                 string[] allLines = File.ReadAllLines(pipPathToiniFile);
                 foreach (string astr in allLines)
                 {
-                    // Splitting on every ':' means only the first two pieces are used; a value
-                    // that itself contains ':' (an IPv6 address, a URL) is cut at the first colon.
-                    string[] setting = astr.Split(new char[] { ':' });
+                    // Only the first ':' separates name and value, so a value that itself contains
+                    // ':' (an IPv6 address, a URL) is kept whole.
+                    string[] setting = astr.Split(new char[] { ':' }, 2);
                     if (setting.Length > 1)
                     {
                         // Lines with no colon, an empty name or an empty value are skipped, so a

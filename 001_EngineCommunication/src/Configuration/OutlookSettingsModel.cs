@@ -338,6 +338,7 @@ namespace EngineCommunication.Configuration
                 InstanceConfigurationTaskModel configurationModelInformation = new InstanceConfigurationTaskModel();
 
                 configurationModelInformation.ForceSSL = ForceSSL;
+                configurationModelInformation.IgnoreSSLErrors = !ValidateCertificate;
                 configurationModelInformation.HostEngine = HostEngine;
                 configurationModelInformation.IdRegisterLicense = IDRegisterLicense;
                 configurationModelInformation.PortEngine = PortEngine;
@@ -372,10 +373,11 @@ namespace EngineCommunication.Configuration
             {
                 try
                 {
-                    RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, RegistryView.Default);
-                    RegistryKey key = baseKey.OpenSubKey(mainRegistryKey_PATH);
-
-                    return key.GetValue(keyName);
+                    using (RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, RegistryView.Default))
+                    using (RegistryKey key = baseKey.OpenSubKey(mainRegistryKey_PATH))
+                    {
+                        return key.GetValue(keyName);
+                    }
                 }
                 catch
                 {
@@ -397,9 +399,10 @@ namespace EngineCommunication.Configuration
             {
                 try
                 {
-                    RegistryKey key = rootRegistryKey;
-                    key = key.OpenSubKey(mainRegistryKey_PATH, true);
-                    key.SetValue(keyName, value, kind);
+                    using (RegistryKey key = rootRegistryKey.OpenSubKey(mainRegistryKey_PATH, true))
+                    {
+                        key.SetValue(keyName, value, kind);
+                    }
                 }
                 catch (Exception)
                 {

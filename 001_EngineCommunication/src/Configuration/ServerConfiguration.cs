@@ -122,13 +122,21 @@ namespace EngineCommunication.Configuration
 				var pathConfigurationFile = GetConfigurationFilePath(registryPath);
 				lock (this.m_locker)
 				{
-					// The password is encrypted in place, so after Save this instance holds the
-					// encrypted form until it is loaded again.
+					// The password is encrypted in place for the write and put back afterwards, so
+					// this instance keeps the plain text and a second Save does not encrypt twice.
+					string plainPassword = this.Engine.ProxyPassword;
 					if (this.Engine.ProxyPassword != "")
 						this.Engine.ProxyPassword = ECUtilities.EncryptStringToBytes_Aes(this.Engine.ProxyPassword, "AES_KEY_PLACEHOLDER", "AES_IV_PLACEHOLDER");
-					using (var fs = new FileStream(pathConfigurationFile, FileMode.Create))
+					try
 					{
-						new XmlSerializer(typeof(ServerConfiguration)).Serialize(fs, this);
+						using (var fs = new FileStream(pathConfigurationFile, FileMode.Create))
+						{
+							new XmlSerializer(typeof(ServerConfiguration)).Serialize(fs, this);
+						}
+					}
+					finally
+					{
+						this.Engine.ProxyPassword = plainPassword;
 					}
 				}
 			}
@@ -213,8 +221,7 @@ namespace EngineCommunication.Configuration
 		}
 
 		/// <summary>
-		/// IPHost and the certificate validation flag are not copied back. This returns null on
-		/// failure.
+		/// This returns null on failure.
 		/// </summary>
 		public InstanceConfigurationTaskModel ToConfigurationTaskModel(ServerConfiguration configuration)
 		{
@@ -223,8 +230,10 @@ namespace EngineCommunication.Configuration
 				var conf = new InstanceConfigurationTaskModel();
 				conf.IdRegisterLicense = configuration.Engine.IdRegisterLicense;
 				conf.HostEngine = configuration.Engine.Host;
+				conf.IPHostEngine = configuration.Engine.IPHost;
 				conf.PortEngine = configuration.Engine.Port;
 				conf.ForceSSL = configuration.Engine.ForceSSL;
+				conf.IgnoreSSLErrors = !configuration.Engine.ValidateCertificate;
 
 				conf.ProxyHost = configuration.Engine.ProxyHost;
 				conf.ProxyPort = configuration.Engine.ProxyPort;
