@@ -23,6 +23,7 @@ namespace EngineCommunication
             // Headers go onto DefaultRequestHeaders of the shared client, so they persist for
             // every later request made through it.
             this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
             this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // Blocks on .Result before the await below, so the request runs synchronously on the
@@ -30,8 +31,9 @@ namespace EngineCommunication
             HttpResponseMessage responseMessageAdd = httpClient.GetAsync(uriAdd).Result;
             LastStatusCode = responseMessageAdd.StatusCode;
 
-            // The status code is recorded but not checked; a non-JSON or non-boolean body makes
+            // A failure status gives false; a non-JSON or non-boolean body on success makes
             // ReadAsAsync throw.
+            if (!responseMessageAdd.IsSuccessStatusCode) return false;
             var responseObject = await responseMessageAdd.Content.ReadAsAsync<bool>();
             return responseObject;
         }
@@ -44,11 +46,13 @@ namespace EngineCommunication
             // request's headers.
             this.RequestHeaders.IdRegisterLicense = registerInstanceModel.IdRegisterLicense;
             this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
             this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             var engineResponse = new MetashieldEngineResponse(new ResponseAPISecurityRegisterInstance());
             HttpResponseMessage responseMessage = this.httpClient.PostAsJsonAsync(uri, registerInstanceModel).Result;
             this.LastStatusCode = responseMessage.StatusCode;
 
+            if (!responseMessage.IsSuccessStatusCode) return false;
             var responseObject = await responseMessage.Content.ReadAsAsync<bool>();
             result = responseObject;
             Trace.WriteLine(string.Format("Register instance result: {0}", result.ToString()));
@@ -61,12 +65,14 @@ namespace EngineCommunication
 
             Uri uri = new Uri(new Uri(BaseAddress), string.Format("{0}/{1}/{2}", RequestConstants.WebserviceObjects, RequestConstants.WebserviceMetashields, RequestConstants.WebserviceRemove));
             this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
             this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             // The new name is sent as a plain-text body, not as JSON.
             HttpResponseMessage responseMessage = this.httpClient.PostAsync(uri, new StringContent(newName)).Result;
             // Unlike the two calls above, the response passes through HandleResponse before the
             // body is read.
             this.HandleResponse(responseMessage);
+            if (!responseMessage.IsSuccessStatusCode) return false;
             var responseObject = await responseMessage.Content.ReadAsAsync<bool>();
             return responseObject;
         }

@@ -35,6 +35,7 @@ namespace EngineCommunication
                 this.AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
                 // These headers go on the shared client's defaults, so every later request from
                 // this client carries them too.
+                httpClient.DefaultRequestHeaders.Accept.Clear();
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(@"application/json"));
 
                 var msgResponse = httpClient.GetAsync(requestUri + "api/v3/cleanResult/" + id).Result;

@@ -30,6 +30,7 @@ namespace EngineCommunication
             }
 
             Uri requestUri = new Uri(new Uri(BaseAddress), "api/analyzer/analyze");
+            httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             EngineHttpClientResponse result = await httpClient.PostAsJsonAsync(requestUri.ToString(), analyzeFile)
@@ -42,9 +43,16 @@ namespace EngineCommunication
                     return mResponse.GetResponseMessage(tc.Result.StatusCode, tc.Result.ReasonPhrase, tc.Result.Content, tc.Result.Headers);
                 }
                 );
-            // An empty or unreadable body deserializes to null, which becomes a blank model so the
+            // An empty or unreadable body leaves null, which becomes a blank model so the
             // status and message fields below can still be set.
-            var apiResult = result.Content.ReadAsAsync<AnalyzeFileResponseModel>().Result;
+            AnalyzeFileResponseModel apiResult = null;
+            try
+            {
+                apiResult = result.Content.ReadAsAsync<AnalyzeFileResponseModel>().Result;
+            }
+            catch (Exception)
+            {
+            }
             if (apiResult == null)
             {
                 apiResult = new AnalyzeFileResponseModel();

@@ -56,8 +56,8 @@ namespace EngineCommunication
             try
             {
                 Uri uri = new Uri(new Uri(this.BaseAddress), string.Format(Paths.ApiFormat, Paths.EngineSignatureByFilename));
-                // Each call adds another text/plain entry to the shared Accept header, so the
-                // entries accumulate across calls.
+                // The shared Accept header is cleared first, so it carries only text/plain.
+                this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
                 this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(
                     new MediaTypeWithQualityHeaderValue("text/plain"));
                 // .Result blocks the calling thread until the response arrives, unlike the awaited
@@ -85,6 +85,7 @@ namespace EngineCommunication
             EngineHttpClientResponse retVal;
             Uri uri = new Uri(new Uri(this.BaseAddress), string.Format(Paths.ApiFormat, Paths.EngineAddProfile));
             this.AddMetashieldClientHeaders(this.iynKv5gpNd.DefaultRequestHeaders);
+            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
             this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(
                     new MediaTypeWithQualityHeaderValue("application/json"));
             MetashieldEngineResponse mResponse = 

@@ -27,6 +27,7 @@ namespace EngineCommunication
                 CommonResources.MetaShieldHttpClientCurrentProfileUri,
                 "postLastModified"));
             this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
             this.httpClient.DefaultRequestHeaders.Accept.Add(
                 new MediaTypeWithQualityHeaderValue(CommonResources.MetaShieldHttpClientApplicationMediaTypePlaintext));
             engineResponse = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
@@ -77,6 +78,7 @@ namespace EngineCommunication
                 CommonResources.MetaShieldHttpClientCurrentProfileUri,
                 "getCurrentProfile"));
             this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
             this.httpClient.DefaultRequestHeaders.Accept.Add(
                 new MediaTypeWithQualityHeaderValue(CommonResources.MetaShieldHttpClientApplicationMediaTypePlaintext));
             new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
@@ -107,6 +109,7 @@ namespace EngineCommunication
             this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
             Uri uri = new Uri(new Uri(this.BaseAddress), CommonResources.MetaShieldHttpClientAllTemplates);
 
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
             this.httpClient.DefaultRequestHeaders.Accept.Add(
                     new MediaTypeWithQualityHeaderValue(CommonResources.MetaShieldHttpClientApplicationMediaTypePlaintext));
             new MetashieldEngineResponse(new ResponseAPIGetSetProfile());

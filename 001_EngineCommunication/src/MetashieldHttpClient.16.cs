@@ -35,31 +35,31 @@ namespace EngineCommunication
         /// Retrives whether the API is available or not.
         /// </summary>
         private static readonly string ApiUriAlive =
-            Configuration.ApiUriAlive.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+            Configuration.ApiUriAlive.Url.Substring(Configuration.BaseApiUrl.Url.Length);
 
         /// <summary>
         /// Retrieves an array of results based on given information.
         /// </summary>
         private static readonly string ApiUriResults = 
-            Configuration.ApiUriResults.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+            Configuration.ApiUriResults.Url.Substring(Configuration.BaseApiUrl.Url.Length);
 
         /// <summary>
         /// Retrieves an array of templates based on given information.
         /// </summary>
         private static readonly string ApiUriGetTemplate =
-            Configuration.ApiUriGetTemplate.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+            Configuration.ApiUriGetTemplate.Url.Substring(Configuration.BaseApiUrl.Url.Length);
 
         /// <summary>
         /// Validates whether the given template against serverside validation.
         /// </summary>
         private static readonly string ApiUriCreateTemplate =
-            Configuration.ApiUriCreateTemplate.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+            Configuration.ApiUriCreateTemplate.Url.Substring(Configuration.BaseApiUrl.Url.Length);
 
         /// <summary>
         /// Validates whether the given template against serverside validation.
         /// </summary>
         private static readonly string ApiUriGetStatus =
-            Configuration.ApiUriGetStatus.Url.TrimStart(Configuration.BaseApiUrl.Url.ToCharArray());
+            Configuration.ApiUriGetStatus.Url.Substring(Configuration.BaseApiUrl.Url.Length);
 
         #endregion
 
@@ -80,8 +80,10 @@ namespace EngineCommunication
         /// <returns>A boolean task indicating whether the request completes successfully.</returns>
         public async Task<EngineHttpClientResponse> IsApiReceivingRequests()
         {
+            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
             // DefaultRequestHeaders is shared by every request on this client, so each call
-            // appends another Accept entry instead of replacing the previous one.
+            // clears the Accept entries before adding the one it asks for.
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // The response wrapper is created before the request so that the continuation can
@@ -91,9 +93,6 @@ namespace EngineCommunication
                 .GetAsync(new Uri(_client.BaseAddress, ApiUriAlive))
                 .ContinueWith((task) =>
                 {
-                    // This runs only after the GET has already completed, so the extra headers
-                    // affect the next request made by this client rather than this one.
-                    AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
                     // task.Result throws AggregateException if the GET faulted or was cancelled,
                     // so transport failures surface here and LastErrorMessage keeps its previous
                     // value.
@@ -113,13 +112,14 @@ namespace EngineCommunication
         /// <returns>A task that returns an awaitable response that represents the result of the request.</returns>
         public async Task<EngineHttpClientResponse> CreateTemplate(Guid templateGuid)
         {
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // This uses BaseAddress while the GET methods use _client.BaseAddress, so the two must
             // resolve to the same host for every endpoint to hit the same engine.
             var url = new Uri(new Uri(BaseAddress), ApiUriCreateTemplate);
-            // These headers are added before the POST, so unlike the GET methods this request
-            // carries them, along with everything added by earlier calls.
+            // These headers are added before the POST, as in the GET methods, so this request
+            // carries them.
             AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
             var requestGuid = templateGuid.ToString();
@@ -145,6 +145,7 @@ namespace EngineCommunication
         /// <returns>A task that returns an awaitable response that represents the result of the request.</returns>
         public async Task<EngineHttpClientResponse> CreateTemplate(TemplateResponseModel template)
         {
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             var url = new Uri(new Uri(BaseAddress), ApiUriCreateTemplate);
@@ -173,6 +174,8 @@ namespace EngineCommunication
         /// </returns>
         public async Task<EngineHttpClientResponse> HasResults(Guid guid)
         {
+            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // For example, if ApiUriResults is "results", the path becomes "results/" followed by
@@ -184,9 +187,6 @@ namespace EngineCommunication
                 .GetAsync(url)
                 .ContinueWith((task) =>
                 {
-                    // The headers are added after the request finishes, so they only reach
-                    // whichever request this instance sends next.
-                    AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
                     CheckForError(task.Result);
                     return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
                         task.Result.Content, task.Result.Headers);
@@ -202,6 +202,8 @@ namespace EngineCommunication
         /// <returns></returns>
         public async Task<EngineHttpClientResponse> GetTemplate(Guid templateGuid)
         {
+            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             var uri = string.Format("{0}/{1}", ApiUriGetTemplate, templateGuid);
@@ -211,9 +213,6 @@ namespace EngineCommunication
                 .GetAsync(url)
                 .ContinueWith((task) =>
                 {
-                    // The headers are added after the response arrives, so this request is sent
-                    // without them and every later one carries them.
-                    AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
                     CheckForError(task.Result);
                     return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
                         task.Result.Content, task.Result.Headers);
@@ -234,6 +233,7 @@ namespace EngineCommunication
         public async Task<ICollection<ResultResponseModel>> GetResults(string webSite, DateTime startDate,
             DateTime endDate, int numResults)
         {
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // The values are placed after the query marker with no names and no encoding. The

@@ -56,6 +56,7 @@ namespace EngineCommunication
             Uri uri = new Uri((new Uri(BaseAddress)),
                 StringConstantsTableRepository.RequestType.SetNotificationReceived);
 
+            httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             MetashieldEngineResponse mResponse = new MetashieldEngineResponse(new ResponseAPITaskSetNotificationToDone());
@@ -82,14 +83,16 @@ namespace EngineCommunication
             Uri uri = new Uri((new Uri(BaseAddress)),
                 StringConstantsTableRepository.RequestType.GetNotification);
 
+            httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // This response object is never consulted. The result comes straight from the body.
             MetashieldEngineResponse mResponse = new MetashieldEngineResponse(new ResponseAPITaskGetNotification());
 
-            // The reply body is deserialized into CommunicationTaskModel by the Web API client
-            // formatters.
-            return await httpClient.GetAsync(uri).Result.Content.ReadAsAsync<CommunicationTaskModel>();
+            // A success reply's body is deserialized into CommunicationTaskModel by the Web API
+            // client formatters; an error status gives null.
+            using (HttpResponseMessage response = await httpClient.GetAsync(uri))
+                return response.IsSuccessStatusCode ? await response.Content.ReadAsAsync<CommunicationTaskModel>() : null;
 
         }
 

@@ -271,8 +271,9 @@ namespace EngineCommunication
         {
             AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
 
-            // Accept is not cleared by AddMetashieldClientHeaders, so each call adds another
-            // application/json entry to the shared defaults.
+            // Accept is cleared before its one application/json entry is added to the shared
+            // defaults.
+            iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
             iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             // The call blocks on .Result. Dashes are removed from the code before it goes into the
             // path.
@@ -383,6 +384,7 @@ namespace EngineCommunication
         public IEnumerable<ComputerInstanceLicenseResponseModel> GetComputerInstanceLicense(string code)
         {
             AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
+            iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
             iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             var response = iynKv5gpNd.GetAsync("GetComputerInstancesLicenses/" + code.Replace("-", "")).Result;
 

@@ -18,6 +18,7 @@ namespace EngineCommunication
 		{
 			Uri requestURI = new Uri(new Uri(BaseAddress), string.Format(Constants._APIROUTE, Constants._REGISTERINSTANCEMODULE));
 			AddMetashieldClientHeaders(_httpClient.DefaultRequestHeaders);
+			_httpClient.DefaultRequestHeaders.Accept.Clear();
 			_httpClient.DefaultRequestHeaders.Accept.Add(
 					new MediaTypeWithQualityHeaderValue(Constants._APPLICATIONJSON));
 			// The response model is chosen per endpoint, so the same reply is read differently by
@@ -44,6 +45,7 @@ namespace EngineCommunication
 		{
 			Uri requestURI = new Uri(new Uri(BaseAddress), string.Format(Constants._APIROUTE, Constants._UNREGISTERINSTANCEMODULE));
 			AddMetashieldClientHeaders(_httpClient.DefaultRequestHeaders);
+			_httpClient.DefaultRequestHeaders.Accept.Clear();
 			_httpClient.DefaultRequestHeaders.Accept.Add(
 					new MediaTypeWithQualityHeaderValue(Constants._APPLICATIONJSON));
 			MetashieldEngineResponse response = new MetashieldEngineResponse(new ResponseAPISecurityUnregisterInstanceModule());

@@ -71,6 +71,7 @@ namespace EngineCommunication
                 {
                     // This adds to DefaultRequestHeaders, so the entry stays on every later
                     // request made through this client.
+                    this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
                     this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
                     if (this.iynKv5gpNd.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
                     {
@@ -122,6 +123,7 @@ namespace EngineCommunication
                         httpResponseMessage = httpResponseMessage2;
                         if (httpResponseMessage.IsSuccessStatusCode && !(await httpResponseMessage.Content.ReadAsStringAsync()).Contains(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8172)))
                         {
+                            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
                             this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
                             if (this.iynKv5gpNd.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
                             {
@@ -172,7 +174,7 @@ namespace EngineCommunication
 
         /// <summary>
         /// Posts the id as a form field to the base address itself. Returns null on a non-success
-        /// status or on any exception, including a body the form formatter cannot read.
+        /// status or on any exception.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<string> CacheFileResult(string id)
@@ -202,14 +204,9 @@ namespace EngineCommunication
                     if (httpResponseMessage.IsSuccessStatusCode)
                     {
                         HttpContent httpContent = httpResponseMessage.Content;
-                        MediaTypeFormatter mediaTypeFormatter = new FormUrlEncodedMediaTypeFormatter();
-                        // The body is read as a string through the form-url-encoded formatter. Two
-                        // string replacements are then applied in order, so the second one works
-                        // on the output of the first.
-                        result = (await httpContent.ReadAsAsync<String>(new MediaTypeFormatter[]
-                        {
-                            mediaTypeFormatter
-                        })).Replace(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(1072), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8396)).Replace(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(2516), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8390));
+                        // The body is read as text. Two string replacements are then applied in
+                        // order, so the second one works on the output of the first.
+                        result = (await httpContent.ReadAsStringAsync()).Replace(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(1072), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8396)).Replace(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(2516), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8390));
                         return result;
                     }
                     result = null;
@@ -389,6 +386,7 @@ namespace EngineCommunication
             try
             {
                 uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5696)));
+                this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
                 this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5740)));
                 httpResponseMessage = this.iynKv5gpNd.GetAsync(uri).Result;
                 this.LastStatusCode = httpResponseMessage.StatusCode;
@@ -484,6 +482,7 @@ namespace EngineCommunication
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5902)));
             this.AddMetashieldClientHeaders(this.iynKv5gpNd.DefaultRequestHeaders);
+            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
             this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5392)));
             // This response object is created and then discarded. Only the HTTP response is
             // returned.

@@ -69,7 +69,7 @@ namespace EngineCommunication
         /// <summary>
         /// Analyze message.
         /// </summary>
-        public async void AnalyzeMessage(HttpResponseMessage response)
+        public async Task AnalyzeMessage(HttpResponseMessage response)
         {
             LastStatusCode = response.StatusCode;
 

@@ -20,6 +20,7 @@ namespace EngineCommunication {
             // replaced by this path.
             var uri = new Uri(new Uri(BaseAddress), @"api/v1/engines/diagnostics");
             // HTTP GET
+            client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             var response = client.GetAsync(uri).Result;
             // Runs before reading the body, so a failed status is never parsed as a model.
@@ -35,6 +36,7 @@ namespace EngineCommunication {
             AddMetashieldClientHeaders(client.DefaultRequestHeaders);
             var uri = new Uri(new Uri(BaseAddress), @"v1/engines/diagnostics");
             // HTTP GET
+            client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             var response = client.GetAsync(uri).Result;
             CheckHttpResponse(response);
@@ -46,6 +48,7 @@ namespace EngineCommunication {
             AddMetashieldClientHeaders(client.DefaultRequestHeaders);
             var uri = new Uri(new Uri(BaseAddress), @"ENGINE_REQUEST_PATH");
             // HTTP GET
+            client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             var response = client.GetAsync(uri).Result;
             CheckHttpResponse(response);

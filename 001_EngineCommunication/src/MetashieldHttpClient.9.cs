@@ -52,8 +52,9 @@ namespace EngineCommunication
             Uri baseAddress = new Uri(this.BaseAddress);
             var url = new Uri(baseAddress, NET.CloudAPI.POST_Registration_Add);
 
-            // Accept is appended, not replaced, so each call adds another copy of the media type
-            // to the shared default headers.
+            // Accept is cleared before the media type is added, so the shared default headers
+            // hold it once.
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
             this.httpClient.DefaultRequestHeaders.Accept.Add(
             new MediaTypeWithQualityHeaderValue(NET.CloudAPI.MEDIA_TYPE));
 
@@ -86,6 +87,7 @@ namespace EngineCommunication
             this.RequestHeaders.IdRegisterLicense = rInstanceModel.IdRegisterLicense;
             this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
 
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
             this.httpClient.DefaultRequestHeaders.Accept.Add(
                     new MediaTypeWithQualityHeaderValue(NET.CloudAPI.MEDIA_TYPE));
 

@@ -182,7 +182,7 @@ namespace EngineCommunication
                 this.BaseAddress = string.Format("{0}://{1}:{2}", engineConfigReg.UseSSL ? "https" : "http", engineConfigReg.Host, engineConfigReg.Port);
                 if (engineConfigReg.UseProxy)
                 {
-                    proxy = new WebProxy(string.Format("{0}://{1}:{2}", engineConfigReg.UseSSL ? "https" : "http", engineConfigReg.ProxyHost, engineConfigReg.Port), false);
+                    proxy = new WebProxy(string.Format("{0}://{1}:{2}", engineConfigReg.ProxySSL ? "https" : "http", engineConfigReg.ProxyHost, engineConfigReg.ProxyPort), false);
                     if (!string.IsNullOrEmpty(engineConfigReg.ProxyUsername) && !string.IsNullOrEmpty(engineConfigReg.ProxyPassword))
                         proxy.Credentials = new NetworkCredential(engineConfigReg.ProxyUsername, engineConfigReg.ProxyPassword);
                     this.ClientHandler.Proxy = proxy;
@@ -263,9 +263,9 @@ namespace EngineCommunication
                 if (!ignoreProxy && e.UseProxy)
                 {
                     prox = new System.Net.WebProxy(string.Format("{0}://{1}:{2}",
-                                   e.ForceSSL ? "https" : "http",
+                                   e.ProxySSL ? "https" : "http",
                                    e.ProxyHost,
-                                   e.PortEngine
+                                   e.ProxyPort
                                    ), false);
                     if (!string.IsNullOrEmpty(e.ProxyUsername) && !string.IsNullOrEmpty(e.ProxyPassword))
                         prox.Credentials = new NetworkCredential(e.ProxyUsername, e.ProxyPassword);
@@ -299,9 +299,9 @@ namespace EngineCommunication
                 if (config.UseProxy)
                 {
                     proxy = new System.Net.WebProxy(string.Format("{0}://{1}:{2}",
-                                   config.ForceSSL ? "https" : "http",
+                                   config.ProxySSL ? "https" : "http",
                                    config.ProxyHost,
-                                   config.PortEngine
+                                   config.ProxyPort
                                    ), false);
                     ClientHandler.UseProxy = true;
                     ClientHandler.Proxy = proxy;

@@ -2,10 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
 using EngineCommunication;
+using EngineCommunication.Configuration;
 using EngineCommunication.ResponseMessages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Microsoft.Win32;
+using RequestResponseModels.EngineModels.Analyzer;
 using RequestResponseModels.RequestResponseModels;
 using Xunit;
 
@@ -195,6 +200,90 @@ namespace Tests.Client
                 foreach (var call in failures)
                     Assert.IsType<NotSupportedException>(Assert.Throws<AggregateException>(call).GetBaseException());
                 Assert.Empty(engine.Requests);
+            }
+        }
+
+        [Fact]
+        public void RepeatedCalls_SendOnlyTheMediaTypeTheCallAsksFor()
+        {
+            using (var engine = new EngineStub(r => Reply(200, "{}")))
+            using (var client = NewClient(engine))
+            {
+                client.AnalyzeFileAsync(new AnalyzeFileResponseModel { FileName = "a.docx" }).Wait();
+                client.AnalyzeFileAsync(new AnalyzeFileResponseModel { FileName = "a.docx" }).Wait();
+                client.SignatureTextByFilename("a.docx").Wait();
+
+                Assert.Equal("application/json", engine.Requests[1].Headers["Accept"]);
+                Assert.Equal("text/plain", engine.Requests[2].Headers["Accept"]);
+            }
+        }
+
+        [Fact]
+        public void AnalyzeFileAsync_EngineErrorPage_GivesFileError()
+        {
+            using (var engine = new EngineStub(r => Reply(401, "<html><body>Unauthorized</body></html>")))
+            using (var client = NewClient(engine))
+            {
+                var analyzed = client.AnalyzeFileAsync(new AnalyzeFileResponseModel { FileName = "a.docx" }).Result;
+
+                Assert.Equal(ResultType.FileError, analyzed.ResultType);
+                Assert.Equal(LanguageEC.Error_unauthorized, analyzed.Messages);
+                Assert.Equal(LanguageEC.Error_processing_file, analyzed.MessageToClient);
+            }
+        }
+
+        [Fact]
+        public void GetNotificationAsync_ReadsTheTask_AndGivesNullOnAnErrorStatus()
+        {
+            var replies = new Queue<Tuple<int, string>>(new[] { Reply(200, "{\"NotificationId\":\"n-1\"}"), Reply(500, "{\"Message\":\"An error has occurred.\"}") });
+            using (var engine = new EngineStub(r => replies.Dequeue()))
+            using (var client = NewClient(engine))
+            {
+                Assert.Equal("n-1", client.GetNotificationAsync().Result.NotificationId);
+                Assert.Null(client.GetNotificationAsync().Result);
+                Assert.Equal(HttpClientConstants.RouteGetNotification, engine.Requests[1].Path);
+            }
+        }
+
+        [Fact]
+        public void AnalyzeMessage_FailedNotificationFetch_FaultsItsTask()
+        {
+            using (var engine = new EngineStub(r => Reply(200, "not json")))
+            using (var client = NewClient(engine))
+            {
+                var response = new HttpResponseMessage(HttpStatusCode.OK);
+                response.Headers.Add(HttpClientConstants.TasksHeaderName, "true");
+
+                Task analysis = client.AnalyzeMessage(response);
+
+                Assert.Throws<AggregateException>(() => analysis.Wait());
+                Assert.Equal(HttpClientConstants.RouteGetNotification, engine.Requests[0].Path);
+            }
+        }
+
+        [Fact]
+        public void RegistryConfiguration_WithProxy_GoesThroughTheProxyPortAndScheme()
+        {
+            Guid id = Guid.NewGuid();
+            new InstanceConfiguration(id, RegistryView.Default, RegistryHive.CurrentUser, true)
+            {
+                HostEngine = "engine.local",
+                PortEngine = "8006",
+                ForceSSL = true,
+                UseProxy = true,
+                ProxyHost = "proxy.local",
+                ProxyPort = "3128",
+                ProxySSL = false
+            };
+            var headers = new ClientHeaders { InstanceId = id.ToString() };
+            var fromInstance = new MetashieldHttpClient(id, RegistryView.Default, headers);
+            var fromRegistry = new MetashieldHttpClient(id, headers);
+
+            foreach (var client in new[] { fromInstance, fromRegistry })
+            {
+                Assert.Equal("https://engine.local:8006", client.BaseAddress);
+                Assert.Equal(new Uri("http://proxy.local:3128/"), ((WebProxy)client.ClientHandler.Proxy).Address);
+                client.Dispose();
             }
         }
     }
