@@ -31,9 +31,9 @@ namespace MetaExtractor.ShellContextMenu
             {
                 MetaConfig.Instance.Load(ClientSettings.ConfigPath);
                 // The extension list is fetched from the engine once per process and cached in a
-                // static field; if the fetch fails the empty result is cached too, so the menu
-                // stays hidden until the host process restarts.
-                string[] extensions = _extensions ?? (_extensions = GetCleaningExtensions().ToArray());
+                // static field; an empty result (the engine not reachable yet) is fetched again on
+                // the next query, so the menu appears once the engine answers.
+                string[] extensions = _extensions?.Length > 0 ? _extensions : (_extensions = GetCleaningExtensions().ToArray());
                 foreach (string item2 in SelectedItemPaths)
                 {
                     foreach (string item in extensions)
@@ -129,8 +129,8 @@ namespace MetaExtractor.ShellContextMenu
                 }
                 catch (Exception ex2)
                 {
-                    // A read or send failure for one file is reported on its row and does not stop
-                    // the others.
+                    // A read, send or write failure for one file is reported on its row and does not
+                    // stop the others.
                     reportForm.AddFileToReport(fileName, ResultType.Error, ex2.Message);
                 }
             }
@@ -259,9 +259,9 @@ namespace MetaExtractor.ShellContextMenu
             }
             catch (Exception ex)
             {
-                // Write failures are only logged, so the report can still show success for a file
-                // that was not saved.
+                // Write failures are logged and passed on, so the file's report row shows the error.
                 ErrorLogger.GetInstance().LogError("Backup files: " + ex.Message);
+                throw;
             }
         }
     }

@@ -66,6 +66,22 @@ namespace Tests.Menu
         }
 
         [Fact]
+        public void MenuAsksTheEngineAgainAfterAnEmptyExtensionList()
+        {
+            // An empty list is not kept: the next query asks the engine again, and so configures the
+            // client first, which saves the machine id back into the configuration.
+            string file = Path.Combine(Path.GetTempPath(), "menu-again.docx");
+            File.WriteAllText(file, "x");
+            Explorer menu = new Explorer();
+            menu.Initialize(new[] { file });
+            Assert.Null(menu.QueryContextMenu());
+            MetaConfig.Instance.CommonProperties.Machine.HardwareId = "";
+            MetaConfig.Instance.Save();
+            Assert.Null(menu.QueryContextMenu());
+            Assert.Equal(HardwareId.Value(), MetaConfig.Instance.CommonProperties.Machine.HardwareId);
+        }
+
+        [Fact]
         public void MenuBuildsAndCleanReportsEachFile()
         {
             string file = Path.Combine(Path.GetTempPath(), "menu-clean.docx");
