@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Resources;
 using Xunit;
 
 namespace Tests.Profile
@@ -41,6 +44,28 @@ namespace Tests.Profile
             {
                 settings.WriteLogFileCheckBox = false;
             }
+        }
+    }
+
+    /// <summary>
+    /// An extension's icon is shown when Profile.exe holds one by that pack path. Mono cannot build
+    /// a ResourceManager over Profile.exe (WPF's ThemeInfo again), so the test gives ExtensionMethods
+    /// the keys of its compiled resources as the resource set lists them.
+    /// </summary>
+    public class ExtensionIconTests
+    {
+        [Fact]
+        public void IconPathsAreFoundAmongTheCompiledResources()
+        {
+            Type methods = typeof(global::Profile.Controls.ExtensionMethods);
+            var keys = new HashSet<string>();
+            using (var reader = new ResourceReader(methods.Assembly.GetManifestResourceStream("Profile.g.resources")))
+                foreach (DictionaryEntry entry in reader)
+                    keys.Add((string)entry.Key);
+            methods.GetField("_resources", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, keys);
+
+            Assert.True(global::Profile.Controls.ExtensionMethods.ResourceExists("/Profile;component/Resources/icons/NoExtension.ico"));
+            Assert.False(global::Profile.Controls.ExtensionMethods.ResourceExists("/Profile;component/Resources/icons/NoSuchExtension.ico"));
         }
     }
 }

@@ -53,8 +53,8 @@ namespace Profile.Controls
                         ResourceSet resourceSet = resourceManager.GetResourceSet(Thread.CurrentThread.CurrentCulture, true, true);
                         foreach (System.Collections.DictionaryEntry resource in resourceSet)
                         {
-                            // Keys are stored as they come from the resource set; ResourceExists
-                            // looks them up lowercased with backslashes.
+                            // Keys are stored as they come from the resource set (lowercased
+                            // paths such as "resources/icons/noextension.ico").
                             _resources.Add(resource.Key as String);
                         }
                     }
@@ -73,7 +73,10 @@ namespace Profile.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ResourceExists(string resourcePath)
         {
-            resourcePath = resourcePath.Replace(@"/", @"\");
+            // Stored keys are relative to the assembly, without the pack prefix
+            // "/Profile;component/", and keep forward slashes.
+            int component = resourcePath.IndexOf(";component/", StringComparison.OrdinalIgnoreCase);
+            resourcePath = resourcePath.Substring(component < 0 ? 0 : component + ";component/".Length).TrimStart('/');
             // The lookup is case-sensitive, so the path is lowercased here to match the stored
             // keys.
             return Resources.Contains(resourcePath.ToLower());
