@@ -150,7 +150,7 @@ namespace Profile.Controls
         {
             try
             {
-                ServiceController sc = new ServiceController("MetaShieldCentral");
+                using ServiceController sc = new ServiceController("MetaShieldCentral");
                 return sc.Status == ServiceControllerStatus.Running;
             }
             catch (Exception ex)
@@ -193,12 +193,13 @@ namespace Profile.Controls
                 btnStopService.IsEnabled = false;
                 btnRefresh.IsEnabled = false;
 
-                ServiceController sController = new ServiceController("MetaShieldCentral");
+                using ServiceController sController = new ServiceController("MetaShieldCentral");
 
-                // Returning here leaves all three buttons disabled, because the finally-style
-                // re-enable only runs on the success and error paths.
+                // The service is already running or starting: the buttons show its state again.
                 if (sController.Status == ServiceControllerStatus.Running || sController.Status == ServiceControllerStatus.StartPending)
                 {
+                    btnRefresh.IsEnabled = true;
+                    RefreshServiceStateButtons();
                     return;
                 }
 
@@ -230,11 +231,13 @@ namespace Profile.Controls
                 btnStopService.IsEnabled = false;
                 btnRefresh.IsEnabled = false;
 
-                ServiceController sController = new ServiceController("MetaShieldCentral");
+                using ServiceController sController = new ServiceController("MetaShieldCentral");
 
-                // As with start, this early return leaves all three buttons disabled.
+                // As with start, an already stopped or stopping service only shows its state again.
                 if (sController.Status == ServiceControllerStatus.Stopped || sController.Status == ServiceControllerStatus.StopPending)
                 {
+                    btnRefresh.IsEnabled = true;
+                    RefreshServiceStateButtons();
                     return;
                 }
 
@@ -264,12 +267,14 @@ namespace Profile.Controls
                 btnStopService.IsEnabled = false;
                 btnRefresh.IsEnabled = false;
 
-                ServiceController sController = new ServiceController("MetaShieldCentral");
+                using ServiceController sController = new ServiceController("MetaShieldCentral");
 
                 // Restart does nothing when the service is already stopped or stopping; it never
-                // starts a stopped service. The buttons stay disabled after this early return.
+                // starts a stopped service. The buttons show its state again, so start can be used.
                 if (sController.Status == ServiceControllerStatus.Stopped || sController.Status == ServiceControllerStatus.StopPending)
                 {
+                    btnRefresh.IsEnabled = true;
+                    RefreshServiceStateButtons();
                     return;
                 }
 
