@@ -228,9 +228,10 @@ namespace Profile.Controls
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
                 // Every change is written straight into the shared configuration, before Save is
-                // called, but only when something listens to PropertyChanged. Without a bound view
-                // the values reach the configuration only through Save.
-                CopyValuesToConfig();
+                // called, but only when something listens to PropertyChanged and all fields pass
+                // validation. Without a bound view the values reach the configuration only through Save.
+                if (string.IsNullOrEmpty(Error))
+                    CopyValuesToConfig();
             }
         }
 
@@ -244,9 +245,9 @@ namespace Profile.Controls
             {
                 config.CacheType = CacheType;
 
-                // Empty text leaves the stored value untouched. Text that passed validation fits
-                // in a UInt16, so long.Parse and int.Parse below cannot overflow; text that failed
-                // it, such as "abc" or "70000", can still reach these parses and throw.
+                // Empty text leaves the stored value untouched. Both callers copy only text that
+                // passed validation, which fits in a UInt16, so long.Parse and int.Parse below
+                // cannot overflow.
                 if (!string.IsNullOrEmpty(MemoryLimit))
                     config.MaxSizeCache = long.Parse(MemoryLimit);
 
