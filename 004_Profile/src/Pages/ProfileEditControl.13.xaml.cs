@@ -128,11 +128,12 @@ namespace Profile.Pages
         private async void OnClickSave(object sender, RoutedEventArgs e)
         {
             
+                bool fine = false;
                 Task[] tasks = new Task[2];
                 tasks[0] = Task.Run(async () =>
                 {
 
-                    bool fine = await SaveTemplatesOnEngine(new ObservableCollection<ObservableGroup>(this.ExtensionGroups.Select(g => (ObservableGroup)g.Clone()).ToList()));
+                    fine = await SaveTemplatesOnEngine(new ObservableCollection<ObservableGroup>(this.ExtensionGroups.Select(g => (ObservableGroup)g.Clone()).ToList()));
                     if (fine)
                     {
                         App.Current.Dispatcher.Invoke(() =>
@@ -165,7 +166,14 @@ namespace Profile.Pages
                 {
                     await Task.WhenAll(tasks);
                 }
-                catch { }
+                catch
+                {
+                    fine = false;
+                    MessageBox.Show(LenguageResources.Language.Error);
+                }
+                // A save that failed or threw has been reported; nothing is reloaded and no success is shown.
+                if (!fine)
+                    return;
             try
             {
                 Task[] tasks2 = new Task[2];

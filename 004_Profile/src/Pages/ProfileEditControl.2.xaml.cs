@@ -297,6 +297,9 @@ namespace Profile.Pages
             catch (Exception ex)
             {
                 TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl), ": ", ex));
+                // The error window; the button comes back so the user can try again.
+                MessageBox.Show(ex.Message, LenguageResources.Language.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+                ((Button)sender).IsEnabled = ((Button)sender).IsHitTestVisible = true;
             }
         }
 
@@ -328,6 +331,9 @@ namespace Profile.Pages
             catch (Exception ex)
             {
                 TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl), ": ", ex));
+                // The error window; the button comes back so the user can try again.
+                MessageBox.Show(ex.Message, LenguageResources.Language.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+                ((Button)sender).IsEnabled = ((Button)sender).IsHitTestVisible = true;
             }
         }
 
@@ -343,12 +349,15 @@ namespace Profile.Pages
             {
                 BackToMain();
             };
-            // Navigation is skipped while unsaved edits remain, so those edits are not lost.
+            // Navigation is skipped while unsaved edits remain, so those edits are not lost; the
+            // engine did not take them, so Save and Apply come back for another try.
             if (IsConfigurationDirty == false)
             {
                 // Background priority lets pending UI work finish before leaving the page.
                 Dispatcher.Invoke(action, DispatcherPriority.Background, null);
             }
+            else
+                Dispatcher.Invoke(() => btnSave.IsEnabled = btnSave.IsHitTestVisible = btnApply.IsEnabled = btnApply.IsHitTestVisible = true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

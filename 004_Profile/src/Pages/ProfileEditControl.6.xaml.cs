@@ -91,10 +91,11 @@ namespace Profile.Pages
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        // Any failure during the refresh is swallowed, and the stored copy is
-                        // still written back in the finally block.
+                        // Any failure during the refresh is logged, and the stored copy is still
+                        // written back in the finally block.
+                        TraceLog.Instance.TraceError(string.Concat(nameof(ProfileEditControl), ": ", ex));
                         Dispatcher.Invoke(new Func<DialogResult>(() => DialogResult.OK));
                     }
                     finally
@@ -139,8 +140,8 @@ namespace Profile.Pages
                     {
                         var hasUnregistered = false;
                         // The unregistered warning appears only when both tabs are visible, and it
-                        // suppresses the saved message.
-                        if (this.tabProfile.Visibility == Visibility.Visible && this.tabTemplate.Visibility == Visibility.Visible)
+                        // suppresses the saved message. The tabs are read on the UI thread.
+                        if (Dispatcher.Invoke(() => this.tabProfile.Visibility == Visibility.Visible && this.tabTemplate.Visibility == Visibility.Visible))
                         {
                             Dispatcher.Invoke(() => MessageBox.Show(LenguageResources.Language.Application_unregistered, LenguageResources.Language.Error, MessageBoxButtons.OK));
                             hasUnregistered = true;

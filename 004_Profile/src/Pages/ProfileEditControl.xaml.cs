@@ -155,8 +155,9 @@ namespace Profile.Pages
             // Stores the profile-changed flag, not IsConfigurationDirty.
             settings.ProfileChanged = hasProfileChanged;
 
+            // The tab is read on the UI thread, as UpdateProfileData calls this from a worker.
             if (this.tabInstanceSpecific != null &&
-                this.tabInstanceSpecific.IsEnabled)
+                Dispatcher.Invoke(() => this.tabInstanceSpecific.IsEnabled))
             {
                 // Only one instance type is saved; the checks run in this order, so fileserver
                 // takes precedence over Outlook, and Outlook over SharePoint/IIS.
