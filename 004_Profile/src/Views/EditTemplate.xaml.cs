@@ -32,7 +32,9 @@ namespace Profile.Views
             imageIcon.Source = GetIcon();
             Title = LenguageResources.Language.New_template;
 
-            TemplateResponse = template;
+            // The dialog edits a copy, so a save refused by validation and then cancelled leaves the
+            // caller's template as it was; callers take the edited one from TemplateResponse.
+            TemplateResponse = (TemplateResponseModel)template.Clone();
             // Keeps a separate copy of the loaded metadata so saved entries can reuse their Ids
             // after MetadataInUse is cleared.
             TemplateMetadatas = TemplateResponse.MetadataInUse.ToList();
@@ -71,8 +73,8 @@ namespace Profile.Views
         private void btnNewMetadata_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             DynamicMetadataControl control = new DynamicMetadataControl();
-            // New rows start with the first action by name; this throws if no actions were given.
-            control.ActionInUse = AvailableActions.First();
+            // New rows start with the first action by name, or with none when no actions were given.
+            control.ActionInUse = AvailableActions.FirstOrDefault();
             AddDynamicMetadaControlToUI(control);
         }
 
@@ -135,8 +137,8 @@ namespace Profile.Views
                     }
 
                     // The stored name is used as a resource key so standard names appear
-                    // localized; names without a resource are shown as stored.
-                    control.MetadataName = LenguageResources.Language.ResourceManager.GetString(metadata.MetadataName);
+                    // localized; names without a resource, and a null name, are shown as stored.
+                    control.MetadataName = metadata.MetadataName != null ? LenguageResources.Language.ResourceManager.GetString(metadata.MetadataName) : null;
                     if (string.IsNullOrEmpty(control.MetadataName))
                     {
                         control.MetadataName = metadata.MetadataName;
@@ -147,13 +149,13 @@ namespace Profile.Views
                         ActionInUseResponseModel actionInUse = metadata.ActionInUse.First();
 
                         // Matched by Id against the available actions; if no match exists this is
-                        // null and the ValueRequired check below throws.
+                        // null and no stored value is shown.
                         control.ActionInUse = AvailableActions.FirstOrDefault(ac => ac.Id == actionInUse.Action.Id);
                         control.CreateIfNotExist = actionInUse.CreateIfNotExists;
 
                         // A stored value is shown only for actions that need one; otherwise
                         // ReplaceValue stays as the control's default.
-                        if (control.ActionInUse.ValueRequired)
+                        if (control.ActionInUse != null && control.ActionInUse.ValueRequired)
                         {
                             control.ReplaceValue = actionInUse.Value;
                         }
@@ -209,9 +211,9 @@ namespace Profile.Views
             TemplateResponse.DeleteComments = chkDeleteComments.IsChecked.Value;
             TemplateResponse.ApplyReviews = chkApplyRevisions.IsChecked.Value;
             TemplateResponse.MaintainOtherMetadata = chkMaintainOtherMetadata.IsChecked.Value;
-            // Both stamps are set on every save, so an edited template also gets a new creation
-            // time.
-            TemplateResponse.DateCreation = DateTime.UtcNow;
+            // The creation time is set once, on the first save; the modification time on every save.
+            if (TemplateResponse.DateCreation == default(DateTime))
+                TemplateResponse.DateCreation = DateTime.UtcNow;
             TemplateResponse.LastModification = DateTime.UtcNow;
 
             foreach (var control in controls)
