@@ -72,7 +72,8 @@ namespace Profile
         private TraceLog()
         {
             // Any exception thrown while configuring the source or listener is swallowed. The
-            // object is still returned, and fileListener may then be null.
+            // object is still returned, and fileListener may then be null; the trace calls then
+            // write nothing.
             try
             {
                 // This sets the global Trace flag for every trace listener in the process, not
@@ -130,7 +131,7 @@ namespace Profile
             // right away without recreating the listener. The write goes straight to the file
             // listener and skips the trace source, so the source's switch level does not filter
             // it.
-            if (Settings.Default.WriteLogFileCheckBox)
+            if (Settings.Default.WriteLogFileCheckBox && fileListener != null)
             {
                 ((FileLogTraceListener)fileListener).WriteLine(string.Format("Information: {0}-{1} {2}",
                     DateTime.Now.Date.ToShortDateString(),
@@ -163,7 +164,7 @@ namespace Profile
         {
             // Error lines take the same path as information lines, written directly and flushed
             // immediately so they reach disk even if the process dies soon after.
-            if (Settings.Default.WriteLogFileCheckBox)
+            if (Settings.Default.WriteLogFileCheckBox && fileListener != null)
             {
                 ((FileLogTraceListener)fileListener).WriteLine(string.Format("Error: {0}-{1} {2}",
                     DateTime.Now.Date.ToShortDateString(),
@@ -196,7 +197,7 @@ namespace Profile
         {
             // The prefix is the only difference between the three levels. Each line is written as
             // "Warning: <short date>-<long time> <message>" using the current culture's formats.
-            if (Settings.Default.WriteLogFileCheckBox)
+            if (Settings.Default.WriteLogFileCheckBox && fileListener != null)
             {
                 ((FileLogTraceListener)fileListener).WriteLine(string.Format("Warning: {0}-{1} {2}",
                     DateTime.Now.Date.ToShortDateString(),
@@ -216,11 +217,10 @@ namespace Profile
         public void Dispose()
         {
             // Clearing the static field makes the next Instance access create a new logger. The
-            // listener is only dereferenced here, not closed or disposed, so its file handle stays
-            // with the old object.
+            // listener is closed, which releases its log file.
             instance = null;
-            // After this, any trace call made on this same object while logging is enabled hits a
-            // null listener.
+            // After this, trace calls made on this same object write nothing.
+            ((FileLogTraceListener)fileListener)?.Close();
             fileListener = null;
         }
         #endregion

@@ -43,7 +43,11 @@ namespace Profile.Controls
                 }
 
                 // Subscribing only once loaded means changes made to the box and list before the
-                // control loads never raise ConfigurationChanged.
+                // control loads never raise ConfigurationChanged. A control loaded again (its tab
+                // shown again) drops the earlier subscription first, so each change raises it once.
+                checkBox.Checked -= UserControl_ConfigurationChanged;
+                checkBox.Unchecked -= UserControl_ConfigurationChanged;
+                comboBox.SelectionChanged -= UserControl_ConfigurationChanged;
                 checkBox.Checked += UserControl_ConfigurationChanged;
                 checkBox.Unchecked += UserControl_ConfigurationChanged;
                 comboBox.SelectionChanged += UserControl_ConfigurationChanged;
