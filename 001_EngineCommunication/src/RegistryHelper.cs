@@ -57,7 +57,7 @@ namespace EngineCommunication
             {
                 try
                 {
-                    RegistryKey baseKey = RegistryKey.OpenBaseKey(registryHive, registryView);
+                    using RegistryKey baseKey = RegistryKey.OpenBaseKey(registryHive, registryView);
                     // Opened writable, since SetValue needs write access; a read-only handle would
                     // make the write throw.
                     RegistryKey key = baseKey.OpenSubKey(registryPath, true);
