@@ -16,27 +16,27 @@ namespace MetaExtractor.Registrator
                 // message.
                 if (args.Length == 1 && !args[0].Equals("/u", StringComparison.InvariantCultureIgnoreCase) && File.Exists(args[0]))
                 {
-                    Assembly _Assembly = Assembly.LoadFrom(args[0]);
+                    Assembly assembly = Assembly.LoadFrom(args[0]);
                     // The lookup throws if the assembly has no assembly-level GuidAttribute, so
                     // such files are rejected before registering.
-                    GuidAttribute _GuidAttribute = (GuidAttribute)_Assembly.GetCustomAttributes(typeof(GuidAttribute), true)[0];
+                    GuidAttribute guidAttribute = (GuidAttribute)assembly.GetCustomAttributes(typeof(GuidAttribute), true)[0];
                     // The reported CLSID is only the first type's GUID, which may differ from the
                     // class actually exposed.
-                    Console.WriteLine("CLSID: {0}", _Assembly.GetTypes()[0].GUID);
+                    Console.WriteLine("CLSID: {0}", assembly.GetTypes()[0].GUID);
                     Console.WriteLine("Registering..");
                     RegistrationServices rs = new RegistrationServices();
                     // SetCodeBase records the file's location so COM clients can load it outside
                     // the GAC.
-                    Console.WriteLine(rs.RegisterAssembly(_Assembly, AssemblyRegistrationFlags.SetCodeBase));
+                    Console.WriteLine(rs.RegisterAssembly(assembly, AssemblyRegistrationFlags.SetCodeBase));
                 }
                 else if (args.Length == 2 && args[0].Equals("/u", StringComparison.InvariantCultureIgnoreCase) && File.Exists(args[1]))
                 {
-                    Assembly _Assembly = Assembly.LoadFrom(args[1]);
-                    GuidAttribute _GuidAttribute = (GuidAttribute)_Assembly.GetCustomAttributes(typeof(GuidAttribute), true)[0];
-                    Console.WriteLine("CLSID: {0}", _Assembly.GetTypes()[0].GUID);
+                    Assembly assembly = Assembly.LoadFrom(args[1]);
+                    GuidAttribute guidAttribute = (GuidAttribute)assembly.GetCustomAttributes(typeof(GuidAttribute), true)[0];
+                    Console.WriteLine("CLSID: {0}", assembly.GetTypes()[0].GUID);
                     Console.WriteLine("Unregistering...");
                     RegistrationServices rs = new RegistrationServices();
-                    Console.WriteLine(rs.UnregisterAssembly(_Assembly));
+                    Console.WriteLine(rs.UnregisterAssembly(assembly));
                 }
                 else
                 {
