@@ -34,14 +34,14 @@ namespace MetaExtractor.ShellContextMenu
                 // static field; an empty result (the engine not reachable yet) is fetched again on
                 // the next query, so the menu appears once the engine answers.
                 string[] extensions = _extensions?.Length > 0 ? _extensions : (_extensions = GetCleaningExtensions().ToArray());
-                foreach (string item2 in SelectedItemPaths)
+                foreach (string selectedItemPath in SelectedItemPaths)
                 {
-                    foreach (string item in extensions)
+                    foreach (string extension in extensions)
                     {
                         // The menu is shown if at least one selected file has a supported
                         // extension, but cleanFiles later sends every selected file, including
                         // unsupported ones.
-                        if (Path.GetExtension(item2).Equals(item, StringComparison.InvariantCultureIgnoreCase))
+                        if (Path.GetExtension(selectedItemPath).Equals(extension, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }
@@ -61,28 +61,28 @@ namespace MetaExtractor.ShellContextMenu
         {
             ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
             ToolStripDropDownMenu toolStripDropDownMenu = new ToolStripDropDownMenu();
-            ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem
+            ToolStripMenuItem menuTitleItem = new ToolStripMenuItem
             {
                 Text = Resources.Common.MenuTitle,
                 Image = new Icon(Resources.Menu.Icon_16, 16, 16).ToBitmap()
             };
-            ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem
+            ToolStripMenuItem cleanItem = new ToolStripMenuItem
             {
                 Text = Resources.Common.Clean,
                 Image = Resources.Menu.Icon_32,
                 ImageAlign = ContentAlignment.MiddleCenter
             };
-            toolStripMenuItem2.Click += ToolStripMenuItem2_Click;
-            toolStripDropDownMenu.Items.Add(toolStripMenuItem2);
-            ToolStripMenuItem toolStripMenuItem3 = new ToolStripMenuItem
+            cleanItem.Click += CleanItem_Click;
+            toolStripDropDownMenu.Items.Add(cleanItem);
+            ToolStripMenuItem cleanAllItem = new ToolStripMenuItem
             {
                 Text = Resources.Common.CleanAll,
                 Image = Resources.Menu.Icon_16_2.ToBitmap()
             };
-            toolStripMenuItem3.Click += ToolStripMenuItem3_Click;
-            toolStripDropDownMenu.Items.Add(toolStripMenuItem3);
-            toolStripMenuItem.DropDown = toolStripDropDownMenu;
-            contextMenuStrip.Items.Add(toolStripMenuItem);
+            cleanAllItem.Click += CleanAllItem_Click;
+            toolStripDropDownMenu.Items.Add(cleanAllItem);
+            menuTitleItem.DropDown = toolStripDropDownMenu;
+            contextMenuStrip.Items.Add(menuTitleItem);
             return contextMenuStrip;
         }
 
@@ -127,11 +127,11 @@ namespace MetaExtractor.ShellContextMenu
                     string message = string.IsNullOrEmpty(response.MessageToClient) ? string.Empty : response.MessageToClient + Environment.NewLine;
                     reportForm.AddFileToReport(fileName, response.ResultType, message + response.Messages);
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
                     // A read, send or write failure for one file is reported on its row and does not
                     // stop the others.
-                    reportForm.AddFileToReport(fileName, ResultType.Error, ex2.Message);
+                    reportForm.AddFileToReport(fileName, ResultType.Error, ex.Message);
                 }
             }
             reportForm.Show();
@@ -176,9 +176,9 @@ namespace MetaExtractor.ShellContextMenu
                     return true;
                 }
             }
-            catch (Exception o)
+            catch (Exception ex)
             {
-                ErrorLogger.GetInstance().LogError(o);
+                ErrorLogger.GetInstance().LogError(ex);
             }
             return false;
         }
@@ -188,12 +188,12 @@ namespace MetaExtractor.ShellContextMenu
             _urlAddress = string.Empty;
         }
 
-        private void ToolStripMenuItem2_Click(object sender, EventArgs e)
+        private void CleanItem_Click(object sender, EventArgs e)
         {
             cleanFiles(backupFiles: true);
         }
 
-        private void ToolStripMenuItem3_Click(object sender, EventArgs e)
+        private void CleanAllItem_Click(object sender, EventArgs e)
         {
             cleanFiles(backupFiles: false);
         }
@@ -235,24 +235,24 @@ namespace MetaExtractor.ShellContextMenu
         {
             try
             {
-                string text = "";
+                string cleanedFilePath = "";
                 if (backupFiles)
                 {
-                    string fullPath = Path.GetDirectoryName(selectedItemPath);
+                    string directory = Path.GetDirectoryName(selectedItemPath);
                     string fileName = Path.GetFileNameWithoutExtension(selectedItemPath);
                     // Backup mode leaves the original and writes "name_<suffix>.ext" beside it;
                     // for example, C:\a\report.docx becomes C:\a\report_<suffix>.docx.
-                    text = fullPath + @"\" + fileName + "_" + Resources.Common.CleanedFileSuffix + Path.GetExtension(selectedItemPath);
+                    cleanedFilePath = directory + @"\" + fileName + "_" + Resources.Common.CleanedFileSuffix + Path.GetExtension(selectedItemPath);
                 }
                 else
                 {
-                    text = selectedItemPath;
+                    cleanedFilePath = selectedItemPath;
                 }
                 // An empty or missing payload writes nothing, so the original is never truncated.
                 // FileMode.Create overwrites an existing file of the same name.
                 if (response.FileData != null && response.FileData.Length > 0)
                 {
-                    using FileStream output = new FileStream(text, FileMode.Create);
+                    using FileStream output = new FileStream(cleanedFilePath, FileMode.Create);
                     using BinaryWriter binaryWriter = new BinaryWriter(output);
                     binaryWriter.Write(response.FileData);
                 }

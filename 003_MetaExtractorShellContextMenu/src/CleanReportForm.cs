@@ -30,7 +30,7 @@ namespace MetaExtractor.ShellContextMenu
             // Subitems must be added in column order (File, Result, Message) or the values land
             // under the wrong headers.
             ListViewItem item = new ListViewItem(fileName);
-            item.SubItems.Add(GetResutlString(result));
+            item.SubItems.Add(GetResultString(result));
 
             // ForeColor colours the whole row, including the message, not only the status cell.
             item.ForeColor = GetColor(result);
@@ -42,9 +42,9 @@ namespace MetaExtractor.ShellContextMenu
         /// ResultType.Exception has no case here, so those rows and any unlisted value are drawn in
         /// black.
         /// </summary>
-        private Color GetColor(RequestResponseModels.RequestResponseModels.ResultType o)
+        private Color GetColor(RequestResponseModels.RequestResponseModels.ResultType result)
         {
-            switch (o)
+            switch (result)
             {
                 case RequestResponseModels.RequestResponseModels.ResultType.Success:
                     return Color.Green;
@@ -64,9 +64,9 @@ namespace MetaExtractor.ShellContextMenu
         /// <summary>
         /// Unlisted values give an empty status cell rather than throwing.
         /// </summary>
-        private string GetResutlString(RequestResponseModels.RequestResponseModels.ResultType o)
+        private string GetResultString(RequestResponseModels.RequestResponseModels.ResultType result)
         {
-            switch (o)
+            switch (result)
             {
                 case RequestResponseModels.RequestResponseModels.ResultType.Error:
                     return Resources.Error;
@@ -89,7 +89,7 @@ namespace MetaExtractor.ShellContextMenu
         /// buttonOK also sets DialogResult.OK, which closes a modal dialog by itself; Close is
         /// still needed when the form is shown modelessly.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonOK_Click(object sender, EventArgs e)
         {
             Close();
         }
@@ -172,7 +172,7 @@ namespace MetaExtractor.ShellContextMenu
             this.buttonOK.TabIndex = 3;
             this.buttonOK.Text = "&OK";
             this.buttonOK.UseVisualStyleBackColor = true;
-            this.buttonOK.Click += new System.EventHandler(this.button1_Click);
+            this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
             // 
             // labelCleanSummary
             // 
