@@ -60,7 +60,7 @@ namespace Profile.Pages
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool DisableSaveAndApply()
+        private bool DisableButtons()
         {
             // The chained assignment disables all three buttons and returns false.
             return btnSave.IsEnabled = btnCancel.IsEnabled = btnApply.IsEnabled = false;
@@ -197,24 +197,10 @@ namespace Profile.Pages
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static int ConfigurationIDOf(object g)
-        {
-            return (((ExtensionConfigurationResponseModel)g).ID);
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void OnProfileChanged(object s, EventArgs e)
         {
             // Both flags are set together, so a profile change also marks the configuration dirty.
             IsConfigurationDirty = hasProfileChanged = true;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool DisableButtons()
-        {
-            // Same chained assignment: all three buttons end disabled and the result is always
-            // false.
-            return btnSave.IsEnabled = btnCancel.IsEnabled = btnApply.IsEnabled = false;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -231,12 +217,6 @@ namespace Profile.Pages
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool HasCommand(object act)
-        {
-            return ((GroupActionsResponseModel)act).GuiLaunchCommand != null;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static bool HasArguments(object act)
         {
             return ((GroupActionsResponseModel)act).GuiLaunchCommand != null;
         }

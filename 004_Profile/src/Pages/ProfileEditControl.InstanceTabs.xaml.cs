@@ -94,14 +94,6 @@ namespace Profile.Pages
     }
 
     /// <summary>
-    /// Disables save, cancel and apply while registration runs; the chained assignment returns
-    /// false, the value just set.
-    /// </summary>
-    private bool Engine_Register() {
-      return this.btnSave.IsEnabled = this.btnCancel.IsEnabled = this.btnApply.IsEnabled = false;
-    }
-
-    /// <summary>
     /// Runs as a task continuation, possibly off the UI thread, so the re-enable is marshalled
     /// through the Dispatcher; it returns true, the value assigned.
     /// </summary>
@@ -117,19 +109,7 @@ namespace Profile.Pages
     }
 
     private global::System.Windows.Visibility tabProfileVisibility() {
-      // Hides both tabs and returns Collapsed; this and the two methods below do the same thing.
-      return tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Collapsed;
-    }
-
-    private void Engine_ProfileNamechanged() {
-      PaintUiFromData();
-    }
-
-    private global::System.Windows.Visibility tabTemplateVisibility() {
-      return tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Collapsed;
-    }
-
-    private global::System.Windows.Visibility tabProfileVisibiltiy() {
+      // Hides both tabs and returns Collapsed.
       return tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Collapsed;
     }
 

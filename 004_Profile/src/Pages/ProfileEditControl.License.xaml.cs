@@ -64,7 +64,7 @@ namespace Profile.Pages
         /// </summary>
         private async void StartService()
         {
-            Dispatcher.Invoke<bool>(DisableSaveAndApply);
+            Dispatcher.Invoke<bool>(DisableButtons);
 
             // The handler is attached on every call, so repeated starts add it again and it fires
             // once per attachment.
