@@ -49,7 +49,7 @@ namespace Profile
             // executable's folder.
             if (File.Exists("configureInit.txt"))
             {
-                ReadAndDeteleConfigureInitFile();
+                ReadAndDeleteConfigureInitFile();
             }
             base.OnStartup(e);
         }
@@ -61,7 +61,7 @@ namespace Profile
         /// value must match the type of the setting. The strings set in the file will be overwrite all
         /// the default settigs.
         /// </summary>
-        public static bool ReadAndDeteleConfigureInitFile()
+        public static bool ReadAndDeleteConfigureInitFile()
         {
             List<string> strings = new List<string>();
             try
@@ -87,9 +87,9 @@ namespace Profile
                 else
                     return false;
             }
-            catch(Exception io)
+            catch(Exception ex)
             {
-                TraceLog.Instance.TraceError(String.Format(Profile.Properties.Resources.ReadError, io.Message));
+                TraceLog.Instance.TraceError(String.Format(Profile.Properties.Resources.ReadError, ex.Message));
                 return false;
             }
         }
@@ -108,16 +108,16 @@ namespace Profile
             {
                 // A line must split into exactly two parts; an empty line or a value containing
                 // the separator again fails this check.
-                String[] aux = s.Split(new string[] { TraceLog.ParamsSeparator  }, System.StringSplitOptions.None);
-                if (aux.Length != 2)
+                String[] parts = s.Split(new string[] { TraceLog.ParamsSeparator  }, System.StringSplitOptions.None);
+                if (parts.Length != 2)
                 {
                     TraceLog.Instance.TraceError(Profile.Properties.Resources.SettingFormatInitFileError + s + Profile.Properties.Resources.SettingFormatError);
                     valid = false;
                     continue;
                 }
 
-                String paramName = aux[0];
-                String paramValue = aux[1];
+                String paramName = parts[0];
+                String paramValue = parts[1];
 
                 // Name matching is case sensitive; SingleOrDefault throws if more than one
                 // property has the same name.
@@ -134,9 +134,9 @@ namespace Profile
                     var type = pi.PropertyType;
                     // Conversion uses the current culture, so numbers and dates in the file must
                     // follow its format.
-                    var sPpValue = Convert.ChangeType(paramValue, type);
+                    var convertedValue = Convert.ChangeType(paramValue, type);
 
-                    pi.SetValue(setting, sPpValue);
+                    pi.SetValue(setting, convertedValue);
                 }
                 catch (Exception)
                 {

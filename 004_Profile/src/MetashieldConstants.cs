@@ -53,50 +53,50 @@ namespace Profile
                 if (args.Length > 1)
                 {
 
-                    string lang = String.Empty;
+                    string commandLine = String.Empty;
 
                     // Index 0 is the executable path, so only the remaining arguments are joined.
                     for (int i = 1; i < args.Length; i++)
                     {
                         // Arguments are rejoined with spaces and split on commas, so a field may
                         // hold spaces; e.g. "a" "b,c" becomes "a b" and "c".
-                        lang += args[i] + " ";
+                        commandLine += args[i] + " ";
                     }
 
-                    lang = lang.TrimEnd(new char[] { ' ' });
-                    string[] sp = lang.Split(new char[] { ',' });
+                    commandLine = commandLine.TrimEnd(new char[] { ' ' });
+                    string[] fields = commandLine.Split(new char[] { ',' });
 
                     ////arg0:Instance Id
-                    if (sp.Length > 0)
+                    if (fields.Length > 0)
                     {
-                        headers.InstanceId = sp[0];
-                        (Application.Current as App).InstanceId = sp[0];
+                        headers.InstanceId = fields[0];
+                        (Application.Current as App).InstanceId = fields[0];
                     }
 
                     ////arg1:Instance Name
-                    if (sp.Length > 1)
+                    if (fields.Length > 1)
                     {
-                        headers.InstanceName = sp[1];
+                        headers.InstanceName = fields[1];
                     }
 
                     ////arg2:UserAgent 
-                    if (sp.Length > 2)
+                    if (fields.Length > 2)
                     {
-                        headers.UserAgent = sp[2];
+                        headers.UserAgent = fields[2];
                     }
 
                     ////arg3:Instance Version
-                    if (sp.Length > 3)
+                    if (fields.Length > 3)
                     {
-                        headers.InstanceVersion = sp[3];
+                        headers.InstanceVersion = fields[3];
                     }
 
                     ////arg4:Registry view
-                    if (sp.Length > 4)
+                    if (fields.Length > 4)
                     {
                         // Only "64" picks the 64-bit view; any other value, including an empty
                         // field, falls back to 32-bit.
-                        if (String.Equals(sp[4], "64", StringComparison.InvariantCultureIgnoreCase))
+                        if (String.Equals(fields[4], "64", StringComparison.InvariantCultureIgnoreCase))
                         {
                             CurrentRegistryView = RegistryView.Registry64;
                         }
@@ -107,9 +107,9 @@ namespace Profile
                     }
 
                     ////arg5:Instance Module
-                    if (sp.Length > 5)
+                    if (fields.Length > 5)
                     {
-                        headers.InstanceModule = sp[5];
+                        headers.InstanceModule = fields[5];
                     }
                 }
             }

@@ -28,7 +28,7 @@ namespace Profile
         /// <summary>
         /// Field to store the trace source that will write Trace logs to log files.
         /// </summary>
-        private object tSource;
+        private object traceSource;
 
         /// <summary>
         /// Field to store the File Trace listener that will write logs to the user's application data folder.
@@ -81,7 +81,7 @@ namespace Profile
                 Trace.AutoFlush = true;
 
                 // Create the trace source named after the application location
-                tSource = new System.Diagnostics.TraceSource(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
+                traceSource = new System.Diagnostics.TraceSource(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
 
                 // initialize the file listener pointing to a file named MPCLog in the local application data folder,
                 // starting a new log file every day
@@ -95,8 +95,8 @@ namespace Profile
                 ((FileLogTraceListener)fileListener).BaseFileName = "MPCLog";
 
                 // add the listener to the trace source
-                ((TraceSource)tSource).Listeners.Add((TraceListener)fileListener);
-                ((TraceSource)tSource).Switch.Level = SourceLevels.Verbose;
+                ((TraceSource)traceSource).Listeners.Add((TraceListener)fileListener);
+                ((TraceSource)traceSource).Switch.Level = SourceLevels.Verbose;
             }
             catch (Exception)
             {

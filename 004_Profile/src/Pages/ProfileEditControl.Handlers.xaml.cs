@@ -74,7 +74,7 @@ namespace Profile.Pages
 
         private async void btnEditTemplate_Click(object sender, RoutedEventArgs e)
         {
-            ExtensionButtonClick(sender, e);
+            OnClickEditTemplate(sender, e);
             await RefreshTemplates();
             await RefreshProfile();
         }

@@ -67,42 +67,42 @@ namespace Profile.Pages
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void SaveActiveSettings()
+        private void SaveFileServerSettings()
         {
-            FileServerSettings mdrSettings = null;
+            FileServerSettings settingsPage = null;
             // Does nothing unless the instance tab currently holds a FileServerSettings page.
             // Other page types are left to the sibling methods.
             if (tabInstanceSpecific.Content != null && tabInstanceSpecific.Content is FileServerSettings)
-                mdrSettings = (FileServerSettings)tabInstanceSpecific.Content;
+                settingsPage = (FileServerSettings)tabInstanceSpecific.Content;
 
-            if (mdrSettings != null)
-                mdrSettings.Save();
+            if (settingsPage != null)
+                settingsPage.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void SaveActiveSettingsQuietly()
+        private void SaveOutlookSettings()
         {
-            OutlookSettings mdrSettings = null;
+            OutlookSettings settingsPage = null;
             // Acts only when the instance tab holds an OutlookSettings page; otherwise this is a
             // no-op.
             if (tabInstanceSpecific.Content != null && tabInstanceSpecific.Content is OutlookSettings)
-                mdrSettings = (OutlookSettings)tabInstanceSpecific.Content;
+                settingsPage = (OutlookSettings)tabInstanceSpecific.Content;
 
-            if (mdrSettings != null)
-                mdrSettings.Save();
+            if (settingsPage != null)
+                settingsPage.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void SaveActiveSettingsSpecial()
+        private void SaveSharepointSettings()
         {
-            SharepointSettings mdrSettings = null;
+            SharepointSettings settingsPage = null;
             // Acts only when the instance tab holds a SharepointSettings page; otherwise this is a
             // no-op.
             if (tabInstanceSpecific.Content != null && tabInstanceSpecific.Content is SharepointSettings)
-                mdrSettings = (SharepointSettings)tabInstanceSpecific.Content;
+                settingsPage = (SharepointSettings)tabInstanceSpecific.Content;
 
-            if (mdrSettings != null)
-                mdrSettings.Save();
+            if (settingsPage != null)
+                settingsPage.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -226,8 +226,8 @@ namespace Profile.Pages
         {
             try
             {
-                MetashieldConstants Constants = new MetashieldConstants();
-                using (MetashieldHttpClient httpClient = new MetashieldHttpClient(connectionString, Constants.headers, proxy, validateCertificate))
+                MetashieldConstants constants = new MetashieldConstants();
+                using (MetashieldHttpClient httpClient = new MetashieldHttpClient(connectionString, constants.headers, proxy, validateCertificate))
                 {
                     var templates = httpClient.GetTemplates().Result;
                     if (templates.Count > 0)
@@ -319,8 +319,8 @@ namespace Profile.Pages
             bool success = false;
             try
             {
-                MetashieldConstants Constants = new MetashieldConstants();
-                using (MetashieldHttpClient httpClient = new MetashieldHttpClient(connectionString, Constants.headers, proxy, validateCertificate))
+                MetashieldConstants constants = new MetashieldConstants();
+                using (MetashieldHttpClient httpClient = new MetashieldHttpClient(connectionString, constants.headers, proxy, validateCertificate))
                 {
                     // Result blocks this worker thread until the server answers. A faulted task
                     // surfaces here as an exception and is handled by the catch below.

@@ -104,11 +104,11 @@ namespace Profile.Pages
     /// <summary>
     /// Re-enables the three buttons directly, so it must be called on the UI thread.
     /// </summary>
-    private bool StopFirewallWarning() {
+    private bool EnableButtons() {
       return this.btnSave.IsEnabled = this.btnCancel.IsEnabled = this.btnApply.IsEnabled = true;
     }
 
-    private global::System.Windows.Visibility tabProfileVisibility() {
+    private global::System.Windows.Visibility HideProfileAndTemplateTabs() {
       // Hides both tabs and returns Collapsed.
       return tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Collapsed;
     }
@@ -116,7 +116,7 @@ namespace Profile.Pages
     /// <summary>
     /// Repaints before showing the tabs so they appear with current data.
     /// </summary>
-    private void tabTemplateProfileVis() {
+    private void ShowProfileAndTemplateTabs() {
       PaintUiFromData();
       tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Visible;
     }

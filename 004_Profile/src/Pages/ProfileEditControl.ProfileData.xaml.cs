@@ -34,13 +34,13 @@ namespace Profile.Pages
                 dicEnabledStateOfExtensions = new Dictionary<Guid, Guid>();
                 // This cache must be read before the clear below, because it is the only record of
                 // the enabled-state keys already held by the engine.
-                foreach (ExtensionConfigurationResponseModel extConf1 in Profile.ExtensionConfigurations)
+                foreach (ExtensionConfigurationResponseModel existingConf in Profile.ExtensionConfigurations)
                 {
-                    foreach (ExtensionEnabledStateResponseModel extES in extConf1.ExtensionEnabledStates)
+                    foreach (ExtensionEnabledStateResponseModel extES in existingConf.ExtensionEnabledStates)
                     {
                         // Add throws on a duplicate key, so a configuration with more than one
                         // enabled state aborts the whole update and the method returns false.
-                        dicEnabledStateOfExtensions.Add(extConf1.Key, extES.Key);
+                        dicEnabledStateOfExtensions.Add(existingConf.Key, extES.Key);
                     }
                 }
 
@@ -139,22 +139,22 @@ namespace Profile.Pages
                     };
                     ExtensionGroups.Add(observableGroup);
 
-                    ObservableGroup firstOrDefault;
+                    ObservableGroup addedGroup;
                     // LastOrDefault returns the group added just above, so the checks below apply
                     // to the current group only.
-                    firstOrDefault = ExtensionGroups.LastOrDefault();
-                    if (firstOrDefault != null)
+                    addedGroup = ExtensionGroups.LastOrDefault();
+                    if (addedGroup != null)
                     {
-                        firstOrDefault.IsKnown = firstOrDefault.Extensions.Any(x => x.IsKnowExtension == true);
-                        foreach (ObservableExtension extension in firstOrDefault.Extensions)
+                        addedGroup.IsKnown = addedGroup.Extensions.Any(x => x.IsKnowExtension == true);
+                        foreach (ObservableExtension extension in addedGroup.Extensions)
                         {
                             // Each child extension reports its changes to the group, which keeps
                             // the group's own state in sync with its children.
-                            extension.PropertyChanged += firstOrDefault.ChildActive_PropertyChanged;
+                            extension.PropertyChanged += addedGroup.ChildActive_PropertyChanged;
                         }
                         // An empty property name tells listeners that every property of the group
                         // may have changed.
-                        firstOrDefault.OnPropertyChanged(this, new PropertyChangedEventArgs(string.Empty));
+                        addedGroup.OnPropertyChanged(this, new PropertyChangedEventArgs(string.Empty));
                     }
                 }
 

@@ -38,20 +38,20 @@ namespace Profile.Pages
                     // reflects what the user entered.
                     SaveEngineConfiguration(false);
 
-                    MetashieldConstants mConstants = new MetashieldConstants();
-                    mConstants.headers.IdRegisterLicense = idRegisterLicense;
+                    MetashieldConstants constants = new MetashieldConstants();
+                    constants.headers.IdRegisterLicense = idRegisterLicense;
 
                     LoadConnectionString();
-                    using (MetashieldHttpClient http = new MetashieldHttpClient(connectionString, mConstants.headers, proxy, validateCertificate))
+                    using (MetashieldHttpClient http = new MetashieldHttpClient(connectionString, constants.headers, proxy, validateCertificate))
                     {
                         var request = new RegisterInstanceModel();
 
-                        request.ComputerId = mConstants.headers.ComputerId;
+                        request.ComputerId = constants.headers.ComputerId;
                         request.ComputerName = System.Environment.MachineName;
                         request.IdRegisterLicense = idRegisterLicense;
-                        request.InstanceId = mConstants.headers.InstanceId;
-                        request.InstanceName = mConstants.headers.InstanceName;
-                        request.InstanceVersion = mConstants.headers.InstanceVersion;
+                        request.InstanceId = constants.headers.InstanceId;
+                        request.InstanceName = constants.headers.InstanceName;
+                        request.InstanceVersion = constants.headers.InstanceVersion;
                         request.OperatingSystem = GetOSFriendlyName();
 
                         // Blocking on Result is acceptable here because this code already runs on

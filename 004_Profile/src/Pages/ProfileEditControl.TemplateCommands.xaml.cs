@@ -109,8 +109,8 @@ namespace Profile.Pages
         {
             Views.EditTemplate window = new Views.EditTemplate();
 
-            bool? resu = window.ShowDialog();
-            if (resu.Value)
+            bool? result = window.ShowDialog();
+            if (result.Value)
             {
                 var template = window.TemplateResponse as RequestResponseModels.RequestResponseModels.TemplateResponseModel;
                 await SetTemplateOnEngine(template).ContinueWith(async r =>
@@ -176,20 +176,20 @@ namespace Profile.Pages
                     return;
             try
             {
-                Task[] tasks2 = new Task[2];
-                tasks2[0] = Task.Run(async () =>
+                Task[] reloadTasks = new Task[2];
+                reloadTasks[0] = Task.Run(async () =>
                         {
-                            TemplateController tempController = new TemplateController();
-                            var result2 = await tempController.GetTemplates();
-                            if (result2 != null)
+                            TemplateController templateController = new TemplateController();
+                            var templatesResult = await templateController.GetTemplates();
+                            if (templatesResult != null)
                             {
 #if !debug
-                var result3 = await this.GetSettingsAsync();
-                if(result3 != null)
+                var savedSettings = await this.GetSettingsAsync();
+                if(savedSettings != null)
                 App.Current.Dispatcher.Invoke(() =>
             {
-                    App.Settings = result3;
-                    App.Settings.Profile = result2.Profile;
+                    App.Settings = savedSettings;
+                    App.Settings.Profile = templatesResult.Profile;
 
                 });
 
@@ -198,22 +198,22 @@ namespace Profile.Pages
                 App.Current.Dispatcher.Invoke(()=>{
                    
                 WarmuxConfiguration.ResponseSender.MessageSender(WarmuxConfiguration.Messages.RequestTypes.Templates, System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(App.Katalog)));
-                this.TemplatesRaw = result2.Templates.ToObservableCollection();
-                                this.stkRoot.DataContext = result2.Profile;
+                this.TemplatesRaw = templatesResult.Templates.ToObservableCollection();
+                                this.stkRoot.DataContext = templatesResult.Profile;
                     Dispatcher.Invoke(()=>
-                    App.Settings.Profile = result2.Profile);
+                    App.Settings.Profile = templatesResult.Profile);
                 });
                             }
                         });
 
-      tasks2[1] = Task.Run(async () =>
+      reloadTasks[1] = Task.Run(async () =>
                         {
-                            ProfileController prfController = new ProfileController();
-                            var result2 = await prfController.GetFeaturedGames();
-                            if (result2 != null)
-                              Dispatcher.Invoke(()=>  this.GamesPanel.DataContext = result2);
+                            ProfileController profileController = new ProfileController();
+                            var featuredGames = await profileController.GetFeaturedGames();
+                            if (featuredGames != null)
+                              Dispatcher.Invoke(()=>  this.GamesPanel.DataContext = featuredGames);
                         });
-            await Task.WhenAll(tasks2);
+            await Task.WhenAll(reloadTasks);
             PaintUiFromData();
             MessageBox.Show(LenguageResources.Language.Save_success_text, LenguageResources.Language.Success);
             }

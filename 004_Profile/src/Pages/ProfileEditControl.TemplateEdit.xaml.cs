@@ -20,7 +20,7 @@ namespace Profile.Pages
         /// Edit flow for a template button: the button Tag holds the template Id; Guid.Empty or a
         /// missing Tag does nothing.
         /// </summary>
-        private async void ExtensionButtonClick(object sender, RoutedEventArgs e)
+        private async void OnClickEditTemplate(object sender, RoutedEventArgs e)
         {
             var senderButton = sender as Button;
             if (senderButton?.Tag is Guid senderID &&

@@ -165,15 +165,15 @@ namespace Profile.Pages
                 {
                     // Invoked on the dispatcher because SaveSettings may run off the UI thread and
                     // these methods touch controls.
-                    Dispatcher.Invoke(SaveActiveSettings);
+                    Dispatcher.Invoke(SaveFileServerSettings);
                 }
                 else if (isOutlookInstance)
                 {
-                    Dispatcher.Invoke(SaveActiveSettingsQuietly);
+                    Dispatcher.Invoke(SaveOutlookSettings);
                 }
                 else if (isSharepointOrIisGeneralInstance)
                 {
-                    Dispatcher.Invoke(SaveActiveSettingsSpecial);
+                    Dispatcher.Invoke(SaveSharepointSettings);
                 }
             }
         }

@@ -32,25 +32,25 @@ namespace Profile.Views
                 validateCertificate = ConfigManager.Instance.ValidateCertificate;
                 // The client is disposed as soon as the diagnostics have been read, so no
                 // connection outlives this handler.
-                using (MetashieldHttpClient engineConect = new MetashieldHttpClient(this.connectionString,
+                using (MetashieldHttpClient engineClient = new MetashieldHttpClient(this.connectionString,
                            metashieldConstants.headers, this.proxy, this.validateCertificate))
                 {
                     // Result blocks the UI thread until the engine answers, so the window stays
                     // unresponsive meanwhile; the request runs on a pool thread, since its awaits
                     // would wait for this blocked thread. A failed request surfaces as an
                     // AggregateException and ends in the catch below.
-                    var diagnosicsEngine = System.Threading.Tasks.Task.Run(() => engineConect.GetEngineDiagnostics()).Result;
+                    var engineDiagnostics = System.Threading.Tasks.Task.Run(() => engineClient.GetEngineDiagnostics()).Result;
                     txtDiagnostics.Clear();
-                    txtDiagnostics.Text = string.Format("{0}{1}", diagnosicsEngine.EngineHardwareID, Environment.NewLine);
-                    txtDiagnostics.Text += string.Format("{0}{1}", diagnosicsEngine.ConnectionString, Environment.NewLine);
-                    txtDiagnostics.Text += string.Format("{0}{1}", diagnosicsEngine.IdRegisterInstance, Environment.NewLine);
-                    txtDiagnostics.Text += string.Format("{1}", Environment.NewLine, string.Join(Environment.NewLine, diagnosicsEngine.Licenses.ToArray()));
+                    txtDiagnostics.Text = string.Format("{0}{1}", engineDiagnostics.EngineHardwareID, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{0}{1}", engineDiagnostics.ConnectionString, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{0}{1}", engineDiagnostics.IdRegisterInstance, Environment.NewLine);
+                    txtDiagnostics.Text += string.Format("{1}", Environment.NewLine, string.Join(Environment.NewLine, engineDiagnostics.Licenses.ToArray()));
                     // Each engine setting goes on its own line, with key and value in single
                     // quotes so that empty or space-padded values stay visible.
-                    foreach (var item in diagnosicsEngine.EngineSettings.Keys)
+                    foreach (var item in engineDiagnostics.EngineSettings.Keys)
                     {
                         result = string.Empty;
-                        diagnosicsEngine.EngineSettings.TryGetValue(item, out result);
+                        engineDiagnostics.EngineSettings.TryGetValue(item, out result);
                         txtDiagnostics.Text += string.Format("{0} '{1}': '{2}'", Environment.NewLine, item, result);
                     }
                 }

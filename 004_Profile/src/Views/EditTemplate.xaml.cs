@@ -75,10 +75,10 @@ namespace Profile.Views
             DynamicMetadataControl control = new DynamicMetadataControl();
             // New rows start with the first action by name, or with none when no actions were given.
             control.ActionInUse = AvailableActions.FirstOrDefault();
-            AddDynamicMetadaControlToUI(control);
+            AddDynamicMetadataControlToUI(control);
         }
 
-        private void AddDynamicMetadaControlToUI(DynamicMetadataControl control)
+        private void AddDynamicMetadataControlToUI(DynamicMetadataControl control)
         {
             stkCustomMetadata.Children.Add(control);
             // The handler captures this control, so each row's remove button removes only its own
@@ -163,7 +163,7 @@ namespace Profile.Views
 
                     if (control is DynamicMetadataControl dynamicControl)
                     {
-                        AddDynamicMetadaControlToUI(dynamicControl);
+                        AddDynamicMetadataControlToUI(dynamicControl);
                     }
                 }
             }
