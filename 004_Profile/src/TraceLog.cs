@@ -23,17 +23,17 @@ namespace Profile
         /// <summary>
         /// Field to store the singleton instance of this class.
         /// </summary>
-        private static object instance;
+        private static TraceLog instance;
 
         /// <summary>
         /// Field to store the trace source that will write Trace logs to log files.
         /// </summary>
-        private object traceSource;
+        private TraceSource traceSource;
 
         /// <summary>
         /// Field to store the File Trace listener that will write logs to the user's application data folder.
         /// </summary>
-        private object fileListener;
+        private FileLogTraceListener fileListener;
 
         #endregion
 
@@ -57,7 +57,7 @@ namespace Profile
                     instance = new TraceLog();
                 }
 
-                return (TraceLog)instance;
+                return instance;
             }
         }
 
@@ -86,17 +86,17 @@ namespace Profile
                 // initialize the file listener pointing to a file named MPCLog in the local application data folder,
                 // starting a new log file every day
                 fileListener = new FileLogTraceListener();
-                ((FileLogTraceListener)fileListener).Location = LogFileLocation.Custom;
-                ((FileLogTraceListener)fileListener).CustomLocation =
+                fileListener.Location = LogFileLocation.Custom;
+                fileListener.CustomLocation =
                     System.IO.Path.Combine(
                         System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData),
                         "MetaShield Protection Center Logs");
-                ((FileLogTraceListener)fileListener).LogFileCreationSchedule = LogFileCreationScheduleOption.Daily;
-                ((FileLogTraceListener)fileListener).BaseFileName = "MPCLog";
+                fileListener.LogFileCreationSchedule = LogFileCreationScheduleOption.Daily;
+                fileListener.BaseFileName = "MPCLog";
 
                 // add the listener to the trace source
-                ((TraceSource)traceSource).Listeners.Add((TraceListener)fileListener);
-                ((TraceSource)traceSource).Switch.Level = SourceLevels.Verbose;
+                traceSource.Listeners.Add(fileListener);
+                traceSource.Switch.Level = SourceLevels.Verbose;
             }
             catch (Exception)
             {
@@ -133,12 +133,12 @@ namespace Profile
             // it.
             if (Settings.Default.WriteLogFileCheckBox && fileListener != null)
             {
-                ((FileLogTraceListener)fileListener).WriteLine(string.Format("Information: {0}-{1} {2}",
+                fileListener.WriteLine(string.Format("Information: {0}-{1} {2}",
                     DateTime.Now.Date.ToShortDateString(),
                     DateTime.Now.ToLongTimeString(),
                     message));
 
-                ((FileLogTraceListener)fileListener).Flush();
+                fileListener.Flush();
             }
         }
 
@@ -166,12 +166,12 @@ namespace Profile
             // immediately so they reach disk even if the process dies soon after.
             if (Settings.Default.WriteLogFileCheckBox && fileListener != null)
             {
-                ((FileLogTraceListener)fileListener).WriteLine(string.Format("Error: {0}-{1} {2}",
+                fileListener.WriteLine(string.Format("Error: {0}-{1} {2}",
                     DateTime.Now.Date.ToShortDateString(),
                     DateTime.Now.ToLongTimeString(),
                     message));
 
-                ((FileLogTraceListener)fileListener).Flush();
+                fileListener.Flush();
             }
         }
 
@@ -199,12 +199,12 @@ namespace Profile
             // "Warning: <short date>-<long time> <message>" using the current culture's formats.
             if (Settings.Default.WriteLogFileCheckBox && fileListener != null)
             {
-                ((FileLogTraceListener)fileListener).WriteLine(string.Format("Warning: {0}-{1} {2}",
+                fileListener.WriteLine(string.Format("Warning: {0}-{1} {2}",
                     DateTime.Now.Date.ToShortDateString(),
                     DateTime.Now.ToLongTimeString(),
                     message));
 
-                ((FileLogTraceListener)fileListener).Flush();
+                fileListener.Flush();
             }
         }
         #endregion
@@ -220,7 +220,7 @@ namespace Profile
             // listener is closed, which releases its log file.
             instance = null;
             // After this, trace calls made on this same object write nothing.
-            ((FileLogTraceListener)fileListener)?.Close();
+            fileListener?.Close();
             fileListener = null;
         }
         #endregion

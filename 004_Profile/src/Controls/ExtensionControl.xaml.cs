@@ -22,8 +22,7 @@ namespace Profile.Controls
         public ExtensionControl()
         {
             InitializeComponent();
-            RoutedEventHandler loadedEvent = null;
-            loadedEvent = (s, e) =>
+            Loaded += (s, e) =>
             {
                 var isChecked = checkBox.IsChecked;
 
@@ -52,7 +51,6 @@ namespace Profile.Controls
                 checkBox.Unchecked += UserControl_ConfigurationChanged;
                 comboBox.SelectionChanged += UserControl_ConfigurationChanged;
             };
-            Loaded += loadedEvent;
             // The control is its own data context, so the IconSource binding in the XAML resolves
             // against this class.
             DataContext = this;

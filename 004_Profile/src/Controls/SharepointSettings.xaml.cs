@@ -239,7 +239,7 @@ namespace Profile.Controls
         {
             // The configuration is updated in place; nothing here restores it if the user leaves
             // without saving.
-            var config = (IISConfig)MetaConfig.Instance.IIS;
+            var config = MetaConfig.Instance.IIS;
 
             if (!loadingConfiguration)
             {
@@ -292,15 +292,13 @@ namespace Profile.Controls
 					{"D", LenguageResources.Language.Disk}
 				};
 
-                CacheType = ((IISConfig)MetaConfig.Instance.IIS).CacheType;
-                var bytes = ((IISConfig)MetaConfig.Instance.IIS).MaxSizeCache;
-                MemoryLimit = bytes.ToString();
+                CacheType = MetaConfig.Instance.IIS.CacheType;
+                MemoryLimit = MetaConfig.Instance.IIS.MaxSizeCache.ToString();
 
-                var polling = ((IISConfig)MetaConfig.Instance.IIS).CheckCacheInterval;
-                PollingInterval = polling.ToString();
-                ExpirationTime = ((IISConfig)MetaConfig.Instance.IIS).CacheLiveTime.ToString();
-                HashContent = ((IISConfig)MetaConfig.Instance.IIS).MD5FileContent;
-                WriteLogCache = ((IISConfig)MetaConfig.Instance.IIS).CacheLog;
+                PollingInterval = MetaConfig.Instance.IIS.CheckCacheInterval.ToString();
+                ExpirationTime = MetaConfig.Instance.IIS.CacheLiveTime.ToString();
+                HashContent = MetaConfig.Instance.IIS.MD5FileContent;
+                WriteLogCache = MetaConfig.Instance.IIS.CacheLog;
                 // From here on every setter change marks the panel dirty and is copied to the
                 // shared configuration.
                 loadingConfiguration = false;

@@ -131,11 +131,11 @@ namespace Profile.Pages
             // Rebuilds TemplatesRaw from the profile. A null or empty Templates leaves the list
             // empty rather than stale.
             TemplatesRaw.Clear();
-            if (((ProfileResourcesResponseModel)Profile).Templates != null)
+            if (Profile.Templates != null)
             {
-                if (((ProfileResourcesResponseModel)Profile).Templates.Count > 0)
+                if (Profile.Templates.Count > 0)
                 {
-                    foreach (var t in ((ProfileResourcesResponseModel)Profile).Templates)
+                    foreach (var t in Profile.Templates)
                     {
                         TemplatesRaw.Add(t);
                     }
@@ -164,17 +164,13 @@ namespace Profile.Pages
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private ObservableExtension CreateObservableExt(ExtensionResponseModel extension)
         {
-            ObservableExtension observable = null;
-
-            observable = new ObservableExtension
+            return new ObservableExtension
             {
                 ID = extension.ID,
                 Name = extension.Name,
                 Checked = Profile.ExtensionConfigurations.Where(c => c.ExtensionID == extension.ID).Any(),
-                MultipleActions = ((ProfileResourcesResponseModel)Profile).GroupActions.Where(g => g.ExtensionID == extension.ID).Count() > 1
+                MultipleActions = Profile.GroupActions.Where(g => g.ExtensionID == extension.ID).Count() > 1
             };
-
-            return observable;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -84,7 +84,7 @@ namespace Profile.Pages
                     Profile.ExtensionConfigurations.Add(extConf);
                 }
 
-                ((ProfileResourcesResponseModel)Profile).Templates = TemplatesRaw;
+                Profile.Templates = TemplatesRaw;
                 // Templates are replaced after the configurations so that the profile sent to the
                 // engine carries the current template set.
                 return true;
@@ -114,7 +114,7 @@ namespace Profile.Pages
                 });
 
                 // Get the right extensions with actions and place those in the constructed framework above.
-                IEnumerable<GroupResponseModel> groups = from groupActionsListItem in ((ProfileResourcesResponseModel)Profile).Extensions
+                IEnumerable<GroupResponseModel> groups = from groupActionsListItem in Profile.Extensions
                                                          select groupActionsListItem.Group;
                 // Groups repeat once per extension, so they are deduplicated by key before
                 // ordering; with several groups sharing a key, the first one met is kept.
@@ -125,8 +125,8 @@ namespace Profile.Pages
                     {
                         GroupId = Dispatcher.Invoke(() => ((MainWindow)Application.Current.MainWindow).extensions.ContainsKey(group.Key) == true ? ((MainWindow)Application.Current.MainWindow).extensions[group.Key] : group.Title),
                         GroupKey = group.Key,
-                        GroupActions = ((ProfileResourcesResponseModel)Profile).GroupActions.Where(item => item.GroupKey == group.Key).Select(item => item).ToList(),
-                        Extensions = ((ProfileResourcesResponseModel)Profile).Extensions.Where(item => item.Group.Key == group.Key).Select(extResponseModel => new ObservableExtension
+                        GroupActions = Profile.GroupActions.Where(item => item.GroupKey == group.Key).Select(item => item).ToList(),
+                        Extensions = Profile.Extensions.Where(item => item.Group.Key == group.Key).Select(extResponseModel => new ObservableExtension
                         {
                             ConfigurationKey = extResponseModel.Key,
                             EnabledStateKey = extResponseModel.EnabledStateKey,

@@ -55,7 +55,7 @@ namespace Profile.Pages
                 // constructor takes connectionString, proxy and validateCertificate.
                 constants = new MetashieldConstants();//Costatnes con los heders para el envio del mensaje
                 LoadConnectionString();
-                httpclient = new MetashieldHttpClient(connectionString, (ClientHeaders)constants.headers, proxy, validateCertificate);//Cliente http para el enviode mensajes a la app login
+                httpclient = new MetashieldHttpClient(connectionString, constants.headers, proxy, validateCertificate);//Cliente http para el enviode mensajes a la app login
                 // With no instance identifier, no request is sent and the machine counts as not
                 // registered.
                 if (string.IsNullOrEmpty(httpclient.RequestHeaders.InstanceId))

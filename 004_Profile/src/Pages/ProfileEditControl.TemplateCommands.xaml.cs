@@ -112,14 +112,14 @@ namespace Profile.Pages
             bool? result = window.ShowDialog();
             if (result.Value)
             {
-                var template = window.TemplateResponse as RequestResponseModels.RequestResponseModels.TemplateResponseModel;
+                var template = window.TemplateResponse;
                 await SetTemplateOnEngine(template).ContinueWith(async r =>
                 {
                     if (r.Result)
                     {
                         this.Dispatcher.Invoke(() =>
                         {
-                            this.TemplatesRaw.Add((RequestResponseModels.RequestResponseModels.TemplateResponseModel)window.TemplateResponse);
+                            this.TemplatesRaw.Add(window.TemplateResponse);
                         });
                     }
                 });

@@ -63,11 +63,10 @@ namespace Profile.Pages
                                             extensionsResults.Add(extension);
                                     }
                                 }
-                                var dispatcher = Dispatcher;
                                 // Collection changes and repainting must run on the UI thread;
                                 // the edited template takes its old place by the saved index, which
                                 // assumes the list did not change while the dialog was open.
-                                dispatcher.Invoke(() => {
+                                Dispatcher.Invoke(() => {
                                     TemplatesRaw.RemoveAt(templateIndex);
                                     TemplatesRaw.Insert(templateIndex, window.TemplateResponse);
                                     PaintUiFromData();

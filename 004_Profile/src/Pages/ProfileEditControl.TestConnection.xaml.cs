@@ -62,22 +62,22 @@ namespace Profile.Pages
 
             // Every control value is read here on the UI thread, because the background task below
             // may not touch WPF controls.
-            hostEngine = (string)txtHost.Text;
-            portEngine = (string)txtPort.Text;
+            hostEngine = txtHost.Text;
+            portEngine = txtPort.Text;
 
             // IsChecked is a nullable bool, so this cast throws if the checkbox is ever in the
             // indeterminate state.
             forceSSL = (bool)chkForceSSL.IsChecked;
 
-            idRegisterLicense = (string)txtID.Text;
+            idRegisterLicense = txtID.Text;
 
             useProxy = (bool)chkUseProxy.IsChecked;
 
             proxySSL = (bool)chkProxySSL.IsChecked;
-            proxyHost = (string)txtProxyHost.Text;
-            proxyPort = (string)txtProxyPort.Text;
+            proxyHost = txtProxyHost.Text;
+            proxyPort = txtProxyPort.Text;
 
-            proxyUsername = (string)txtProxyUsername.Text;
+            proxyUsername = txtProxyUsername.Text;
             proxyPassword = txtProxyPassword.Password;
 
             validateCertificateTemp = (bool)chkValidateCertificate.IsChecked;
