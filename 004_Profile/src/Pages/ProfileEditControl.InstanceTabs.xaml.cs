@@ -25,9 +25,9 @@ namespace Profile.Pages
     private async void SetSettings(object s, global::System.Windows.RoutedEventArgs e) {
       GetHardwareId();
       LoadEngineConfiguration();
-      var response = new MetashieldConstants();
-      var profile = response.headers;
-      string instanceType = profile.InstanceId;
+      var constants = new MetashieldConstants();
+      var headers = constants.headers;
+      string instanceType = headers.InstanceId;
 
       // Each instance type has two accepted constants, and either one selects the same branch.
       if (instanceType == Constants.InstanceTypes.outlookA || instanceType == Constants.InstanceTypes.outlookB) {
@@ -52,7 +52,7 @@ namespace Profile.Pages
         || instanceType == Constants.InstanceTypes.webC || instanceType == Constants.InstanceTypes.webD) {
         // A web instance without the engine enabled only loses the engine tab; the specific tab
         // stays as it was and no instance flag is set.
-        if (!Convert.ToBoolean(profile.EngineEnabled)) {
+        if (!Convert.ToBoolean(headers.EngineEnabled)) {
           this.tabEngine.Visibility = global::System.Windows.Visibility.Collapsed;
         }
         else {
