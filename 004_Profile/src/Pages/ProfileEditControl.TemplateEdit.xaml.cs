@@ -20,7 +20,7 @@ namespace Profile.Pages
         /// Edit flow for a template button: the button Tag holds the template Id; Guid.Empty or a
         /// missing Tag does nothing.
         /// </summary>
-        private async void ExtensionButtonClick(object sender, RoutedEventArgs e)
+        private async void OnClickEditTemplate(object sender, RoutedEventArgs e)
         {
             var senderButton = sender as Button;
             if (senderButton?.Tag is Guid senderID &&
@@ -63,11 +63,10 @@ namespace Profile.Pages
                                             extensionsResults.Add(extension);
                                     }
                                 }
-                                var dispatcher = Dispatcher;
                                 // Collection changes and repainting must run on the UI thread;
                                 // the edited template takes its old place by the saved index, which
                                 // assumes the list did not change while the dialog was open.
-                                dispatcher.Invoke(() => {
+                                Dispatcher.Invoke(() => {
                                     TemplatesRaw.RemoveAt(templateIndex);
                                     TemplatesRaw.Insert(templateIndex, window.TemplateResponse);
                                     PaintUiFromData();

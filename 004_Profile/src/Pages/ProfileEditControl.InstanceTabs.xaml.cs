@@ -25,9 +25,9 @@ namespace Profile.Pages
     private async void SetSettings(object s, global::System.Windows.RoutedEventArgs e) {
       GetHardwareId();
       LoadEngineConfiguration();
-      var response = new MetashieldConstants();
-      var profile = response.headers;
-      string instanceType = profile.InstanceId;
+      var constants = new MetashieldConstants();
+      var headers = constants.headers;
+      string instanceType = headers.InstanceId;
 
       // Each instance type has two accepted constants, and either one selects the same branch.
       if (instanceType == Constants.InstanceTypes.outlookA || instanceType == Constants.InstanceTypes.outlookB) {
@@ -52,7 +52,7 @@ namespace Profile.Pages
         || instanceType == Constants.InstanceTypes.webC || instanceType == Constants.InstanceTypes.webD) {
         // A web instance without the engine enabled only loses the engine tab; the specific tab
         // stays as it was and no instance flag is set.
-        if (!Convert.ToBoolean(profile.EngineEnabled)) {
+        if (!Convert.ToBoolean(headers.EngineEnabled)) {
           this.tabEngine.Visibility = global::System.Windows.Visibility.Collapsed;
         }
         else {
@@ -94,14 +94,6 @@ namespace Profile.Pages
     }
 
     /// <summary>
-    /// Disables save, cancel and apply while registration runs; the chained assignment returns
-    /// false, the value just set.
-    /// </summary>
-    private bool Engine_Register() {
-      return this.btnSave.IsEnabled = this.btnCancel.IsEnabled = this.btnApply.IsEnabled = false;
-    }
-
-    /// <summary>
     /// Runs as a task continuation, possibly off the UI thread, so the re-enable is marshalled
     /// through the Dispatcher; it returns true, the value assigned.
     /// </summary>
@@ -112,31 +104,19 @@ namespace Profile.Pages
     /// <summary>
     /// Re-enables the three buttons directly, so it must be called on the UI thread.
     /// </summary>
-    private bool StopFirewallWarning() {
+    private bool EnableButtons() {
       return this.btnSave.IsEnabled = this.btnCancel.IsEnabled = this.btnApply.IsEnabled = true;
     }
 
-    private global::System.Windows.Visibility tabProfileVisibility() {
-      // Hides both tabs and returns Collapsed; this and the two methods below do the same thing.
-      return tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Collapsed;
-    }
-
-    private void Engine_ProfileNamechanged() {
-      PaintUiFromData();
-    }
-
-    private global::System.Windows.Visibility tabTemplateVisibility() {
-      return tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Collapsed;
-    }
-
-    private global::System.Windows.Visibility tabProfileVisibiltiy() {
+    private global::System.Windows.Visibility HideProfileAndTemplateTabs() {
+      // Hides both tabs and returns Collapsed.
       return tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Collapsed;
     }
 
     /// <summary>
     /// Repaints before showing the tabs so they appear with current data.
     /// </summary>
-    private void tabTemplateProfileVis() {
+    private void ShowProfileAndTemplateTabs() {
       PaintUiFromData();
       tabProfile.Visibility = tabTemplate.Visibility = global::System.Windows.Visibility.Visible;
     }

@@ -60,49 +60,49 @@ namespace Profile.Pages
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool DisableSaveAndApply()
+        private bool DisableButtons()
         {
             // The chained assignment disables all three buttons and returns false.
             return btnSave.IsEnabled = btnCancel.IsEnabled = btnApply.IsEnabled = false;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void SaveActiveSettings()
+        private void SaveFileServerSettings()
         {
-            FileServerSettings mdrSettings = null;
+            FileServerSettings settingsPage = null;
             // Does nothing unless the instance tab currently holds a FileServerSettings page.
             // Other page types are left to the sibling methods.
             if (tabInstanceSpecific.Content != null && tabInstanceSpecific.Content is FileServerSettings)
-                mdrSettings = (FileServerSettings)tabInstanceSpecific.Content;
+                settingsPage = (FileServerSettings)tabInstanceSpecific.Content;
 
-            if (mdrSettings != null)
-                mdrSettings.Save();
+            if (settingsPage != null)
+                settingsPage.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void SaveActiveSettingsQuietly()
+        private void SaveOutlookSettings()
         {
-            OutlookSettings mdrSettings = null;
+            OutlookSettings settingsPage = null;
             // Acts only when the instance tab holds an OutlookSettings page; otherwise this is a
             // no-op.
             if (tabInstanceSpecific.Content != null && tabInstanceSpecific.Content is OutlookSettings)
-                mdrSettings = (OutlookSettings)tabInstanceSpecific.Content;
+                settingsPage = (OutlookSettings)tabInstanceSpecific.Content;
 
-            if (mdrSettings != null)
-                mdrSettings.Save();
+            if (settingsPage != null)
+                settingsPage.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void SaveActiveSettingsSpecial()
+        private void SaveSharepointSettings()
         {
-            SharepointSettings mdrSettings = null;
+            SharepointSettings settingsPage = null;
             // Acts only when the instance tab holds a SharepointSettings page; otherwise this is a
             // no-op.
             if (tabInstanceSpecific.Content != null && tabInstanceSpecific.Content is SharepointSettings)
-                mdrSettings = (SharepointSettings)tabInstanceSpecific.Content;
+                settingsPage = (SharepointSettings)tabInstanceSpecific.Content;
 
-            if (mdrSettings != null)
-                mdrSettings.Save();
+            if (settingsPage != null)
+                settingsPage.Save();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -131,11 +131,11 @@ namespace Profile.Pages
             // Rebuilds TemplatesRaw from the profile. A null or empty Templates leaves the list
             // empty rather than stale.
             TemplatesRaw.Clear();
-            if (((ProfileResourcesResponseModel)Profile).Templates != null)
+            if (Profile.Templates != null)
             {
-                if (((ProfileResourcesResponseModel)Profile).Templates.Count > 0)
+                if (Profile.Templates.Count > 0)
                 {
-                    foreach (var t in ((ProfileResourcesResponseModel)Profile).Templates)
+                    foreach (var t in Profile.Templates)
                     {
                         TemplatesRaw.Add(t);
                     }
@@ -164,17 +164,13 @@ namespace Profile.Pages
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private ObservableExtension CreateObservableExt(ExtensionResponseModel extension)
         {
-            ObservableExtension observable = null;
-
-            observable = new ObservableExtension
+            return new ObservableExtension
             {
                 ID = extension.ID,
                 Name = extension.Name,
                 Checked = Profile.ExtensionConfigurations.Where(c => c.ExtensionID == extension.ID).Any(),
-                MultipleActions = ((ProfileResourcesResponseModel)Profile).GroupActions.Where(g => g.ExtensionID == extension.ID).Count() > 1
+                MultipleActions = Profile.GroupActions.Where(g => g.ExtensionID == extension.ID).Count() > 1
             };
-
-            return observable;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -197,24 +193,10 @@ namespace Profile.Pages
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static int ConfigurationIDOf(object g)
-        {
-            return (((ExtensionConfigurationResponseModel)g).ID);
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void OnProfileChanged(object s, EventArgs e)
         {
             // Both flags are set together, so a profile change also marks the configuration dirty.
             IsConfigurationDirty = hasProfileChanged = true;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool DisableButtons()
-        {
-            // Same chained assignment: all three buttons end disabled and the result is always
-            // false.
-            return btnSave.IsEnabled = btnCancel.IsEnabled = btnApply.IsEnabled = false;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -236,18 +218,12 @@ namespace Profile.Pages
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static bool HasArguments(object act)
-        {
-            return ((GroupActionsResponseModel)act).GuiLaunchCommand != null;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DoRefreshTemplates()
         {
             try
             {
-                MetashieldConstants Constants = new MetashieldConstants();
-                using (MetashieldHttpClient httpClient = new MetashieldHttpClient(connectionString, Constants.headers, proxy, validateCertificate))
+                MetashieldConstants constants = new MetashieldConstants();
+                using (MetashieldHttpClient httpClient = new MetashieldHttpClient(connectionString, constants.headers, proxy, validateCertificate))
                 {
                     var templates = httpClient.GetTemplates().Result;
                     if (templates.Count > 0)
@@ -339,8 +315,8 @@ namespace Profile.Pages
             bool success = false;
             try
             {
-                MetashieldConstants Constants = new MetashieldConstants();
-                using (MetashieldHttpClient httpClient = new MetashieldHttpClient(connectionString, Constants.headers, proxy, validateCertificate))
+                MetashieldConstants constants = new MetashieldConstants();
+                using (MetashieldHttpClient httpClient = new MetashieldHttpClient(connectionString, constants.headers, proxy, validateCertificate))
                 {
                     // Result blocks this worker thread until the server answers. A faulted task
                     // surfaces here as an exception and is handled by the catch below.

@@ -34,13 +34,13 @@ namespace Profile.Pages
                 dicEnabledStateOfExtensions = new Dictionary<Guid, Guid>();
                 // This cache must be read before the clear below, because it is the only record of
                 // the enabled-state keys already held by the engine.
-                foreach (ExtensionConfigurationResponseModel extConf1 in Profile.ExtensionConfigurations)
+                foreach (ExtensionConfigurationResponseModel existingConf in Profile.ExtensionConfigurations)
                 {
-                    foreach (ExtensionEnabledStateResponseModel extES in extConf1.ExtensionEnabledStates)
+                    foreach (ExtensionEnabledStateResponseModel extES in existingConf.ExtensionEnabledStates)
                     {
                         // Add throws on a duplicate key, so a configuration with more than one
                         // enabled state aborts the whole update and the method returns false.
-                        dicEnabledStateOfExtensions.Add(extConf1.Key, extES.Key);
+                        dicEnabledStateOfExtensions.Add(existingConf.Key, extES.Key);
                     }
                 }
 
@@ -84,7 +84,7 @@ namespace Profile.Pages
                     Profile.ExtensionConfigurations.Add(extConf);
                 }
 
-                ((ProfileResourcesResponseModel)Profile).Templates = TemplatesRaw;
+                Profile.Templates = TemplatesRaw;
                 // Templates are replaced after the configurations so that the profile sent to the
                 // engine carries the current template set.
                 return true;
@@ -114,7 +114,7 @@ namespace Profile.Pages
                 });
 
                 // Get the right extensions with actions and place those in the constructed framework above.
-                IEnumerable<GroupResponseModel> groups = from groupActionsListItem in ((ProfileResourcesResponseModel)Profile).Extensions
+                IEnumerable<GroupResponseModel> groups = from groupActionsListItem in Profile.Extensions
                                                          select groupActionsListItem.Group;
                 // Groups repeat once per extension, so they are deduplicated by key before
                 // ordering; with several groups sharing a key, the first one met is kept.
@@ -125,8 +125,8 @@ namespace Profile.Pages
                     {
                         GroupId = Dispatcher.Invoke(() => ((MainWindow)Application.Current.MainWindow).extensions.ContainsKey(group.Key) == true ? ((MainWindow)Application.Current.MainWindow).extensions[group.Key] : group.Title),
                         GroupKey = group.Key,
-                        GroupActions = ((ProfileResourcesResponseModel)Profile).GroupActions.Where(item => item.GroupKey == group.Key).Select(item => item).ToList(),
-                        Extensions = ((ProfileResourcesResponseModel)Profile).Extensions.Where(item => item.Group.Key == group.Key).Select(extResponseModel => new ObservableExtension
+                        GroupActions = Profile.GroupActions.Where(item => item.GroupKey == group.Key).Select(item => item).ToList(),
+                        Extensions = Profile.Extensions.Where(item => item.Group.Key == group.Key).Select(extResponseModel => new ObservableExtension
                         {
                             ConfigurationKey = extResponseModel.Key,
                             EnabledStateKey = extResponseModel.EnabledStateKey,
@@ -139,22 +139,22 @@ namespace Profile.Pages
                     };
                     ExtensionGroups.Add(observableGroup);
 
-                    ObservableGroup firstOrDefault;
+                    ObservableGroup addedGroup;
                     // LastOrDefault returns the group added just above, so the checks below apply
                     // to the current group only.
-                    firstOrDefault = ExtensionGroups.LastOrDefault();
-                    if (firstOrDefault != null)
+                    addedGroup = ExtensionGroups.LastOrDefault();
+                    if (addedGroup != null)
                     {
-                        firstOrDefault.IsKnown = firstOrDefault.Extensions.Any(x => x.IsKnowExtension == true);
-                        foreach (ObservableExtension extension in firstOrDefault.Extensions)
+                        addedGroup.IsKnown = addedGroup.Extensions.Any(x => x.IsKnowExtension == true);
+                        foreach (ObservableExtension extension in addedGroup.Extensions)
                         {
                             // Each child extension reports its changes to the group, which keeps
                             // the group's own state in sync with its children.
-                            extension.PropertyChanged += firstOrDefault.ChildActive_PropertyChanged;
+                            extension.PropertyChanged += addedGroup.ChildActive_PropertyChanged;
                         }
                         // An empty property name tells listeners that every property of the group
                         // may have changed.
-                        firstOrDefault.OnPropertyChanged(this, new PropertyChangedEventArgs(string.Empty));
+                        addedGroup.OnPropertyChanged(this, new PropertyChangedEventArgs(string.Empty));
                     }
                 }
 
