@@ -30,8 +30,8 @@ namespace EngineCommunication
             Uri uri = new Uri(new Uri(this.BaseAddress), string.Format(Paths.ApiFormat, Paths.EngineSignatureOutdated));
             // The client headers go onto the shared DefaultRequestHeaders, so they apply to every
             // later request made through this client.
-            this.AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            HttpResponseMessage response = await iynKv5gpNd.GetAsync(uri);
+            this.AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            HttpResponseMessage response = await httpClient.GetAsync(uri);
             if (response.IsSuccessStatusCode)
             {
                 this.RHJK6BHscB(response);
@@ -57,12 +57,12 @@ namespace EngineCommunication
             {
                 Uri uri = new Uri(new Uri(this.BaseAddress), string.Format(Paths.ApiFormat, Paths.EngineSignatureByFilename));
                 // The shared Accept header is cleared first, so it carries only text/plain.
-                this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-                this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(
+                this.httpClient.DefaultRequestHeaders.Accept.Clear();
+                this.httpClient.DefaultRequestHeaders.Accept.Add(
                     new MediaTypeWithQualityHeaderValue("text/plain"));
                 // .Result blocks the calling thread until the response arrives, unlike the awaited
                 // calls in the other methods.
-                HttpResponseMessage response = iynKv5gpNd.GetAsync(uri).Result;
+                HttpResponseMessage response = httpClient.GetAsync(uri).Result;
                 this.LastStatusCode = response.StatusCode;
                 if (response.IsSuccessStatusCode)
                 {
@@ -84,15 +84,15 @@ namespace EngineCommunication
         {
             EngineHttpClientResponse retVal;
             Uri uri = new Uri(new Uri(this.BaseAddress), string.Format(Paths.ApiFormat, Paths.EngineAddProfile));
-            this.AddMetashieldClientHeaders(this.iynKv5gpNd.DefaultRequestHeaders);
-            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(
+            this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
+            this.httpClient.DefaultRequestHeaders.Accept.Add(
                     new MediaTypeWithQualityHeaderValue("application/json"));
             MetashieldEngineResponse mResponse = 
                 new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
             // A failed send or a faulted task surfaces when hmsg.Result is read inside the
             // continuation.
-            retVal = await iynKv5gpNd.PostAsJsonAsync(uri, profile)
+            retVal = await httpClient.PostAsJsonAsync(uri, profile)
                                                 .ContinueWith<EngineHttpClientResponse>(
                                                 (hmsg) =>
                                                 {

@@ -63,12 +63,6 @@ namespace EngineCommunication
 
         #endregion
 
-        /// <summary>
-        /// The HttpClient used to communicate with the Metashield Engine Flat API: the one the
-        /// constructors build.
-        /// </summary>
-        private HttpClient _client => instance;
-
         #endregion
 
         #region Public Methods
@@ -80,17 +74,17 @@ namespace EngineCommunication
         /// <returns>A boolean task indicating whether the request completes successfully.</returns>
         public async Task<EngineHttpClientResponse> IsApiReceivingRequests()
         {
-            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             // DefaultRequestHeaders is shared by every request on this client, so each call
             // clears the Accept entries before adding the one it asks for.
-            _client.DefaultRequestHeaders.Accept.Clear();
-            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // The response wrapper is created before the request so that the continuation can
             // translate the status, reason, content and headers into an EngineHttpClientResponse.
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
-            var result = await _client
-                .GetAsync(new Uri(_client.BaseAddress, ApiUriAlive))
+            var result = await httpClient
+                .GetAsync(new Uri(httpClient.BaseAddress, ApiUriAlive))
                 .ContinueWith((task) =>
                 {
                     // task.Result throws AggregateException if the GET faulted or was cancelled,
@@ -112,20 +106,20 @@ namespace EngineCommunication
         /// <returns>A task that returns an awaitable response that represents the result of the request.</returns>
         public async Task<EngineHttpClientResponse> CreateTemplate(Guid templateGuid)
         {
-            _client.DefaultRequestHeaders.Accept.Clear();
-            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-            // This uses BaseAddress while the GET methods use _client.BaseAddress, so the two must
+            // This uses BaseAddress while the GET methods use httpClient.BaseAddress, so the two must
             // resolve to the same host for every endpoint to hit the same engine.
             var url = new Uri(new Uri(BaseAddress), ApiUriCreateTemplate);
             // These headers are added before the POST, as in the GET methods, so this request
             // carries them.
-            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
             var requestGuid = templateGuid.ToString();
             // The GUID is sent as text/plain in its default hyphenated "D" format, not as JSON,
             // even though the Accept header asks for JSON back.
-            var result = await _client
+            var result = await httpClient
                 .PostAsync(url, new StringContent(requestGuid))
                 .ContinueWith((task) =>
                 {
@@ -145,15 +139,15 @@ namespace EngineCommunication
         /// <returns>A task that returns an awaitable response that represents the result of the request.</returns>
         public async Task<EngineHttpClientResponse> CreateTemplate(TemplateResponseModel template)
         {
-            _client.DefaultRequestHeaders.Accept.Clear();
-            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             var url = new Uri(new Uri(BaseAddress), ApiUriCreateTemplate);
-            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
             // PostAsJsonAsync serializes the template with the default JSON formatter from
             // System.Net.Http.Formatting.
-            var result = await _client
+            var result = await httpClient
                 .PostAsJsonAsync(url, template)
                 .ContinueWith((task) =>
                 {
@@ -174,16 +168,16 @@ namespace EngineCommunication
         /// </returns>
         public async Task<EngineHttpClientResponse> HasResults(Guid guid)
         {
-            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
-            _client.DefaultRequestHeaders.Accept.Clear();
-            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // For example, if ApiUriResults is "results", the path becomes "results/" followed by
             // the hyphenated GUID, resolved against the client base address.
             var uri = string.Format("{0}/{1}", ApiUriResults, guid);
-            var url = new Uri(_client.BaseAddress, uri);
+            var url = new Uri(httpClient.BaseAddress, uri);
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
-            var result = await _client
+            var result = await httpClient
                 .GetAsync(url)
                 .ContinueWith((task) =>
                 {
@@ -202,14 +196,14 @@ namespace EngineCommunication
         /// <returns></returns>
         public async Task<EngineHttpClientResponse> GetTemplate(Guid templateGuid)
         {
-            AddMetashieldClientHeaders(_client.DefaultRequestHeaders);
-            _client.DefaultRequestHeaders.Accept.Clear();
-            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             var uri = string.Format("{0}/{1}", ApiUriGetTemplate, templateGuid);
-            var url = new Uri(_client.BaseAddress, uri);
+            var url = new Uri(httpClient.BaseAddress, uri);
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
-            var result = await _client
+            var result = await httpClient
                 .GetAsync(url)
                 .ContinueWith((task) =>
                 {
@@ -233,18 +227,18 @@ namespace EngineCommunication
         public async Task<ICollection<ResultResponseModel>> GetResults(string webSite, DateTime startDate,
             DateTime endDate, int numResults)
         {
-            _client.DefaultRequestHeaders.Accept.Clear();
-            _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             // The values are placed after the query marker with no names and no encoding. The
             // dates are written in the current culture's default format, so any spaces or slashes
             // go into the URI exactly as produced.
             var uri = string.Format("{0}?{1}&{2}&{3}&{4}", ApiUriResults, webSite, startDate, endDate,
                 numResults.ToString());
-            var url = new Uri(_client.BaseAddress, uri);
+            var url = new Uri(httpClient.BaseAddress, uri);
             // ConfigureAwait(false) lets the rest of this method resume without the captured
             // context, so callers must not expect to resume on their original thread here.
-            HttpResponseMessage response = await _client.GetAsync(url).ConfigureAwait(false);
+            HttpResponseMessage response = await httpClient.GetAsync(url).ConfigureAwait(false);
             CheckForError(response);
             // CheckForError runs first so that LastErrorMessage holds the status text even when
             // this line throws HttpRequestException on a non-success code.

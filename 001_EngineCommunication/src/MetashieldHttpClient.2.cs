@@ -251,8 +251,8 @@ namespace EngineCommunication
 
         public async Task<string> GetCompunterInstanceID()
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.GetAsync("GetID");
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.GetAsync("GetID");
             if (response.IsSuccessStatusCode)
             {
                 LoadMetaShieldRequestData(response);
@@ -269,15 +269,15 @@ namespace EngineCommunication
 
         public IEnumerable<LicenseResponseModel> GetLicenses(string code)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
 
             // Accept is cleared before its one application/json entry is added to the shared
             // defaults.
-            iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-            iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             // The call blocks on .Result. Dashes are removed from the code before it goes into the
             // path.
-            var response = iynKv5gpNd.GetAsync("GetLicenseList/" + code.Replace("-", "")).Result;
+            var response = httpClient.GetAsync("GetLicenseList/" + code.Replace("-", "")).Result;
             if (response.IsSuccessStatusCode)
             {
                 LoadMetaShieldRequestData(response);
@@ -291,8 +291,8 @@ namespace EngineCommunication
 
         public async Task<EngineDiagnosticsResponseModel> GetEngineDiagnostics()
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.GetAsync("GetEngineDiagnostics");
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.GetAsync("GetEngineDiagnostics");
             if (response.IsSuccessStatusCode)
             {
                 LoadMetaShieldRequestData(response);
@@ -307,8 +307,8 @@ namespace EngineCommunication
 
         public async Task<string> GetEngineHardwareId()
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.GetAsync("GetUniqueHardwareID");
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.GetAsync("GetUniqueHardwareID");
             if (response.IsSuccessStatusCode)
             {
                 // Unlike the other getters, this does not save the version headers from the
@@ -322,8 +322,8 @@ namespace EngineCommunication
 
         public async Task<EngineHttpClientResponse> InitAuthToken(string token)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.PostAsJsonAsync("InitAuthToken", token);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.PostAsJsonAsync("InitAuthToken", token);
 
             var type = response.IsSuccessStatusCode;
 
@@ -351,8 +351,8 @@ namespace EngineCommunication
 
         public async Task<EngineHttpClientResponse> UnregisterInstance(string id)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.DeleteAsync("Unregister/" + id);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.DeleteAsync("Unregister/" + id);
             // Failures return Fail and do not set LastErrorMessage.
             var result = response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
@@ -363,8 +363,8 @@ namespace EngineCommunication
 
         public async Task<EngineHttpClientResponse> UnregisterInstanceOnlyInEngine(string id)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.DeleteAsync("UnregisterInstanceOnlyInEngine/" + id);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.DeleteAsync("UnregisterInstanceOnlyInEngine/" + id);
             var result = response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
                 : EngineHttpClientResponse.Fail;
@@ -374,8 +374,8 @@ namespace EngineCommunication
 
         public async Task<EngineHttpClientResponse> DeleteLicense(string licenseNumber)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.DeleteAsync("DeleteLicense/" + licenseNumber.Replace("-", ""));
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.DeleteAsync("DeleteLicense/" + licenseNumber.Replace("-", ""));
             return response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
                 : EngineHttpClientResponse.Fail;
@@ -383,10 +383,10 @@ namespace EngineCommunication
 
         public IEnumerable<ComputerInstanceLicenseResponseModel> GetComputerInstanceLicense(string code)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-            iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            var response = iynKv5gpNd.GetAsync("GetComputerInstancesLicenses/" + code.Replace("-", "")).Result;
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var response = httpClient.GetAsync("GetComputerInstancesLicenses/" + code.Replace("-", "")).Result;
 
             if (response.IsSuccessStatusCode)
             {

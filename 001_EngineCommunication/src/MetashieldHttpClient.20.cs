@@ -17,16 +17,16 @@ namespace EngineCommunication
 		public async Task<EngineHttpClientResponse> RegisterInstanceModule(string data)
 		{
 			Uri requestURI = new Uri(new Uri(BaseAddress), string.Format(Constants._APIROUTE, Constants._REGISTERINSTANCEMODULE));
-			AddMetashieldClientHeaders(_httpClient.DefaultRequestHeaders);
-			_httpClient.DefaultRequestHeaders.Accept.Clear();
-			_httpClient.DefaultRequestHeaders.Accept.Add(
+			AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+			httpClient.DefaultRequestHeaders.Accept.Clear();
+			httpClient.DefaultRequestHeaders.Accept.Add(
 					new MediaTypeWithQualityHeaderValue(Constants._APPLICATIONJSON));
 			// The response model is chosen per endpoint, so the same reply is read differently by
 			// register and unregister.
 			MetashieldEngineResponse response = new MetashieldEngineResponse(new ResponseAPISecurityRegisterInstanceModule());
 			// The continuation runs only after the post completes; if the post failed, reading
 			// Result throws there and the awaited task faults.
-			var responseMessages = await _httpClient.PostAsync(requestURI, new StringContent(data)).ContinueWith(
+			var responseMessages = await httpClient.PostAsync(requestURI, new StringContent(data)).ContinueWith(
 					(requestTask) =>
 					{
 						// ProcessResponse runs before the reply is converted, on the same response
@@ -44,12 +44,12 @@ namespace EngineCommunication
 		public async Task<EngineHttpClientResponse> UnregisterInstanceModule(string instanceModuleId)
 		{
 			Uri requestURI = new Uri(new Uri(BaseAddress), string.Format(Constants._APIROUTE, Constants._UNREGISTERINSTANCEMODULE));
-			AddMetashieldClientHeaders(_httpClient.DefaultRequestHeaders);
-			_httpClient.DefaultRequestHeaders.Accept.Clear();
-			_httpClient.DefaultRequestHeaders.Accept.Add(
+			AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+			httpClient.DefaultRequestHeaders.Accept.Clear();
+			httpClient.DefaultRequestHeaders.Accept.Add(
 					new MediaTypeWithQualityHeaderValue(Constants._APPLICATIONJSON));
 			MetashieldEngineResponse response = new MetashieldEngineResponse(new ResponseAPISecurityUnregisterInstanceModule());
-			var responseMessages = await _httpClient.PostAsync(requestURI, new StringContent(instanceModuleId)).ContinueWith(
+			var responseMessages = await httpClient.PostAsync(requestURI, new StringContent(instanceModuleId)).ContinueWith(
 				(requestTask) =>
 				{
 					ProcessResponse(requestTask.Result);

@@ -62,7 +62,7 @@ namespace EngineCommunication
                 MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
                 ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.UsSK2HDoPn);
                 uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8314)));
-                HttpResponseMessage httpResponseMessage2 = await this.iynKv5gpNd.GetAsync(uri);
+                HttpResponseMessage httpResponseMessage2 = await this.httpClient.GetAsync(uri);
                 httpResponseMessage = httpResponseMessage2;
                 this.LastStatusCode = httpResponseMessage.StatusCode;
                 // A success status alone is not enough: a body containing this marker also counts
@@ -71,9 +71,9 @@ namespace EngineCommunication
                 {
                     // This adds to DefaultRequestHeaders, so the entry stays on every later
                     // request made through this client.
-                    this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-                    this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
-                    if (this.iynKv5gpNd.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
+                    this.httpClient.DefaultRequestHeaders.Accept.Clear();
+                    this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
+                    if (this.httpClient.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
                     {
                         bool result = true;
                         return result;
@@ -100,7 +100,7 @@ namespace EngineCommunication
             {
                 // This GET sits outside any try block, so an exception here reaches the caller.
                 // IsEngineConnectionAvailable catches its own exceptions.
-                httpResponseMessage = await this.iynKv5gpNd.GetAsync(this.BaseAddress);
+                httpResponseMessage = await this.httpClient.GetAsync(this.BaseAddress);
                 if (!httpResponseMessage.IsSuccessStatusCode)
                 {
                     // The cache is cleared before registering again, so a new registration does
@@ -119,13 +119,13 @@ namespace EngineCommunication
                     // not trigger re-registration.
                     try
                     {
-                        HttpResponseMessage httpResponseMessage2 = await this.iynKv5gpNd.GetAsync(uri);
+                        HttpResponseMessage httpResponseMessage2 = await this.httpClient.GetAsync(uri);
                         httpResponseMessage = httpResponseMessage2;
                         if (httpResponseMessage.IsSuccessStatusCode && !(await httpResponseMessage.Content.ReadAsStringAsync()).Contains(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8172)))
                         {
-                            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-                            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
-                            if (this.iynKv5gpNd.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
+                            this.httpClient.DefaultRequestHeaders.Accept.Clear();
+                            this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
+                            if (this.httpClient.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
                             {
                                 bool result2 = true;
                                 return result2;
@@ -159,7 +159,7 @@ namespace EngineCommunication
             bool result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(4584)));
                 HttpResponseMessage httpResponseMessage2 = await client.PutAsJsonAsync(uri, new { NewName = newName });
                 httpResponseMessage = httpResponseMessage2;
@@ -182,7 +182,7 @@ namespace EngineCommunication
             string result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 HttpRequestMessage request = new HttpRequestMessage
                 {
                     Content = new FormUrlEncodedContent(new Dictionary<string, string>
@@ -236,7 +236,7 @@ namespace EngineCommunication
                 // A relative string path is used, so the request depends on the HttpClient's
                 // BaseAddress being set. If it is not set, the call throws and this method returns
                 // null.
-                HttpResponseMessage httpResponseMessage = await this.iynKv5gpNd.PostAsJsonAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(660)), cleanFile);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.PostAsJsonAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(660)), cleanFile);
                 this.LastStatusCode = httpResponseMessage.StatusCode;
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
@@ -262,7 +262,7 @@ namespace EngineCommunication
             HttpResponseMessage httpResponseMessage;
             try
             {
-                httpResponseMessage = this.iynKv5gpNd.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
+                httpResponseMessage = this.httpClient.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
             }
             catch (Exception ex)
             {
@@ -281,7 +281,7 @@ namespace EngineCommunication
             Console.WriteLine(text + await httpResponseMessage.Content.ReadAsStringAsync());
             // This second attempt is not inside a try block, so an exception here reaches the
             // caller.
-            httpResponseMessage = this.iynKv5gpNd.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
+            httpResponseMessage = this.httpClient.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
             if (httpResponseMessage.IsSuccessStatusCode)
             {
                 string text2 = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8598) + analyzeFile.FileName;
@@ -339,7 +339,7 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<ICollection<string>> CleaningExtensionsNames()
         {
-            HttpResponseMessage httpResponseMessage = await this.iynKv5gpNd.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8740)));
+            HttpResponseMessage httpResponseMessage = await this.httpClient.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8740)));
             HttpResponseMessage response = httpResponseMessage;
             ICollection<string> result;
             if (response.IsSuccessStatusCode)
@@ -360,7 +360,7 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<string> Discover()
         {
-            HttpResponseMessage httpResponseMessage = await this.iynKv5gpNd.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8788)));
+            HttpResponseMessage httpResponseMessage = await this.httpClient.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8788)));
             HttpResponseMessage response = httpResponseMessage;
             string result;
             if (response.IsSuccessStatusCode)
@@ -386,15 +386,15 @@ namespace EngineCommunication
             try
             {
                 uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5696)));
-                this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-                this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5740)));
-                httpResponseMessage = this.iynKv5gpNd.GetAsync(uri).Result;
+                this.httpClient.DefaultRequestHeaders.Accept.Clear();
+                this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5740)));
+                httpResponseMessage = this.httpClient.GetAsync(uri).Result;
                 this.LastStatusCode = httpResponseMessage.StatusCode;
                 if (!httpResponseMessage.IsSuccessStatusCode || string.IsNullOrEmpty(httpResponseMessage.Content.ReadAsStringAsync().Result))
                 {
                     return false;
                 }
-                string userAgent = this.iynKv5gpNd.DefaultRequestHeaders.UserAgent.ToString();
+                string userAgent = this.httpClient.DefaultRequestHeaders.UserAgent.ToString();
                 // When neither user agent comparison holds, availability falls back to whether
                 // ClientHandler is null.
                 if (userAgent == q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(1144) && userAgent.ToLower() == q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5764))
@@ -481,13 +481,13 @@ namespace EngineCommunication
             HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5902)));
-            this.AddMetashieldClientHeaders(this.iynKv5gpNd.DefaultRequestHeaders);
-            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5392)));
+            this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
+            this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5392)));
             // This response object is created and then discarded. Only the HTTP response is
             // returned.
             new MetashieldEngineResponse(new ResponseAPISecurityRegisterInstance());
-            httpResponseMessage = this.iynKv5gpNd.PostAsJsonAsync(uri, model).Result;
+            httpResponseMessage = this.httpClient.PostAsJsonAsync(uri, model).Result;
             this.HandleResponse(httpResponseMessage);
             return httpResponseMessage;
         }
@@ -504,7 +504,7 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(uri, profile);
                 httpResponseMessage = httpResponseMessage2;
                 return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
@@ -536,7 +536,7 @@ namespace EngineCommunication
             ProfileResponseModel result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
                 HttpResponseMessage httpResponseMessage = await client.GetAsync(uri);
                 result = await httpResponseMessage.Content.ReadAsAsync<ProfileResponseModel>(new MediaTypeFormatter[]
@@ -563,7 +563,7 @@ namespace EngineCommunication
             bool result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
                 HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Head, uri);
                 // A 30 second limit on the HEAD request. Cancellation throws, and the method
@@ -589,7 +589,7 @@ namespace EngineCommunication
             ICollection<TemplateResponseModel> result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 string requestUri = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9444);
                 Uri uri = new Uri(new Uri(this.BaseAddress), requestUri);
                 HttpResponseMessage httpResponseMessage = await client.GetAsync(uri);
@@ -615,7 +615,7 @@ namespace EngineCommunication
             HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), HttpClientRequestUri.url_api_templatemanager_v1);
-            HttpClient client = this.iynKv5gpNd;
+            HttpClient client = this.httpClient;
             HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(uri, template);
             httpResponseMessage = httpResponseMessage2;
             return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
@@ -628,7 +628,7 @@ namespace EngineCommunication
             EngineHttpClientResponse result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 // The Guid is appended in its default hyphenated form right after the template
                 // path, so that path must end with a separator.
                 Uri uri = new Uri(new Uri(this.BaseAddress), HttpClientRequestUri.url_api_templatemanager_v1 + templateGuid);
@@ -684,7 +684,7 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9588)));
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 GetResultModel getResultModel = new GetResultModel
                 {
                     numResults = numResults,
@@ -716,7 +716,7 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), HttpClientRequestUri.url_api_detailedcleanings_v1 + webSite));
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 httpResponseMessage = await client.GetAsync(uri);
                 HttpResponseMessage response = httpResponseMessage;
                 if (response.IsSuccessStatusCode)
@@ -758,7 +758,7 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), HttpClientRequestUri.url_api_detailedcleanings_v1 + webSite));
             try
             {
-                HttpClient client = this.iynKv5gpNd;
+                HttpClient client = this.httpClient;
                 httpResponseMessage = await client.GetAsync(uri);
                 HttpResponseMessage response = httpResponseMessage;
                 if (response.IsSuccessStatusCode)

@@ -134,8 +134,8 @@ namespace EngineCommunication
         /// </summary>
         private async Task<EngineHttpClientResponse> PrivateGetAsync(string requestUri)
         {
-            AddMetashieldClientHeaders(instance.DefaultRequestHeaders);
-            return ToEngineResponse(await instance.GetAsync(requestUri));
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            return ToEngineResponse(await httpClient.GetAsync(requestUri));
         }
 
         /// <summary>
@@ -143,8 +143,8 @@ namespace EngineCommunication
         /// </summary>
         private async Task<T> GetAsync<T>(string requestUri)
         {
-            AddMetashieldClientHeaders(instance.DefaultRequestHeaders);
-            HttpResponseMessage response = await instance.GetAsync(requestUri);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            HttpResponseMessage response = await httpClient.GetAsync(requestUri);
             HandleResponse(response);
             LastStatusCode = response.StatusCode;
             return response.IsSuccessStatusCode ? await response.Content.ReadAsAsync<T>() : default(T);
@@ -155,8 +155,8 @@ namespace EngineCommunication
         /// </summary>
         private async Task<EngineHttpClientResponse> PrivatePostAsJsonAsync<T>(string requestUri, T value)
         {
-            AddMetashieldClientHeaders(instance.DefaultRequestHeaders);
-            return ToEngineResponse(await instance.PostAsJsonAsync(requestUri, value));
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            return ToEngineResponse(await httpClient.PostAsJsonAsync(requestUri, value));
         }
 
         private EngineHttpClientResponse ToEngineResponse(HttpResponseMessage response)
@@ -198,7 +198,7 @@ namespace EngineCommunication
             }
             RequestHeaders.InstanceId = instanceId;
             RequestHeaders.HeadersToken = headersToken;
-            AddMetashieldClientHeaders(instance.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             return true;
         }
 

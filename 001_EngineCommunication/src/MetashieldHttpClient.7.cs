@@ -15,14 +15,14 @@ namespace EngineCommunication {
         /// to deserialize here. Blocks on GetAsync's Result before awaiting the body.
         /// </summary>
         public async Task<string> GetDiagnosticsTextRequest() {
-            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             // Relative to BaseAddress: if BaseAddress has no trailing slash, its last segment is
             // replaced by this path.
             var uri = new Uri(new Uri(BaseAddress), @"api/v1/engines/diagnostics");
             // HTTP GET
-            client.DefaultRequestHeaders.Accept.Clear();
-            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            var response = client.GetAsync(uri).Result;
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var response = httpClient.GetAsync(uri).Result;
             // Runs before reading the body, so a failed status is never parsed as a model.
             CheckHttpResponse(response);
             var result = await response.Content.ReadAsAsync<string>();
@@ -33,24 +33,24 @@ namespace EngineCommunication {
         /// Unlike the text variant, this path has no "api/" prefix.
         /// </summary>
         public async Task<EngineDiagnosticsResponseModel> GetDiagnosticsRequest() {
-            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             var uri = new Uri(new Uri(BaseAddress), @"v1/engines/diagnostics");
             // HTTP GET
-            client.DefaultRequestHeaders.Accept.Clear();
-            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            var response = client.GetAsync(uri).Result;
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var response = httpClient.GetAsync(uri).Result;
             CheckHttpResponse(response);
             var result = await response.Content.ReadAsAsync<EngineDiagnosticsResponseModel>();
             return result;
         }
 
         public async Task<string> GetEngineTextRequest() {
-            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             var uri = new Uri(new Uri(BaseAddress), @"ENGINE_REQUEST_PATH");
             // HTTP GET
-            client.DefaultRequestHeaders.Accept.Clear();
-            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            var response = client.GetAsync(uri).Result;
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var response = httpClient.GetAsync(uri).Result;
             CheckHttpResponse(response);
             var result = await response.Content.ReadAsAsync<string>();
             return result;

@@ -26,12 +26,7 @@ namespace EngineCommunication
         /// </summary>
         public string BaseAddress { get; set; }
 
-        private HttpClient instance;
-        // The parts name the one HttpClient the constructors build under these names too.
-        private HttpClient iynKv5gpNd => instance;
-        private HttpClient httpClient => instance;
-        private HttpClient client => instance;
-        private HttpClient _httpClient => instance;
+        private HttpClient httpClient;
         private bool initialized = false;
         private bool isDisposed = false;
         private RegistryView registryView;
@@ -96,7 +91,7 @@ namespace EngineCommunication
             {
                 if (disposing)
                 {
-                    if (this.instance != null) this.instance.Dispose();
+                    if (this.httpClient != null) this.httpClient.Dispose();
                     if (this.ClientHandler != null) this.ClientHandler.Dispose();
                 }
                 isDisposed = true;
@@ -130,10 +125,10 @@ namespace EngineCommunication
             }
             else
                 this.ClientHandler.UseProxy = false;
-            this.instance = new HttpClient(this.ClientHandler);
+            this.httpClient = new HttpClient(this.ClientHandler);
             this.validateCertificate = validateCertificate;
             this.BaseAddress = baseAddress;
-            this.instance.BaseAddress = new Uri(this.BaseAddress);
+            this.httpClient.BaseAddress = new Uri(this.BaseAddress);
             this.SetCertificateValidation(validateCertificate);
             this.initialized = true;
             if (requestHeaders != null)
@@ -191,8 +186,8 @@ namespace EngineCommunication
                 else
                     this.ClientHandler.UseProxy = false;
                 this.SetCertificateValidation(engineConfigReg.ValidateCertificate);
-                this.instance = new HttpClient(this.ClientHandler);
-                this.instance.BaseAddress = new Uri(this.BaseAddress);
+                this.httpClient = new HttpClient(this.ClientHandler);
+                this.httpClient.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
             }
             catch (Exception ex)
@@ -234,8 +229,8 @@ namespace EngineCommunication
                 this.BaseAddress = baseAddress;
                 ClientHandler.Proxy = proxy;
                 ClientHandler.UseProxy = useProxy;
-                instance = new HttpClient(ClientHandler);
-                instance.BaseAddress = new Uri(this.BaseAddress);
+                httpClient = new HttpClient(ClientHandler);
+                httpClient.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
                 this.SetCertificateValidation(validateCertificate);
             }
@@ -275,8 +270,8 @@ namespace EngineCommunication
                 else
                     ClientHandler.UseProxy = false;
                 this.SetCertificateValidation(!e.IgnoreSSLErrors);
-                instance = new HttpClient(ClientHandler);
-                this.instance.BaseAddress = new Uri(this.BaseAddress);
+                httpClient = new HttpClient(ClientHandler);
+                this.httpClient.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
 
             }
@@ -312,14 +307,14 @@ namespace EngineCommunication
                     ClientHandler.UseProxy = false;
 
                 ClientHandler.ClientCertificates.Add(System.Security.Cryptography.X509Certificates.X509Certificate.CreateFromCertFile(System.AppDomain.CurrentDomain.BaseDirectory + @"Certificate.cer"));
-                this.instance = new HttpClient(ClientHandler);
+                this.httpClient = new HttpClient(ClientHandler);
                 this.BaseAddress = string.Format("{0}://{1}:{2}",
                                       config.ForceSSL ? "https" : "http",
                                       config.HostEngine,
                                       config.PortEngine
                                       );
-                this.instance.BaseAddress = new Uri(this.BaseAddress);
-                HttpResponseMessage response = await instance.PostAsJsonAsync("api/Activation/Register", config.IdRegisterLicense);
+                this.httpClient.BaseAddress = new Uri(this.BaseAddress);
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync("api/Activation/Register", config.IdRegisterLicense);
                 this.LastStatusCode = response.StatusCode;
                 if (response.IsSuccessStatusCode)
                 {
@@ -342,7 +337,7 @@ namespace EngineCommunication
         {
             try
             {
-                HttpResponseMessage response = await instance.PutAsJsonAsync("api/Activation/Register", registerModel);
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync("api/Activation/Register", registerModel);
                 this.LastStatusCode = response.StatusCode;
                 if (response.IsSuccessStatusCode)
                 {
