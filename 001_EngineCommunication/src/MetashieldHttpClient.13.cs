@@ -38,7 +38,7 @@ namespace EngineCommunication
                 {
 
                     // Runs only once the HTTP call has completed and receives the raw response.
-                    updateLastSucessComunicacionTime(tc.Result);
+                    HandleResponse(tc.Result);
 
                     return mResponse.GetResponseMessage(tc.Result.StatusCode, tc.Result.ReasonPhrase, tc.Result.Content, tc.Result.Headers);
                 }

@@ -34,7 +34,7 @@ namespace EngineCommunication
             HttpResponseMessage response = await httpClient.GetAsync(uri);
             if (response.IsSuccessStatusCode)
             {
-                this.RHJK6BHscB(response);
+                this.HandleResponse(response);
                 // The body must deserialize as a JSON collection of strings; a body in another
                 // shape makes this await throw to the caller.
                 lResponse = await response.Content.ReadAsAsync<ICollection<String>>();
@@ -98,7 +98,7 @@ namespace EngineCommunication
                                                 {
                                                     // Runs before the envelope is built, for every
                                                     // status code including failures.
-                                                    this.RHJK6BHscB(hmsg.Result);
+                                                    this.HandleResponse(hmsg.Result);
                                                     return mResponse.GetResponseMessage(hmsg.Result.StatusCode,
                                                         hmsg.Result.ReasonPhrase, hmsg.Result.Content,
                                                         hmsg.Result.Headers);

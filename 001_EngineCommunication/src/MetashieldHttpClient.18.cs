@@ -32,7 +32,7 @@ namespace EngineCommunication
                 (mResponseMessage) =>
                 {
                     var response = mResponseMessage.Result;
-                    ProcessResponse(response);
+                    HandleResponse(response);
                     return mResponse.GetResponseMessage(response.StatusCode,
                         response.ReasonPhrase,
                         response.Content,
@@ -57,7 +57,7 @@ namespace EngineCommunication
                 (mResponseMessage) =>
                 {
                     var response = mResponseMessage.Result;
-                    ProcessResponse(response);
+                    HandleResponse(response);
                     return mResponse.GetResponseMessage(response.StatusCode,
                         response.ReasonPhrase,
                         response.Content,
@@ -81,11 +81,11 @@ namespace EngineCommunication
 
             HttpResponseMessage response = await client.GetAsync(enginePath);
 
-            // On a failure status the empty list is returned and ProcessResponse is never called,
+            // On a failure status the empty list is returned and HandleResponse is never called,
             // so callers cannot tell an error from an empty result.
             if (response.IsSuccessStatusCode)
             {
-                ProcessResponse(response);
+                HandleResponse(response);
                 results = await response.Content.ReadAsAsync<List<string>>();
             }
 

@@ -227,18 +227,14 @@ namespace EngineCommunication
             RegistryHelper.SetRegistryValue(HttpClientConstants.TasksRegistryPath, valueName, string.Join(",", version), RegistryValueKind.String);
         }
 
-        // The post-response hooks the parts call: error text and reported versions, the status
-        // code, or both.
+        // The post-response hooks: error text and reported versions, the status code, or error
+        // text with the status enforced.
         private void HandleResponse(HttpResponseMessage response)
         {
             CheckForError(response);
             LoadMetaShieldRequestData(response);
         }
 
-        private void ProcessResponse(HttpResponseMessage response) => HandleResponse(response);
-        private void RHJK6BHscB(HttpResponseMessage response) => HandleResponse(response);
-        private void SaveClientHeaders(HttpResponseMessage response) => HandleResponse(response);
-        private void updateLastSucessComunicacionTime(HttpResponseMessage response) => HandleResponse(response);
         private void UpdateLastStatusCode(HttpResponseMessage response) => LastStatusCode = response.StatusCode;
 
         private void CheckHttpResponse(HttpResponseMessage response)

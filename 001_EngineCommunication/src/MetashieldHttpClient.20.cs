@@ -29,9 +29,9 @@ namespace EngineCommunication
 			var responseMessages = await httpClient.PostAsync(requestURI, new StringContent(data)).ContinueWith(
 					(requestTask) =>
 					{
-						// ProcessResponse runs before the reply is converted, on the same response
+						// HandleResponse runs before the reply is converted, on the same response
 						// message.
-						ProcessResponse(requestTask.Result);
+						HandleResponse(requestTask.Result);
 						return response.GetResponseMessage(requestTask.Result.StatusCode, requestTask.Result.ReasonPhrase, 
 							requestTask.Result.Content, requestTask.Result.Headers);
 					});
@@ -52,7 +52,7 @@ namespace EngineCommunication
 			var responseMessages = await httpClient.PostAsync(requestURI, new StringContent(instanceModuleId)).ContinueWith(
 				(requestTask) =>
 				{
-					ProcessResponse(requestTask.Result);
+					HandleResponse(requestTask.Result);
 					return response.GetResponseMessage(requestTask.Result.StatusCode, requestTask.Result.ReasonPhrase,
 						requestTask.Result.Content, requestTask.Result.Headers);
 				});

@@ -62,9 +62,8 @@ namespace EngineCommunication
             var response = await this.httpClient.PostAsync(url, new StringContent(licenseNumber.Replace("-", ""))).ContinueWith
                 ((task) =>
                 {
-                    // Headers returned by the service are saved before mapping so later calls can
-                    // send them back.
-                    this.SaveClientHeaders(task.Result);
+                    // The reply's error text and version headers are kept before mapping.
+                    this.HandleResponse(task.Result);
 
                     return mResponse.GetResponseMessage
                         (task.Result.StatusCode, task.Result.ReasonPhrase, task.Result.Headers);
