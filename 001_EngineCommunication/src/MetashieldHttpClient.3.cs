@@ -28,14 +28,6 @@ namespace EngineCommunication
         private static RemoteCertificateValidationCallback UsSK2HDoPn;
 
         /// <summary>
-        /// Cached configuration is dropped before a new registration.
-        /// </summary>
-        private static void DeleteCache()
-        {
-            InvalidateFileserverCache();
-        }
-
-        /// <summary>
         /// Registers the instance again; true when the engine created or already holds it.
         /// </summary>
         private async Task<bool> RegisterNewInstance(RequestResponseModels.RequestResponseModels.RegisterInstanceModel registerInstanceModel)
@@ -105,7 +97,7 @@ namespace EngineCommunication
                 {
                     // The cache is cleared before registering again, so a new registration does
                     // not start from cached state.
-                    DeleteCache();
+                    InvalidateFileserverCache();
                     bool result = await this.RegisterNewInstance(registerInstanceModel);
                     return result;
                 }
@@ -140,7 +132,7 @@ namespace EngineCommunication
                 }
                 else
                 {
-                    DeleteCache();
+                    InvalidateFileserverCache();
                     bool result4 = await this.RegisterNewInstance(registerInstanceModel);
                     return result4;
                 }

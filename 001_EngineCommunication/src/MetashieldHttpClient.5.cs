@@ -431,12 +431,6 @@ namespace EngineCommunication
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ResolveValue(object e)
-        {
-            return ResolveHostAddress(e);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHandlerProxy(object e)
         {
             return ((HttpClientHandler)e).Proxy;

@@ -24,16 +24,6 @@ namespace EngineCommunication
     internal partial class MetashieldHttpClient : IDisposable
     {
         /// <summary>
-        /// Register instance
-        /// </summary> 
-        public async Task<bool> RegisterCoreEngineInstance(RegisterInstanceModel registerModel)
-        {
-            bool response = await this.isRegistered(registerModel);
-
-            return response;
-        }
-
-        /// <summary>
         /// Writes the engine connection of a new configuration to the stored configuration. A
         /// configuration from a task keeps the stored proxy values, as in
         /// SaveInstanceSpecificConfiguration.
