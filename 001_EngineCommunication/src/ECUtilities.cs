@@ -37,8 +37,8 @@ namespace EngineCommunication
 				byte[] encrypted;
 				using (var aes = (Aes) ECUtilities.CreateAes())
 				{
-					ECUtilities.SetKey(aes, ECUtilities.ToBytes(Key));
-					ECUtilities.SetIV(aes, ECUtilities.ToBytes(IV));
+					ECUtilities.SetKey(aes, ECUtilities.GetBytes(Key));
+					ECUtilities.SetIV(aes, ECUtilities.GetBytes(IV));
 					var encryptor = (ICryptoTransform) ECUtilities.CreateEncryptor(aes, ECUtilities.GetKey(aes), ECUtilities.GetIV(aes));
 					using (var memory = new MemoryStream())
 					using (var crypto = new CryptoStream(memory, encryptor, CryptoStreamMode.Write))
@@ -52,7 +52,7 @@ namespace EngineCommunication
 					}
 				}
 
-				return (string) ECUtilities.ToHex(encrypted);
+				return ECUtilities.BytesToHex(encrypted);
 			}
 			catch 
 			{
@@ -84,10 +84,10 @@ namespace EngineCommunication
 				string plainText = null;
 				using (var aes = (Aes) ECUtilities.CreateAes())
 				{
-					ECUtilities.SetKey(aes, ECUtilities.ToBytes(Key));
-					ECUtilities.SetIV(aes, ECUtilities.ToBytes(IV));
+					ECUtilities.SetKey(aes, ECUtilities.GetBytes(Key));
+					ECUtilities.SetIV(aes, ECUtilities.GetBytes(IV));
 					var decryptor = (ICryptoTransform) ECUtilities.CreateDecryptor(aes, ECUtilities.GetKey(aes), ECUtilities.GetIV(aes));
-					using (var memory = new MemoryStream((byte[]) ECUtilities.FromHex(cipherText)))
+					using (var memory = new MemoryStream(ECUtilities.HexToBytes(cipherText)))
 					using (var crypto = new CryptoStream(memory, decryptor, CryptoStreamMode.Read))
 					{
 						using (var reader = new StreamReader(crypto))
@@ -177,12 +177,6 @@ namespace EngineCommunication
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ToBytes(object e)
-		{
-			return ECUtilities.GetBytes(e);
-		}
-
-		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetKey(object algorithm, object key)
 		{
 			((SymmetricAlgorithm) algorithm).Key = (byte[]) key;
@@ -231,21 +225,9 @@ namespace EngineCommunication
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ToHex(object bytes)
-		{
-			return ECUtilities.BytesToHex(bytes);
-		}
-
-		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object CreateDecryptor(object algorithm, object key, object iv)
 		{
 			return ((SymmetricAlgorithm) algorithm).CreateDecryptor((byte[]) key, (byte[]) iv);
-		}
-
-		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object FromHex(object hex)
-		{
-			return ECUtilities.HexToBytes(hex);
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
