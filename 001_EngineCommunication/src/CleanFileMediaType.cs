@@ -47,14 +47,14 @@ namespace EngineCommunication
                 int fileSize = 0;
 
                 // A missing header leaves its size at zero, giving an empty description or file.
-                if (content.Headers != null && content.Headers.TryGetValues("DescriptionSize", out IEnumerable<string> values))
+                if (content.Headers != null && content.Headers.TryGetValues("DescriptionSize", out IEnumerable<string> descriptionSizeValues))
                 {
-                    descriptionSize = int.Parse(values.FirstOrDefault());
+                    descriptionSize = int.Parse(descriptionSizeValues.FirstOrDefault());
                 }
 
-                if (content.Headers != null && content.Headers.TryGetValues("FileSize", out IEnumerable<string> values2))
+                if (content.Headers != null && content.Headers.TryGetValues("FileSize", out IEnumerable<string> fileSizeValues))
                 {
-                    fileSize = int.Parse(values2.FirstOrDefault());
+                    fileSize = int.Parse(fileSizeValues.FirstOrDefault());
                 }
 
                 byte[] bytes = await content.ReadAsByteArrayAsync();

@@ -25,7 +25,7 @@ namespace EngineCommunication
         /// <summary>
         /// The certificate callback shared by every client of this process
         /// </summary>
-        private static RemoteCertificateValidationCallback UsSK2HDoPn;
+        private static RemoteCertificateValidationCallback certificateValidationCallback;
 
         /// <summary>
         /// Registers the instance again; true when the engine created or already holds it.
@@ -51,8 +51,8 @@ namespace EngineCommunication
                 // The base address and certificate callback are set up before the first request to
                 // the engine, so the GET below runs with them in place.
                 ClientManager.ConfigureBaseAddress(this.BaseAddress);
-                MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
-                ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.UsSK2HDoPn);
+                MetashieldHttpClient.certificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
+                ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.certificateValidationCallback);
                 uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8314)));
                 HttpResponseMessage httpResponseMessage2 = await this.httpClient.GetAsync(uri);
                 httpResponseMessage = httpResponseMessage2;
@@ -104,8 +104,8 @@ namespace EngineCommunication
                 if ((await httpResponseMessage.Content.ReadAsStringAsync()).Contains(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8268)))
                 {
                     ClientManager.ConfigureBaseAddress(this.BaseAddress);
-                    MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
-                    ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.UsSK2HDoPn);
+                    MetashieldHttpClient.certificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
+                    ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.certificateValidationCallback);
                     uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8314)));
                     // Only the status request is guarded. A failure here returns false and does
                     // not trigger re-registration.
@@ -452,15 +452,15 @@ namespace EngineCommunication
                 return;
             }
             RemoteCertificateValidationCallback current = ServicePointManager.ServerCertificateValidationCallback;
-            if (MetashieldHttpClient.UsSK2HDoPn == null)
+            if (MetashieldHttpClient.certificateValidationCallback == null)
             {
                 // The static callback is created once and reused, so repeated calls combine the
                 // same delegate instance.
-                MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
+                MetashieldHttpClient.certificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
             }
             // With a combined RemoteCertificateValidationCallback, only the last delegate's return
             // value decides the result. The earlier callbacks still run.
-            ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)Delegate.Combine(current, MetashieldHttpClient.UsSK2HDoPn);
+            ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)Delegate.Combine(current, MetashieldHttpClient.certificateValidationCallback);
         }
 
         /// <summary>

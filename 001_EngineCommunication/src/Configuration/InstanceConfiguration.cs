@@ -452,10 +452,10 @@ namespace EngineCommunication.Configuration
         /// Registry flags are stored as the strings "True"/"False"; a missing value, a non-string
         /// type such as a DWORD, or unparsable text all give defaultValue (false).
         /// </summary>
-        private bool TryParseBoolean(object forceSSLStr, bool defaultValue = false)
+        private bool TryParseBoolean(object value, bool defaultValue = false)
         {
             bool parsedVal;
-            parsedVal = bool.TryParse(forceSSLStr as string, out parsedVal) ? parsedVal : defaultValue;
+            parsedVal = bool.TryParse(value as string, out parsedVal) ? parsedVal : defaultValue;
             return parsedVal;
         }
         #endregion
