@@ -34,8 +34,7 @@ namespace EngineCommunication
             // A failure status gives false; a non-JSON or non-boolean body on success makes
             // ReadAsAsync throw.
             if (!responseMessageAdd.IsSuccessStatusCode) return false;
-            var responseObject = await responseMessageAdd.Content.ReadAsAsync<bool>();
-            return responseObject;
+            return await responseMessageAdd.Content.ReadAsAsync<bool>();
         }
 
         public async Task<bool> AddMetashieldFileAsync(RegisterInstanceModel registerInstanceModel)
@@ -73,8 +72,7 @@ namespace EngineCommunication
             // body is read.
             this.HandleResponse(responseMessage);
             if (!responseMessage.IsSuccessStatusCode) return false;
-            var responseObject = await responseMessage.Content.ReadAsAsync<bool>();
-            return responseObject;
+            return await responseMessage.Content.ReadAsAsync<bool>();
         }
     }
 }

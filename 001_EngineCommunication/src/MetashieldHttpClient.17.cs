@@ -57,8 +57,7 @@ namespace EngineCommunication
                 // earlier value.
                 LastStatusCode = response.StatusCode;
             }
-            // The parentheses only wrap the value returned.
-            return (responseFound);
+            return responseFound;
         }
 
         /// <summary>

@@ -277,8 +277,7 @@ namespace EngineCommunication
             if (response.IsSuccessStatusCode)
             {
                 LoadMetaShieldRequestData(response);
-                var content = response.Content.ReadAsAsync<IEnumerable<LicenseResponseModel>>().Result;
-                return content;
+                return response.Content.ReadAsAsync<IEnumerable<LicenseResponseModel>>().Result;
             }
 
             LastErrorMessage = response.ReasonPhrase;

@@ -54,8 +54,7 @@ namespace EngineCommunication
                 MetashieldHttpClient.certificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
                 ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.certificateValidationCallback);
                 uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8314)));
-                HttpResponseMessage httpResponseMessage2 = await this.httpClient.GetAsync(uri);
-                httpResponseMessage = httpResponseMessage2;
+                httpResponseMessage = await this.httpClient.GetAsync(uri);
                 this.LastStatusCode = httpResponseMessage.StatusCode;
                 // A success status alone is not enough: a body containing this marker also counts
                 // as not registered.
@@ -67,15 +66,12 @@ namespace EngineCommunication
                     this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
                     if (this.httpClient.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
                     {
-                        bool result = true;
-                        return result;
+                        return true;
                     }
                 }
-                bool result2 = false;
-                return result2;
+                return false;
             }
-            bool result4 = false;
-            return result4;
+            return false;
         }
 
         /// <summary>
@@ -98,8 +94,7 @@ namespace EngineCommunication
                     // The cache is cleared before registering again, so a new registration does
                     // not start from cached state.
                     InvalidateFileserverCache();
-                    bool result = await this.RegisterNewInstance(registerInstanceModel);
-                    return result;
+                    return await this.RegisterNewInstance(registerInstanceModel);
                 }
                 if ((await httpResponseMessage.Content.ReadAsStringAsync()).Contains(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8268)))
                 {
@@ -111,30 +106,26 @@ namespace EngineCommunication
                     // not trigger re-registration.
                     try
                     {
-                        HttpResponseMessage httpResponseMessage2 = await this.httpClient.GetAsync(uri);
-                        httpResponseMessage = httpResponseMessage2;
+                        httpResponseMessage = await this.httpClient.GetAsync(uri);
                         if (httpResponseMessage.IsSuccessStatusCode && !(await httpResponseMessage.Content.ReadAsStringAsync()).Contains(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8172)))
                         {
                             this.httpClient.DefaultRequestHeaders.Accept.Clear();
                             this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
                             if (this.httpClient.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
                             {
-                                bool result2 = true;
-                                return result2;
+                                return true;
                             }
                         }
                     }
                     catch (Exception)
                     {
-                        bool result3 = false;
-                        return result3;
+                        return false;
                     }
                 }
                 else
                 {
                     InvalidateFileserverCache();
-                    bool result4 = await this.RegisterNewInstance(registerInstanceModel);
-                    return result4;
+                    return await this.RegisterNewInstance(registerInstanceModel);
                 }
             }
             return false;
@@ -153,8 +144,7 @@ namespace EngineCommunication
             {
                 HttpClient client = this.httpClient;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(4584)));
-                HttpResponseMessage httpResponseMessage2 = await client.PutAsJsonAsync(uri, new { NewName = newName });
-                httpResponseMessage = httpResponseMessage2;
+                httpResponseMessage = await client.PutAsJsonAsync(uri, new { NewName = newName });
                 result = true;
             }
             catch
@@ -232,8 +222,7 @@ namespace EngineCommunication
                 this.LastStatusCode = httpResponseMessage.StatusCode;
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
-                    CleanFileResponseModel cleanFileResponseModel = JsonConvert.DeserializeObject<CleanFileResponseModel>(await httpResponseMessage.Content.ReadAsStringAsync());
-                    return cleanFileResponseModel;
+                    return JsonConvert.DeserializeObject<CleanFileResponseModel>(await httpResponseMessage.Content.ReadAsStringAsync());
                 }
             }
             catch (Exception)
@@ -265,26 +254,21 @@ namespace EngineCommunication
             // LastStatusCode records only the first failure.
             if (httpResponseMessage.IsSuccessStatusCode)
             {
-                AnalyzeFileResponseModel analyzeFileResponseModel = JsonConvert.DeserializeObject<AnalyzeFileResponseModel>(await httpResponseMessage.Content.ReadAsStringAsync());
-                return analyzeFileResponseModel;
+                return JsonConvert.DeserializeObject<AnalyzeFileResponseModel>(await httpResponseMessage.Content.ReadAsStringAsync());
             }
             this.LastStatusCode = httpResponseMessage.StatusCode;
-            string text = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8540);
-            Console.WriteLine(text + await httpResponseMessage.Content.ReadAsStringAsync());
+            Console.WriteLine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8540) + await httpResponseMessage.Content.ReadAsStringAsync());
             // This second attempt is not inside a try block, so an exception here reaches the
             // caller.
             httpResponseMessage = this.httpClient.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
             if (httpResponseMessage.IsSuccessStatusCode)
             {
-                string text2 = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8598) + analyzeFile.FileName;
                 // Reading the body as a stream only for its length, before ReadAsAsync, depends on
                 // the content being buffered, which HttpClient does by default.
-                Console.WriteLine(text2 + (await httpResponseMessage.Content.ReadAsStreamAsync()).Length);
-                AnalyzeFileResponseModel analyzeFileResponseModel2 = await httpResponseMessage.Content.ReadAsAsync<AnalyzeFileResponseModel>();
-                return analyzeFileResponseModel2;
+                Console.WriteLine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8598) + analyzeFile.FileName + (await httpResponseMessage.Content.ReadAsStreamAsync()).Length);
+                return await httpResponseMessage.Content.ReadAsAsync<AnalyzeFileResponseModel>();
             }
-            string statusCode = httpResponseMessage.StatusCode.ToString();
-            Console.WriteLine(statusCode + await httpResponseMessage.Content.ReadAsStringAsync());
+            Console.WriteLine(httpResponseMessage.StatusCode.ToString() + await httpResponseMessage.Content.ReadAsStringAsync());
             return null;
         }
 
@@ -331,8 +315,7 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<ICollection<string>> CleaningExtensionsNames()
         {
-            HttpResponseMessage httpResponseMessage = await this.httpClient.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8740)));
-            HttpResponseMessage response = httpResponseMessage;
+            HttpResponseMessage response = await this.httpClient.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8740)));
             ICollection<string> result;
             if (response.IsSuccessStatusCode)
             {
@@ -352,8 +335,7 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<string> Discover()
         {
-            HttpResponseMessage httpResponseMessage = await this.httpClient.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8788)));
-            HttpResponseMessage response = httpResponseMessage;
+            HttpResponseMessage response = await this.httpClient.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8788)));
             string result;
             if (response.IsSuccessStatusCode)
             {
@@ -393,8 +375,7 @@ namespace EngineCommunication
                 {
                     return true;
                 }
-                bool condition = this.ClientHandler == null;
-                return condition;
+                return this.ClientHandler == null;
             }
             catch (Exception)
             {
@@ -426,17 +407,14 @@ namespace EngineCommunication
                 for (int i = 0; i < hostAddresses.Length; i++)
                 {
                     IPAddress iPAddress = hostAddresses[i];
-                    string result = iPAddress.ToString();
-                    return result;
+                    return iPAddress.ToString();
                 }
             }
             catch
             {
-                string result = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5830);
-                return result;
+                return q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5830);
             }
-            string result2 = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5874);
-            return result2;
+            return q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5874);
         }
 
         /// <summary>
@@ -497,8 +475,7 @@ namespace EngineCommunication
             try
             {
                 HttpClient client = this.httpClient;
-                HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(uri, profile);
-                httpResponseMessage = httpResponseMessage2;
+                httpResponseMessage = await client.PostAsJsonAsync(uri, profile);
                 return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
             }
             catch (Exception ex)
@@ -608,8 +585,7 @@ namespace EngineCommunication
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), HttpClientRequestUri.url_api_templatemanager_v1);
             HttpClient client = this.httpClient;
-            HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(uri, template);
-            httpResponseMessage = httpResponseMessage2;
+            httpResponseMessage = await client.PostAsJsonAsync(uri, template);
             return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
         }
 
@@ -624,8 +600,7 @@ namespace EngineCommunication
                 // The Guid is appended in its default hyphenated form right after the template
                 // path, so that path must end with a separator.
                 Uri uri = new Uri(new Uri(this.BaseAddress), HttpClientRequestUri.url_api_templatemanager_v1 + templateGuid);
-                HttpResponseMessage httpResponseMessage2 = await client.DeleteAsync(uri);
-                httpResponseMessage = httpResponseMessage2;
+                httpResponseMessage = await client.DeleteAsync(uri);
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
                     result = new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance()) { StatusCode = httpResponseMessage.StatusCode };
@@ -685,8 +660,7 @@ namespace EngineCommunication
                     WebSite = webSite
                 };
                 HttpResponseMessage httpResponseMessage = await client.PostAsJsonAsync(uri, getResultModel);
-                HttpResponseMessage respose = httpResponseMessage;
-                result = await respose.Content.ReadAsAsync<List<ResultResponseModel>>();
+                result = await httpResponseMessage.Content.ReadAsAsync<List<ResultResponseModel>>();
                 return result;
             }
             catch (Exception)
@@ -703,14 +677,12 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<EngineHttpClientResponse> TotalCleaned(string webSite)
         {
-            HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), HttpClientRequestUri.url_api_detailedcleanings_v1 + webSite));
             try
             {
                 HttpClient client = this.httpClient;
-                httpResponseMessage = await client.GetAsync(uri);
-                HttpResponseMessage response = httpResponseMessage;
+                HttpResponseMessage response = await client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
                 {
                     ClientCleaningResponseModel clientCleaningResponseModel = await response.Content.ReadAsAsync<ClientCleaningResponseModel>();
@@ -734,8 +706,7 @@ namespace EngineCommunication
                     }
                 });
             }
-            EngineHttpClientResponse result = null;
-            return result;
+            return null;
         }
 
         /// <summary>
@@ -745,14 +716,12 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<EngineHttpClientResponse> GetNumberOfCleaningBySitesAndExtensions(string webSite)
         {
-            HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), HttpClientRequestUri.url_api_detailedcleanings_v1 + webSite));
             try
             {
                 HttpClient client = this.httpClient;
-                httpResponseMessage = await client.GetAsync(uri);
-                HttpResponseMessage response = httpResponseMessage;
+                HttpResponseMessage response = await client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
                 {
                     ClientCleaningResponseModel clientCleaningResponseModel = await response.Content.ReadAsAsync<ClientCleaningResponseModel>();
@@ -776,8 +745,7 @@ namespace EngineCommunication
                     }
                 });
             }
-            EngineHttpClientResponse result = null;
-            return result;
+            return null;
         }
     }
 }

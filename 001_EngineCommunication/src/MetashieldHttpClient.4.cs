@@ -23,8 +23,7 @@ namespace EngineCommunication
         /// <returns> it returns the response of the engine</returns>
         public async Task<EngineHttpClientResponse> GetTimeAverageOfCleaningBySitesAndExtensions(string webSite)
         {
-            var task = await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.GetTimeAverageOfCleaningBySitesAndExtensionsEndPoint + "/" + webSite);
-            return task;
+            return await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.GetTimeAverageOfCleaningBySitesAndExtensionsEndPoint + "/" + webSite);
            
         }
 
@@ -35,8 +34,7 @@ namespace EngineCommunication
         /// <returns> a list of all the web sites in the engine DB </returns>
         public async Task<List<string>> GetAllWebSites()
         {
-            var task = await GetAsync<List<string>>(MetaConfig.Instance.CommonProperties.EngineConnection.GetAllWebSitesEndPoint);
-            return task;
+            return await GetAsync<List<string>>(MetaConfig.Instance.CommonProperties.EngineConnection.GetAllWebSitesEndPoint);
         }
 
         public async Task<EngineHttpClientResponse> GenerateResultsStatistics()
@@ -54,8 +52,7 @@ namespace EngineCommunication
         /// <returns></returns>
         public async Task<ICollection<ResultResponseModel>> ResultGetInstanceModuleResults(string webSite, DateTime startDate, DateTime endDate)
         {
-            var task = await GetAsync<ICollection<ResultResponseModel>>(MetaConfig.Instance.CommonProperties.EngineConnection.ResultGetInstanceModuleResults + "/" + webSite + "/" + startDate.ToString("yyyy-MM-dd") + "/" + endDate.ToString("yyyy-MM-dd"));
-            return task;
+            return await GetAsync<ICollection<ResultResponseModel>>(MetaConfig.Instance.CommonProperties.EngineConnection.ResultGetInstanceModuleResults + "/" + webSite + "/" + startDate.ToString("yyyy-MM-dd") + "/" + endDate.ToString("yyyy-MM-dd"));
         }
         /// <summary>
         /// Returns the interactions total cleanded
@@ -64,8 +61,7 @@ namespace EngineCommunication
         /// <returns></returns>
         public async Task<EngineHttpClientResponse> ResultTotalCleaned(string webSite)
         {
-            var task = await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.ResultTotalCleaned + "/" + webSite);
-            return task;
+            return await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.ResultTotalCleaned + "/" + webSite);
         }
 
         /// <summary>
@@ -75,9 +71,7 @@ namespace EngineCommunication
         /// <returns></returns>
         public async Task<EngineHttpClientResponse> ResultGetNumberOfCleaningBySitesAndExtensions(string webSite)
         {
-            var task = await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.ResultGetNumberOfCleaningBySitesAndExtensionsEndPoint + "/" + webSite);
-
-            return task;
+            return await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.ResultGetNumberOfCleaningBySitesAndExtensionsEndPoint + "/" + webSite);
         }
         /// <summary>
         /// Returns the average time for each site and extension
@@ -86,8 +80,7 @@ namespace EngineCommunication
         /// <returns></returns>
         public async Task<EngineHttpClientResponse> ResultGetTimeAverageOfCleaningBySitesAndExtensions(string webSite)
         {
-            var task = await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.ResultGetTimeAverageOfCleaningBySitesAndExtensionsEndPoint + "/" + webSite);
-            return task;
+            return await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.ResultGetTimeAverageOfCleaningBySitesAndExtensionsEndPoint + "/" + webSite);
 
         }
 
@@ -97,14 +90,12 @@ namespace EngineCommunication
         /// <returns></returns>
         public async Task<List<string>> ResultGetAllWebSites()
         {
-            var task = await GetAsync<List<string>>(MetaConfig.Instance.CommonProperties.EngineConnection.GetAllWebSitesEndPoint);
-            return task;
+            return await GetAsync<List<string>>(MetaConfig.Instance.CommonProperties.EngineConnection.GetAllWebSitesEndPoint);
         }
 
         public async Task<EngineHttpClientResponse> ResultGenerateResultsStatistics()
         {
-            var task = await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.GenerateResultsStatisticsEndPoint);
-            return task;
+            return await PrivateGetAsync(MetaConfig.Instance.CommonProperties.EngineConnection.GenerateResultsStatisticsEndPoint);
         }
 
         /// <summary>
@@ -113,9 +104,7 @@ namespace EngineCommunication
         /// <returns>the pack of notifications</returns>
         public async Task<CommunicationTaskModel> GetNotificacion()
         {
-            var task = await GetAsync<CommunicationTaskModel>(MetaConfig.Instance.CommonProperties.EngineConnection.GetNotificationEndpoint);
-
-            return task;
+            return await GetAsync<CommunicationTaskModel>(MetaConfig.Instance.CommonProperties.EngineConnection.GetNotificationEndpoint);
         }
 
         /// <summary>
@@ -125,8 +114,7 @@ namespace EngineCommunication
         /// <returns> HTTP status code returned </returns>
         public async Task<EngineHttpClientResponse> SetNotificationToDone(SetNotificationModel setNotificationModel)
         {
-            var task = await PrivatePostAsJsonAsync(MetaConfig.Instance.CommonProperties.EngineConnection.SetNotificationToDoneEndpoint, setNotificationModel);
-            return task;
+            return await PrivatePostAsJsonAsync(MetaConfig.Instance.CommonProperties.EngineConnection.SetNotificationToDoneEndpoint, setNotificationModel);
         }
 
         /// <summary>

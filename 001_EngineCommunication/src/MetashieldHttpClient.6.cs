@@ -145,7 +145,7 @@ namespace EngineCommunication
 
                             // Once a configuration model is present, the notification is reported
                             // back exactly as built, whether it succeeded or failed.
-                            var response2 = await auxClient.SetNotificationToDone(notificationInfo);
+                            await auxClient.SetNotificationToDone(notificationInfo);
                         }
                     }
                     catch (Exception ex)
@@ -209,7 +209,7 @@ namespace EngineCommunication
                             Trace.WriteLine(message);
                         }
 
-                        var response3 = await auxClient.SetNotificationToDone(responseInfo);
+                        await auxClient.SetNotificationToDone(responseInfo);
                     }
                 }
 

@@ -25,8 +25,7 @@ namespace EngineCommunication {
             var response = httpClient.GetAsync(uri).Result;
             // Runs before reading the body, so a failed status is never parsed as a model.
             CheckHttpResponse(response);
-            var result = await response.Content.ReadAsAsync<string>();
-            return result;
+            return await response.Content.ReadAsAsync<string>();
         }
 
         /// <summary>
@@ -40,8 +39,7 @@ namespace EngineCommunication {
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             var response = httpClient.GetAsync(uri).Result;
             CheckHttpResponse(response);
-            var result = await response.Content.ReadAsAsync<EngineDiagnosticsResponseModel>();
-            return result;
+            return await response.Content.ReadAsAsync<EngineDiagnosticsResponseModel>();
         }
 
         public async Task<string> GetEngineTextRequest() {
@@ -52,8 +50,7 @@ namespace EngineCommunication {
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             var response = httpClient.GetAsync(uri).Result;
             CheckHttpResponse(response);
-            var result = await response.Content.ReadAsAsync<string>();
-            return result;
+            return await response.Content.ReadAsAsync<string>();
         }
     }
 }

@@ -207,8 +207,7 @@ namespace EngineCommunication
             if (iConfig != null)
             {
                 // The configuration class's own conversion fills the model.
-                var config = new RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel(iConfig);
-                return config;
+                return new RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel(iConfig);
             }
             else return null;
 
