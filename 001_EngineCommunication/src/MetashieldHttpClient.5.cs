@@ -145,7 +145,7 @@ namespace EngineCommunication
         {
             // With both strings null the result is true. With only one null the result is false,
             // and no exception is thrown.
-            return string.Equals((string)e, (string)o, (StringComparison)x);
+            return string.Equals((string)e, (string)o, x);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -96,7 +96,7 @@ namespace EngineCommunication
                             // message.
                             if (!String.IsNullOrEmpty(this.RequestHeaders.InstanceId) && Guid.TryParse(this.RequestHeaders.InstanceId, out Guid instanceIdGuid))
                             {
-                                var newInstanceConfiguration = (InstanceConfigurationTaskModel)task.InstanceConfigurationModel;
+                                var newInstanceConfiguration = task.InstanceConfigurationModel;
                                 // Runs after validation. The engine-side unregister must answer
                                 // NoContent before the registry values and instance configuration
                                 // are written, so a rejected unregister leaves stored settings

@@ -171,7 +171,7 @@ namespace EngineCommunication
         {
             try
             {
-                EngineConnectionConfig engineConfigReg = (EngineConnectionConfig)EngineConfigurationManager.FromRegistry(EngineConfigurationManager.Current.InstanceId);
+                EngineConnectionConfig engineConfigReg = EngineConfigurationManager.FromRegistry(EngineConfigurationManager.Current.InstanceId);
                 WebProxy proxy = null;
                 this.ClientHandler = new HttpClientHandler();
                 this.BaseAddress = string.Format("{0}://{1}:{2}", engineConfigReg.UseSSL ? "https" : "http", engineConfigReg.Host, engineConfigReg.Port);

@@ -124,7 +124,7 @@ namespace EngineCommunication.Configuration
                 // Any failure, including a missing key that makes OpenSubKey return null, falls to
                 // the catch and yields an empty root path.
                 RegistryKey rk = Registry.LocalMachine;
-                rk = (RegistryKey)rk.OpenSubKey(registryPath);
+                rk = rk.OpenSubKey(registryPath);
                 var pathobj = rk.GetValue(MetashieldConfigurationTask.MsProtectRegistryRootPath);
                 return pathobj != null ? pathobj.ToString() : string.Empty;
             }
@@ -246,8 +246,8 @@ namespace EngineCommunication.Configuration
             {
                 this.ForceSSL = configuration.ForceSSL;
 
-                this.HostEngine = (string)configuration.HostEngine;
-                this.IdRegisterLicense = (string)configuration.IdRegisterLicense;
+                this.HostEngine = configuration.HostEngine;
+                this.IdRegisterLicense = configuration.IdRegisterLicense;
 
                 // A port that does not parse or is out of range gives TryParse a result of 0, so
                 // EnginePort becomes 0; GetConfig turns it back into 11011 only when the cache is
@@ -255,7 +255,7 @@ namespace EngineCommunication.Configuration
                 if (string.IsNullOrEmpty(configuration.PortEngine) == false)
                 {
                     ushort port;
-                    ushort.TryParse((string)configuration.PortEngine, out port);
+                    ushort.TryParse(configuration.PortEngine, out port);
                     EnginePort = port;
                 }
 
@@ -267,16 +267,16 @@ namespace EngineCommunication.Configuration
                 // overwrite locally set proxy settings.
                 if (isFromTask == false)
                 {
-                    this.ProxyHost = (string)configuration.ProxyHost;
-                    this.ProxyPassword = (string)configuration.ProxyPassword;
+                    this.ProxyHost = configuration.ProxyHost;
+                    this.ProxyPassword = configuration.ProxyPassword;
                     if (string.IsNullOrEmpty(configuration.ProxyPort) == false)
                     {
                         ushort port;
-                        ushort.TryParse((string)configuration.ProxyPort, out port);
+                        ushort.TryParse(configuration.ProxyPort, out port);
                         ProxyPort = port;
                     }
                     this.ProxySSL = configuration.ProxySSL;
-                    this.ProxyUsername = (string)configuration.ProxyUsername;
+                    this.ProxyUsername = configuration.ProxyUsername;
 
                     UseProxy = configuration.UseProxy;
                 }
@@ -300,18 +300,18 @@ namespace EngineCommunication.Configuration
                 configurationTaskModel.ForceSSL = configuration.ForceSSL;
                 configurationTaskModel.IgnoreSSLErrors = !configuration.ValidateCertificate;
 
-                configurationTaskModel.ProxyUsername = (string)configuration.ProxyUsername;
-                configurationTaskModel.ProxyHost = (string)configuration.ProxyHost;
+                configurationTaskModel.ProxyUsername = configuration.ProxyUsername;
+                configurationTaskModel.ProxyHost = configuration.ProxyHost;
                 configurationTaskModel.ProxySSL = configuration.ProxySSL;
-                configurationTaskModel.HostEngine = (string)configuration.HostEngine;
+                configurationTaskModel.HostEngine = configuration.HostEngine;
 
                 // For example, an EnginePort of 11011 becomes the string "11011"; a ProxyPort of 0
                 // becomes "0".
                 configurationTaskModel.PortEngine = configuration.EnginePort.ToString();
 
-                configurationTaskModel.IdRegisterLicense = (string)configuration.IdRegisterLicense;
+                configurationTaskModel.IdRegisterLicense = configuration.IdRegisterLicense;
                 // The password goes out in plain text here; only the XML file holds it encrypted.
-                configurationTaskModel.ProxyPassword = (string)configuration.ProxyPassword;
+                configurationTaskModel.ProxyPassword = configuration.ProxyPassword;
                 configurationTaskModel.ProxyPort = configuration.ProxyPort.ToString();
                 configurationTaskModel.UseProxy = configuration.UseProxy;
 
@@ -334,7 +334,7 @@ namespace EngineCommunication.Configuration
             try
             {
                 // Read from Xml To Conserve Data Not Can Modify By Window Interface
-                FileserverConfiguration configuration = (FileserverConfiguration) GetConfig();
+                FileserverConfiguration configuration = GetConfig();
                 // Encrypting, writing and restoring happen under one lock so a concurrent read
                 // never sees the cached password in its encrypted form.
                 lock (locker)

@@ -37,7 +37,7 @@ namespace EngineCommunication.ResponseMessages
             }
             ResponseType = EngineReturnValuesType.Error;
             ResponseMessage = error.ErrorMessage;
-            StatusCode = (HttpStatusCode)(int)error.ErrorCode;
+            StatusCode = (HttpStatusCode)error.ErrorCode;
         }
     }
 
