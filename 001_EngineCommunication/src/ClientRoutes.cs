@@ -1,8 +1,7 @@
 using System.Net;
 using System.Net.Security;
 
-// Route and constant classes named by the MetashieldHttpClient parts. A value comes from
-// HttpClientConstants where a route of the same meaning stands there, otherwise from its name.
+// Route and constant classes of the MetashieldHttpClient calls.
 namespace EngineCommunication
 {
     /// <summary>
