@@ -48,11 +48,11 @@ namespace EngineCommunication
             // otherwise the response is still returned but nothing is persisted.
             if (!string.IsNullOrEmpty(RequestHeaders.InstanceId))
             {
-                Guid temp;
-                if (Guid.TryParse(RequestHeaders.InstanceId, out temp))
+                Guid instanceGuid;
+                if (Guid.TryParse(RequestHeaders.InstanceId, out instanceGuid))
                 {
                     // CurrentUser keeps the saved token per Windows user rather than per machine.
-                    ic = new InstanceConfiguration(temp, registryView, RegistryHive.CurrentUser, false);
+                    ic = new InstanceConfiguration(instanceGuid, registryView, RegistryHive.CurrentUser, false);
                     // Multiple token values are saved as one comma-separated string, so ["a","b"]
                     // becomes "a,b".
                     if (retVal.AuthToken != null)

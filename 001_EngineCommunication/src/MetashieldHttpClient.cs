@@ -145,8 +145,8 @@ namespace EngineCommunication
         public MetashieldHttpClient(Guid instanceID, RegistryView registryView, ClientHeaders requestHeaders)
         {
             this.RequestHeaders = requestHeaders;
-            var temp = this.InstanceConfigurationToTaskModel(new EngineCommunication.Configuration.InstanceConfiguration(instanceID, registryView, RegistryHive.CurrentUser, false));
-            if (temp != null) this.ConfigureClient(temp, false);
+            var configuration = this.InstanceConfigurationToTaskModel(new EngineCommunication.Configuration.InstanceConfiguration(instanceID, registryView, RegistryHive.CurrentUser, false));
+            if (configuration != null) this.ConfigureClient(configuration, false);
             this.registryView = registryView;
         }
 
@@ -241,34 +241,34 @@ namespace EngineCommunication
         /// <summary>
         /// Creates an instance of MetashieldClient using custom Engine Configuration
         /// </summary>
-        /// <param name="e">Configuration model</param>
+        /// <param name="config">Configuration model</param>
         /// <param name="ignoreProxy">Determines if the configured proxy is skipped</param>
-        private void ConfigureClient(RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel e, bool ignoreProxy)
+        private void ConfigureClient(RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel config, bool ignoreProxy)
         {
             try
             {
                 System.Net.WebProxy prox = null;
                 ClientHandler = new HttpClientHandler();
                 this.BaseAddress = string.Format("{0}://{1}:{2}",
-                                      e.ForceSSL ? "https" : "http",
-                                      e.HostEngine,
-                                      e.PortEngine
+                                      config.ForceSSL ? "https" : "http",
+                                      config.HostEngine,
+                                      config.PortEngine
                                       );
-                if (!ignoreProxy && e.UseProxy)
+                if (!ignoreProxy && config.UseProxy)
                 {
                     prox = new System.Net.WebProxy(string.Format("{0}://{1}:{2}",
-                                   e.ProxySSL ? "https" : "http",
-                                   e.ProxyHost,
-                                   e.ProxyPort
+                                   config.ProxySSL ? "https" : "http",
+                                   config.ProxyHost,
+                                   config.ProxyPort
                                    ), false);
-                    if (!string.IsNullOrEmpty(e.ProxyUsername) && !string.IsNullOrEmpty(e.ProxyPassword))
-                        prox.Credentials = new NetworkCredential(e.ProxyUsername, e.ProxyPassword);
+                    if (!string.IsNullOrEmpty(config.ProxyUsername) && !string.IsNullOrEmpty(config.ProxyPassword))
+                        prox.Credentials = new NetworkCredential(config.ProxyUsername, config.ProxyPassword);
                     ClientHandler.Proxy = prox;
                     ClientHandler.UseProxy = true;
                 }
                 else
                     ClientHandler.UseProxy = false;
-                this.SetCertificateValidation(!e.IgnoreSSLErrors);
+                this.SetCertificateValidation(!config.IgnoreSSLErrors);
                 httpClient = new HttpClient(ClientHandler);
                 this.httpClient.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
