@@ -70,8 +70,6 @@ namespace RequestResponseModels.RequestResponseModels
     public class TemplateResponseModel : ICloneable
     {
         public Guid Id { get; set; }
-        [XmlIgnore, JsonIgnore]
-        public Guid Key { get => Id; set => Id = value; }
         public string Name { get; set; }
         public bool Active { get; set; }
         public bool Editable { get; set; }
@@ -141,9 +139,6 @@ namespace RequestResponseModels.RequestResponseModels
         public Guid Id { get; set; }
         public DateTime LastModification { get; set; }
         public List<ExtensionConfigurationResponseModel> ExtensionConfigurations { get; set; } = new List<ExtensionConfigurationResponseModel>();
-
-        [XmlIgnore, JsonIgnore]
-        public ProfileResourcesResponseModel Resources => this;
     }
 
     public class ExtensionConfigurationResponseModel

@@ -33,7 +33,7 @@ namespace Profile.Pages
 
                 if (template is not null && template.Editable)
                 {
-                    var window = new EditTemplate(template, Profile.Resources.Actions.Where(a => a.ConfigurationPendingControlType == "ProgramationHoraryArribo" 
+                    var window = new EditTemplate(template, Profile.Actions.Where(a => a.ConfigurationPendingControlType == "ProgramationHoraryArribo" 
                                                                                               || a.ConfigurationPendingControlType == "ProgramationHoraryArriboQRInfraseguro"));
 
                     var result = window.ShowDialog();

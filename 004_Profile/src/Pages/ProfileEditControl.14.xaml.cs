@@ -30,7 +30,7 @@ namespace Profile.Pages
                 modifiedTemplate.Active = true;
 
                 // The dialog is offered only the profile's actions flagged as template actions.
-                var window = new EditTemplate(modifiedTemplate, this.Profile.Resources.Actions.Where(x => x.Template == true));
+                var window = new EditTemplate(modifiedTemplate, this.Profile.Actions.Where(x => x.Template == true));
 
                 if (window.ShowDialog() == true)
                 {

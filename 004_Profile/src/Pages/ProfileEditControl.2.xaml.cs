@@ -72,7 +72,7 @@ namespace Profile.Pages
                     extConf.ExtensionEnabledStates.Add(new ExtensionEnabledStateResponseModel { Key = configurationKey });
 
                     // Take over the template only when one with a key was chosen.
-                    if (ext.TemplateRaw != null && ext.TemplateRaw.Key.CompareTo(Guid.Empty) != 0)
+                    if (ext.TemplateRaw != null && ext.TemplateRaw.Id.CompareTo(Guid.Empty) != 0)
                     {
                         // A null template, or one whose key is Guid.Empty, leaves the
                         // configuration without a template rather than sending an empty one.
@@ -174,7 +174,7 @@ namespace Profile.Pages
                         // If the profile configuration states the template for this extension, match it to the existing templates.
                         var extConf = extConfigurationsSelection.FirstOrDefault(modelItem => modelItem.ExtensionEnabledStates.FirstOrDefault().Key.Equals(extension.EnabledStateKey));
                         if (extConf != null)
-                            matchingTemplate = Templates.FirstOrDefault(templateItem => templateItem.Key.CompareTo(extConf.TemplateKey) == 0);
+                            matchingTemplate = Templates.FirstOrDefault(templateItem => templateItem.Id.CompareTo(extConf.TemplateKey) == 0);
 
                         if (matchingTemplate != null)
                             extension.TemplateRaw = matchingTemplate;
