@@ -142,9 +142,8 @@ namespace EngineCommunication
             bool result;
             try
             {
-                HttpClient client = this.httpClient;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(4584)));
-                httpResponseMessage = await client.PutAsJsonAsync(uri, new { NewName = newName });
+                httpResponseMessage = await this.httpClient.PutAsJsonAsync(uri, new { NewName = newName });
                 result = true;
             }
             catch
@@ -164,7 +163,6 @@ namespace EngineCommunication
             string result;
             try
             {
-                HttpClient client = this.httpClient;
                 HttpRequestMessage request = new HttpRequestMessage
                 {
                     Content = new FormUrlEncodedContent(new Dictionary<string, string>
@@ -177,7 +175,7 @@ namespace EngineCommunication
                     Method = HttpMethod.Post,
                     RequestUri = new Uri(this.BaseAddress)
                 };
-                HttpResponseMessage httpResponseMessage = await client.SendAsync(request);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.SendAsync(request);
                 try
                 {
                     this.LastStatusCode = httpResponseMessage.StatusCode;
@@ -474,8 +472,7 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
             try
             {
-                HttpClient client = this.httpClient;
-                httpResponseMessage = await client.PostAsJsonAsync(uri, profile);
+                httpResponseMessage = await this.httpClient.PostAsJsonAsync(uri, profile);
                 return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
             }
             catch (Exception ex)
@@ -505,9 +502,8 @@ namespace EngineCommunication
             ProfileResponseModel result;
             try
             {
-                HttpClient client = this.httpClient;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
-                HttpResponseMessage httpResponseMessage = await client.GetAsync(uri);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.GetAsync(uri);
                 result = await httpResponseMessage.Content.ReadAsAsync<ProfileResponseModel>(new MediaTypeFormatter[]
                 {
                     new JsonMediaTypeFormatter()
@@ -532,13 +528,12 @@ namespace EngineCommunication
             bool result;
             try
             {
-                HttpClient client = this.httpClient;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
                 HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Head, uri);
                 // A 30 second limit on the HEAD request. Cancellation throws, and the method
                 // returns false.
                 TimeSpan timeout = new TimeSpan(0, 0, 30);
-                HttpResponseMessage httpResponseMessage = await client.SendAsync(request, new CancellationTokenSource(timeout).Token);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.SendAsync(request, new CancellationTokenSource(timeout).Token);
                 DateTime? left = httpResponseMessage.Content.Headers.LastModified.HasValue ? new DateTime?(httpResponseMessage.Content.Headers.LastModified.Value.UtcDateTime) : null;
                 result = !(left != lastModified);
             }
@@ -558,10 +553,9 @@ namespace EngineCommunication
             ICollection<TemplateResponseModel> result;
             try
             {
-                HttpClient client = this.httpClient;
                 string requestUri = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9444);
                 Uri uri = new Uri(new Uri(this.BaseAddress), requestUri);
-                HttpResponseMessage httpResponseMessage = await client.GetAsync(uri);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.GetAsync(uri);
                 result = await httpResponseMessage.Content.ReadAsAsync<ICollection<TemplateResponseModel>>(new MediaTypeFormatter[]
                 {
                     new JsonMediaTypeFormatter()
@@ -584,8 +578,7 @@ namespace EngineCommunication
             HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), HttpClientRequestUri.url_api_templatemanager_v1);
-            HttpClient client = this.httpClient;
-            httpResponseMessage = await client.PostAsJsonAsync(uri, template);
+            httpResponseMessage = await this.httpClient.PostAsJsonAsync(uri, template);
             return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
         }
 
@@ -596,11 +589,10 @@ namespace EngineCommunication
             EngineHttpClientResponse result;
             try
             {
-                HttpClient client = this.httpClient;
                 // The Guid is appended in its default hyphenated form right after the template
                 // path, so that path must end with a separator.
                 Uri uri = new Uri(new Uri(this.BaseAddress), HttpClientRequestUri.url_api_templatemanager_v1 + templateGuid);
-                httpResponseMessage = await client.DeleteAsync(uri);
+                httpResponseMessage = await this.httpClient.DeleteAsync(uri);
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
                     result = new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance()) { StatusCode = httpResponseMessage.StatusCode };
@@ -651,7 +643,6 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9588)));
             try
             {
-                HttpClient client = this.httpClient;
                 GetResultModel getResultModel = new GetResultModel
                 {
                     numResults = numResults,
@@ -659,7 +650,7 @@ namespace EngineCommunication
                     EndDate = endDate,
                     WebSite = webSite
                 };
-                HttpResponseMessage httpResponseMessage = await client.PostAsJsonAsync(uri, getResultModel);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.PostAsJsonAsync(uri, getResultModel);
                 result = await httpResponseMessage.Content.ReadAsAsync<List<ResultResponseModel>>();
                 return result;
             }
@@ -681,8 +672,7 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), HttpClientRequestUri.url_api_detailedcleanings_v1 + webSite));
             try
             {
-                HttpClient client = this.httpClient;
-                HttpResponseMessage response = await client.GetAsync(uri);
+                HttpResponseMessage response = await this.httpClient.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
                 {
                     ClientCleaningResponseModel clientCleaningResponseModel = await response.Content.ReadAsAsync<ClientCleaningResponseModel>();
@@ -720,8 +710,7 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), HttpClientRequestUri.url_api_detailedcleanings_v1 + webSite));
             try
             {
-                HttpClient client = this.httpClient;
-                HttpResponseMessage response = await client.GetAsync(uri);
+                HttpResponseMessage response = await this.httpClient.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
                 {
                     ClientCleaningResponseModel clientCleaningResponseModel = await response.Content.ReadAsAsync<ClientCleaningResponseModel>();

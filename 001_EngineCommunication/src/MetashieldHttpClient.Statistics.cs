@@ -20,15 +20,14 @@ namespace EngineCommunication
 
             Uri enginePath = new Uri(new Uri(BaseAddress), String.Format(EngineApiPaths.ApiRouteFormat, EngineApiPaths.ResultsStatistics));
 
-            var client = httpClient;
             // The headers are added to the shared client's default headers, so they apply to every
             // later request made through this client.
-            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             var mResponse = new MetashieldEngineResponse(new ResponseAPIGenerateResultsStatistics());
 
             // ContinueWith runs for faulted tasks too; reading Result then rethrows the request
             // failure wrapped in an AggregateException rather than the original exception.
-            return await client.GetAsync(enginePath).ContinueWith(
+            return await httpClient.GetAsync(enginePath).ContinueWith(
                 (mResponseMessage) =>
                 {
                     var response = mResponseMessage.Result;
@@ -48,12 +47,11 @@ namespace EngineCommunication
 
             var enginePath = new Uri(new Uri(BaseAddress), String.Format(EngineApiPaths.ApiRouteFormat, EngineApiPaths.Results));
 
-            var client = httpClient;
-            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
             var mResponse = new MetashieldEngineResponse(new ResponseAPIGetNumberOfResults());
 
             // The site name is sent as the raw request body, as plain text with no JSON wrapping.
-            return await client.PostAsync(enginePath, new StringContent(webSite)).ContinueWith(
+            return await httpClient.PostAsync(enginePath, new StringContent(webSite)).ContinueWith(
                 (mResponseMessage) =>
                 {
                     var response = mResponseMessage.Result;
@@ -76,10 +74,9 @@ namespace EngineCommunication
             // create return object
             var results = new List<string>();
 
-            var client = httpClient;
-            AddMetashieldClientHeaders(client.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
 
-            HttpResponseMessage response = await client.GetAsync(enginePath);
+            HttpResponseMessage response = await httpClient.GetAsync(enginePath);
 
             // On a failure status the empty list is returned and HandleResponse is never called,
             // so callers cannot tell an error from an empty result.
