@@ -83,7 +83,7 @@ namespace EngineCommunication
             // The response wrapper is created before the request so that the continuation can
             // translate the status, reason, content and headers into an EngineHttpClientResponse.
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
-            var result = await httpClient
+            return await httpClient
                 .GetAsync(new Uri(httpClient.BaseAddress, ApiUriAlive))
                 .ContinueWith((task) =>
                 {
@@ -94,8 +94,6 @@ namespace EngineCommunication
                     return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
                         task.Result.Content, task.Result.Headers);
                 });
-
-            return result;
         }
 
         /// <summary>
@@ -119,7 +117,7 @@ namespace EngineCommunication
             var requestGuid = templateGuid.ToString();
             // The GUID is sent as text/plain in its default hyphenated "D" format, not as JSON,
             // even though the Accept header asks for JSON back.
-            var result = await httpClient
+            return await httpClient
                 .PostAsync(url, new StringContent(requestGuid))
                 .ContinueWith((task) =>
                 {
@@ -127,8 +125,6 @@ namespace EngineCommunication
                     return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
                         task.Result.Content, task.Result.Headers);
                 });
-
-            return result;
         }
 
         /// <summary>
@@ -147,7 +143,7 @@ namespace EngineCommunication
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
             // PostAsJsonAsync serializes the template with the default JSON formatter from
             // System.Net.Http.Formatting.
-            var result = await httpClient
+            return await httpClient
                 .PostAsJsonAsync(url, template)
                 .ContinueWith((task) =>
                 {
@@ -155,8 +151,6 @@ namespace EngineCommunication
                     return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
                         task.Result.Content, task.Result.Headers);
                 });
-
-            return result;
         }
 
         /// <summary>
@@ -177,7 +171,7 @@ namespace EngineCommunication
             var uri = string.Format("{0}/{1}", ApiUriResults, guid);
             var url = new Uri(httpClient.BaseAddress, uri);
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
-            var result = await httpClient
+            return await httpClient
                 .GetAsync(url)
                 .ContinueWith((task) =>
                 {
@@ -185,8 +179,6 @@ namespace EngineCommunication
                     return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
                         task.Result.Content, task.Result.Headers);
                 });
-
-            return result;
         }
 
         /// <summary>
@@ -203,7 +195,7 @@ namespace EngineCommunication
             var uri = string.Format("{0}/{1}", ApiUriGetTemplate, templateGuid);
             var url = new Uri(httpClient.BaseAddress, uri);
             var response = new MetashieldEngineResponse(new ResponseAPIGetSetProfile());
-            var result = await httpClient
+            return await httpClient
                 .GetAsync(url)
                 .ContinueWith((task) =>
                 {
@@ -211,8 +203,6 @@ namespace EngineCommunication
                     return response.GetResponseMessage(task.Result.StatusCode, task.Result.ReasonPhrase,
                         task.Result.Content, task.Result.Headers);
                 });
-
-            return result;
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace EngineCommunication
 			MetashieldEngineResponse response = new MetashieldEngineResponse(new ResponseAPISecurityRegisterInstanceModule());
 			// The continuation runs only after the post completes; if the post failed, reading
 			// Result throws there and the awaited task faults.
-			var responseMessages = await httpClient.PostAsync(requestURI, new StringContent(data)).ContinueWith(
+			return await httpClient.PostAsync(requestURI, new StringContent(data)).ContinueWith(
 					(requestTask) =>
 					{
 						// HandleResponse runs before the reply is converted, on the same response
@@ -35,7 +35,6 @@ namespace EngineCommunication
 						return response.GetResponseMessage(requestTask.Result.StatusCode, requestTask.Result.ReasonPhrase, 
 							requestTask.Result.Content, requestTask.Result.Headers);
 					});
-			return responseMessages;
 		}
 
 		/// <summary>
@@ -49,14 +48,13 @@ namespace EngineCommunication
 			httpClient.DefaultRequestHeaders.Accept.Add(
 					new MediaTypeWithQualityHeaderValue(Constants._APPLICATIONJSON));
 			MetashieldEngineResponse response = new MetashieldEngineResponse(new ResponseAPISecurityUnregisterInstanceModule());
-			var responseMessages = await httpClient.PostAsync(requestURI, new StringContent(instanceModuleId)).ContinueWith(
+			return await httpClient.PostAsync(requestURI, new StringContent(instanceModuleId)).ContinueWith(
 				(requestTask) =>
 				{
 					HandleResponse(requestTask.Result);
 					return response.GetResponseMessage(requestTask.Result.StatusCode, requestTask.Result.ReasonPhrase,
 						requestTask.Result.Content, requestTask.Result.Headers);
 				});
-			return responseMessages;
 		}
 	}
 }
