@@ -26,12 +26,7 @@ namespace EngineCommunication
         /// </summary>
         public string BaseAddress { get; set; }
 
-        private HttpClient instance;
-        // The parts name the one HttpClient the constructors build under these names too.
-        private HttpClient iynKv5gpNd => instance;
-        private HttpClient httpClient => instance;
-        private HttpClient client => instance;
-        private HttpClient _httpClient => instance;
+        private HttpClient httpClient;
         private bool initialized = false;
         private bool isDisposed = false;
         private RegistryView registryView;
@@ -96,7 +91,7 @@ namespace EngineCommunication
             {
                 if (disposing)
                 {
-                    if (this.instance != null) this.instance.Dispose();
+                    if (this.httpClient != null) this.httpClient.Dispose();
                     if (this.ClientHandler != null) this.ClientHandler.Dispose();
                 }
                 isDisposed = true;
@@ -130,10 +125,10 @@ namespace EngineCommunication
             }
             else
                 this.ClientHandler.UseProxy = false;
-            this.instance = new HttpClient(this.ClientHandler);
+            this.httpClient = new HttpClient(this.ClientHandler);
             this.validateCertificate = validateCertificate;
             this.BaseAddress = baseAddress;
-            this.instance.BaseAddress = new Uri(this.BaseAddress);
+            this.httpClient.BaseAddress = new Uri(this.BaseAddress);
             this.SetCertificateValidation(validateCertificate);
             this.initialized = true;
             if (requestHeaders != null)
@@ -150,8 +145,8 @@ namespace EngineCommunication
         public MetashieldHttpClient(Guid instanceID, RegistryView registryView, ClientHeaders requestHeaders)
         {
             this.RequestHeaders = requestHeaders;
-            var temp = this.InstanceConfigurationToTaskModel(new EngineCommunication.Configuration.InstanceConfiguration(instanceID, registryView, RegistryHive.CurrentUser, false));
-            if (temp != null) this.ConfigureClient(temp, false);
+            var configuration = this.InstanceConfigurationToTaskModel(new EngineCommunication.Configuration.InstanceConfiguration(instanceID, registryView, RegistryHive.CurrentUser, false));
+            if (configuration != null) this.ConfigureClient(configuration, false);
             this.registryView = registryView;
         }
 
@@ -176,7 +171,7 @@ namespace EngineCommunication
         {
             try
             {
-                EngineConnectionConfig engineConfigReg = (EngineConnectionConfig)EngineConfigurationManager.FromRegistry(EngineConfigurationManager.Current.InstanceId);
+                EngineConnectionConfig engineConfigReg = EngineConfigurationManager.FromRegistry(EngineConfigurationManager.Current.InstanceId);
                 WebProxy proxy = null;
                 this.ClientHandler = new HttpClientHandler();
                 this.BaseAddress = string.Format("{0}://{1}:{2}", engineConfigReg.UseSSL ? "https" : "http", engineConfigReg.Host, engineConfigReg.Port);
@@ -191,8 +186,8 @@ namespace EngineCommunication
                 else
                     this.ClientHandler.UseProxy = false;
                 this.SetCertificateValidation(engineConfigReg.ValidateCertificate);
-                this.instance = new HttpClient(this.ClientHandler);
-                this.instance.BaseAddress = new Uri(this.BaseAddress);
+                this.httpClient = new HttpClient(this.ClientHandler);
+                this.httpClient.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
             }
             catch (Exception ex)
@@ -212,8 +207,7 @@ namespace EngineCommunication
             if (iConfig != null)
             {
                 // The configuration class's own conversion fills the model.
-                var config = new RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel(iConfig);
-                return config;
+                return new RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel(iConfig);
             }
             else return null;
 
@@ -234,8 +228,8 @@ namespace EngineCommunication
                 this.BaseAddress = baseAddress;
                 ClientHandler.Proxy = proxy;
                 ClientHandler.UseProxy = useProxy;
-                instance = new HttpClient(ClientHandler);
-                instance.BaseAddress = new Uri(this.BaseAddress);
+                httpClient = new HttpClient(ClientHandler);
+                httpClient.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
                 this.SetCertificateValidation(validateCertificate);
             }
@@ -247,36 +241,36 @@ namespace EngineCommunication
         /// <summary>
         /// Creates an instance of MetashieldClient using custom Engine Configuration
         /// </summary>
-        /// <param name="e">Configuration model</param>
+        /// <param name="config">Configuration model</param>
         /// <param name="ignoreProxy">Determines if the configured proxy is skipped</param>
-        private void ConfigureClient(RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel e, bool ignoreProxy)
+        private void ConfigureClient(RequestResponseModels.ConsoleModels.InstanceConfigurationTaskModel config, bool ignoreProxy)
         {
             try
             {
                 System.Net.WebProxy prox = null;
                 ClientHandler = new HttpClientHandler();
                 this.BaseAddress = string.Format("{0}://{1}:{2}",
-                                      e.ForceSSL ? "https" : "http",
-                                      e.HostEngine,
-                                      e.PortEngine
+                                      config.ForceSSL ? "https" : "http",
+                                      config.HostEngine,
+                                      config.PortEngine
                                       );
-                if (!ignoreProxy && e.UseProxy)
+                if (!ignoreProxy && config.UseProxy)
                 {
                     prox = new System.Net.WebProxy(string.Format("{0}://{1}:{2}",
-                                   e.ProxySSL ? "https" : "http",
-                                   e.ProxyHost,
-                                   e.ProxyPort
+                                   config.ProxySSL ? "https" : "http",
+                                   config.ProxyHost,
+                                   config.ProxyPort
                                    ), false);
-                    if (!string.IsNullOrEmpty(e.ProxyUsername) && !string.IsNullOrEmpty(e.ProxyPassword))
-                        prox.Credentials = new NetworkCredential(e.ProxyUsername, e.ProxyPassword);
+                    if (!string.IsNullOrEmpty(config.ProxyUsername) && !string.IsNullOrEmpty(config.ProxyPassword))
+                        prox.Credentials = new NetworkCredential(config.ProxyUsername, config.ProxyPassword);
                     ClientHandler.Proxy = prox;
                     ClientHandler.UseProxy = true;
                 }
                 else
                     ClientHandler.UseProxy = false;
-                this.SetCertificateValidation(!e.IgnoreSSLErrors);
-                instance = new HttpClient(ClientHandler);
-                this.instance.BaseAddress = new Uri(this.BaseAddress);
+                this.SetCertificateValidation(!config.IgnoreSSLErrors);
+                httpClient = new HttpClient(ClientHandler);
+                this.httpClient.BaseAddress = new Uri(this.BaseAddress);
                 this.initialized = true;
 
             }
@@ -312,14 +306,14 @@ namespace EngineCommunication
                     ClientHandler.UseProxy = false;
 
                 ClientHandler.ClientCertificates.Add(System.Security.Cryptography.X509Certificates.X509Certificate.CreateFromCertFile(System.AppDomain.CurrentDomain.BaseDirectory + @"Certificate.cer"));
-                this.instance = new HttpClient(ClientHandler);
+                this.httpClient = new HttpClient(ClientHandler);
                 this.BaseAddress = string.Format("{0}://{1}:{2}",
                                       config.ForceSSL ? "https" : "http",
                                       config.HostEngine,
                                       config.PortEngine
                                       );
-                this.instance.BaseAddress = new Uri(this.BaseAddress);
-                HttpResponseMessage response = await instance.PostAsJsonAsync("api/Activation/Register", config.IdRegisterLicense);
+                this.httpClient.BaseAddress = new Uri(this.BaseAddress);
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync("api/Activation/Register", config.IdRegisterLicense);
                 this.LastStatusCode = response.StatusCode;
                 if (response.IsSuccessStatusCode)
                 {
@@ -342,7 +336,7 @@ namespace EngineCommunication
         {
             try
             {
-                HttpResponseMessage response = await instance.PutAsJsonAsync("api/Activation/Register", registerModel);
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync("api/Activation/Register", registerModel);
                 this.LastStatusCode = response.StatusCode;
                 if (response.IsSuccessStatusCode)
                 {

@@ -227,18 +227,14 @@ namespace EngineCommunication
             RegistryHelper.SetRegistryValue(HttpClientConstants.TasksRegistryPath, valueName, string.Join(",", version), RegistryValueKind.String);
         }
 
-        // The post-response hooks the parts call: error text and reported versions, the status
-        // code, or both.
+        // The post-response hooks: error text and reported versions, the status code, or error
+        // text with the status enforced.
         private void HandleResponse(HttpResponseMessage response)
         {
             CheckForError(response);
             LoadMetaShieldRequestData(response);
         }
 
-        private void ProcessResponse(HttpResponseMessage response) => HandleResponse(response);
-        private void RHJK6BHscB(HttpResponseMessage response) => HandleResponse(response);
-        private void SaveClientHeaders(HttpResponseMessage response) => HandleResponse(response);
-        private void updateLastSucessComunicacionTime(HttpResponseMessage response) => HandleResponse(response);
         private void UpdateLastStatusCode(HttpResponseMessage response) => LastStatusCode = response.StatusCode;
 
         private void CheckHttpResponse(HttpResponseMessage response)
@@ -251,8 +247,8 @@ namespace EngineCommunication
 
         public async Task<string> GetCompunterInstanceID()
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.GetAsync("GetID");
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.GetAsync("GetID");
             if (response.IsSuccessStatusCode)
             {
                 LoadMetaShieldRequestData(response);
@@ -269,20 +265,19 @@ namespace EngineCommunication
 
         public IEnumerable<LicenseResponseModel> GetLicenses(string code)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
 
             // Accept is cleared before its one application/json entry is added to the shared
             // defaults.
-            iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-            iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             // The call blocks on .Result. Dashes are removed from the code before it goes into the
             // path.
-            var response = iynKv5gpNd.GetAsync("GetLicenseList/" + code.Replace("-", "")).Result;
+            var response = httpClient.GetAsync("GetLicenseList/" + code.Replace("-", "")).Result;
             if (response.IsSuccessStatusCode)
             {
                 LoadMetaShieldRequestData(response);
-                var content = response.Content.ReadAsAsync<IEnumerable<LicenseResponseModel>>().Result;
-                return content;
+                return response.Content.ReadAsAsync<IEnumerable<LicenseResponseModel>>().Result;
             }
 
             LastErrorMessage = response.ReasonPhrase;
@@ -291,8 +286,8 @@ namespace EngineCommunication
 
         public async Task<EngineDiagnosticsResponseModel> GetEngineDiagnostics()
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.GetAsync("GetEngineDiagnostics");
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.GetAsync("GetEngineDiagnostics");
             if (response.IsSuccessStatusCode)
             {
                 LoadMetaShieldRequestData(response);
@@ -307,8 +302,8 @@ namespace EngineCommunication
 
         public async Task<string> GetEngineHardwareId()
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.GetAsync("GetUniqueHardwareID");
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.GetAsync("GetUniqueHardwareID");
             if (response.IsSuccessStatusCode)
             {
                 // Unlike the other getters, this does not save the version headers from the
@@ -322,8 +317,8 @@ namespace EngineCommunication
 
         public async Task<EngineHttpClientResponse> InitAuthToken(string token)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.PostAsJsonAsync("InitAuthToken", token);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.PostAsJsonAsync("InitAuthToken", token);
 
             var type = response.IsSuccessStatusCode;
 
@@ -351,8 +346,8 @@ namespace EngineCommunication
 
         public async Task<EngineHttpClientResponse> UnregisterInstance(string id)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.DeleteAsync("Unregister/" + id);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.DeleteAsync("Unregister/" + id);
             // Failures return Fail and do not set LastErrorMessage.
             var result = response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
@@ -363,8 +358,8 @@ namespace EngineCommunication
 
         public async Task<EngineHttpClientResponse> UnregisterInstanceOnlyInEngine(string id)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.DeleteAsync("UnregisterInstanceOnlyInEngine/" + id);
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.DeleteAsync("UnregisterInstanceOnlyInEngine/" + id);
             var result = response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
                 : EngineHttpClientResponse.Fail;
@@ -374,8 +369,8 @@ namespace EngineCommunication
 
         public async Task<EngineHttpClientResponse> DeleteLicense(string licenseNumber)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            var response = await iynKv5gpNd.DeleteAsync("DeleteLicense/" + licenseNumber.Replace("-", ""));
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            var response = await httpClient.DeleteAsync("DeleteLicense/" + licenseNumber.Replace("-", ""));
             return response.IsSuccessStatusCode
                 ? EngineHttpClientResponse.Success
                 : EngineHttpClientResponse.Fail;
@@ -383,10 +378,10 @@ namespace EngineCommunication
 
         public IEnumerable<ComputerInstanceLicenseResponseModel> GetComputerInstanceLicense(string code)
         {
-            AddMetashieldClientHeaders(iynKv5gpNd.DefaultRequestHeaders);
-            iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-            iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            var response = iynKv5gpNd.GetAsync("GetComputerInstancesLicenses/" + code.Replace("-", "")).Result;
+            AddMetashieldClientHeaders(httpClient.DefaultRequestHeaders);
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            var response = httpClient.GetAsync("GetComputerInstancesLicenses/" + code.Replace("-", "")).Result;
 
             if (response.IsSuccessStatusCode)
             {

@@ -145,7 +145,7 @@ namespace EngineCommunication
         {
             // With both strings null the result is true. With only one null the result is false,
             // and no exception is thrown.
-            return string.Equals((string)e, (string)o, (StringComparison)x);
+            return string.Equals((string)e, (string)o, x);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -428,12 +428,6 @@ namespace EngineCommunication
             // Uses ordinal, case-sensitive comparison and accepts nulls. The same applies to
             // StringsEqual.
             return (string)e != (string)o;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ResolveValue(object e)
-        {
-            return ResolveHostAddress(e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -25,15 +25,7 @@ namespace EngineCommunication
         /// <summary>
         /// The certificate callback shared by every client of this process
         /// </summary>
-        private static RemoteCertificateValidationCallback UsSK2HDoPn;
-
-        /// <summary>
-        /// Cached configuration is dropped before a new registration.
-        /// </summary>
-        private static void DeleteCache()
-        {
-            InvalidateFileserverCache();
-        }
+        private static RemoteCertificateValidationCallback certificateValidationCallback;
 
         /// <summary>
         /// Registers the instance again; true when the engine created or already holds it.
@@ -59,11 +51,10 @@ namespace EngineCommunication
                 // The base address and certificate callback are set up before the first request to
                 // the engine, so the GET below runs with them in place.
                 ClientManager.ConfigureBaseAddress(this.BaseAddress);
-                MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
-                ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.UsSK2HDoPn);
+                MetashieldHttpClient.certificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
+                ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.certificateValidationCallback);
                 uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8314)));
-                HttpResponseMessage httpResponseMessage2 = await this.iynKv5gpNd.GetAsync(uri);
-                httpResponseMessage = httpResponseMessage2;
+                httpResponseMessage = await this.httpClient.GetAsync(uri);
                 this.LastStatusCode = httpResponseMessage.StatusCode;
                 // A success status alone is not enough: a body containing this marker also counts
                 // as not registered.
@@ -71,19 +62,16 @@ namespace EngineCommunication
                 {
                     // This adds to DefaultRequestHeaders, so the entry stays on every later
                     // request made through this client.
-                    this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-                    this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
-                    if (this.iynKv5gpNd.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
+                    this.httpClient.DefaultRequestHeaders.Accept.Clear();
+                    this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
+                    if (this.httpClient.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
                     {
-                        bool result = true;
-                        return result;
+                        return true;
                     }
                 }
-                bool result2 = false;
-                return result2;
+                return false;
             }
-            bool result4 = false;
-            return result4;
+            return false;
         }
 
         /// <summary>
@@ -100,49 +88,44 @@ namespace EngineCommunication
             {
                 // This GET sits outside any try block, so an exception here reaches the caller.
                 // IsEngineConnectionAvailable catches its own exceptions.
-                httpResponseMessage = await this.iynKv5gpNd.GetAsync(this.BaseAddress);
+                httpResponseMessage = await this.httpClient.GetAsync(this.BaseAddress);
                 if (!httpResponseMessage.IsSuccessStatusCode)
                 {
                     // The cache is cleared before registering again, so a new registration does
                     // not start from cached state.
-                    DeleteCache();
-                    bool result = await this.RegisterNewInstance(registerInstanceModel);
-                    return result;
+                    InvalidateFileserverCache();
+                    return await this.RegisterNewInstance(registerInstanceModel);
                 }
                 if ((await httpResponseMessage.Content.ReadAsStringAsync()).Contains(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8268)))
                 {
                     ClientManager.ConfigureBaseAddress(this.BaseAddress);
-                    MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
-                    ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.UsSK2HDoPn);
+                    MetashieldHttpClient.certificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
+                    ClientManager.ConfigureCertificateValidation(MetashieldHttpClient.certificateValidationCallback);
                     uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8314)));
                     // Only the status request is guarded. A failure here returns false and does
                     // not trigger re-registration.
                     try
                     {
-                        HttpResponseMessage httpResponseMessage2 = await this.iynKv5gpNd.GetAsync(uri);
-                        httpResponseMessage = httpResponseMessage2;
+                        httpResponseMessage = await this.httpClient.GetAsync(uri);
                         if (httpResponseMessage.IsSuccessStatusCode && !(await httpResponseMessage.Content.ReadAsStringAsync()).Contains(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8172)))
                         {
-                            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-                            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
-                            if (this.iynKv5gpNd.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
+                            this.httpClient.DefaultRequestHeaders.Accept.Clear();
+                            this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8354)));
+                            if (this.httpClient.DefaultRequestHeaders.UserAgent.ToString() != q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8225) || this.ClientHandler == null)
                             {
-                                bool result2 = true;
-                                return result2;
+                                return true;
                             }
                         }
                     }
                     catch (Exception)
                     {
-                        bool result3 = false;
-                        return result3;
+                        return false;
                     }
                 }
                 else
                 {
-                    DeleteCache();
-                    bool result4 = await this.RegisterNewInstance(registerInstanceModel);
-                    return result4;
+                    InvalidateFileserverCache();
+                    return await this.RegisterNewInstance(registerInstanceModel);
                 }
             }
             return false;
@@ -159,10 +142,8 @@ namespace EngineCommunication
             bool result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(4584)));
-                HttpResponseMessage httpResponseMessage2 = await client.PutAsJsonAsync(uri, new { NewName = newName });
-                httpResponseMessage = httpResponseMessage2;
+                httpResponseMessage = await this.httpClient.PutAsJsonAsync(uri, new { NewName = newName });
                 result = true;
             }
             catch
@@ -182,7 +163,6 @@ namespace EngineCommunication
             string result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
                 HttpRequestMessage request = new HttpRequestMessage
                 {
                     Content = new FormUrlEncodedContent(new Dictionary<string, string>
@@ -195,7 +175,7 @@ namespace EngineCommunication
                     Method = HttpMethod.Post,
                     RequestUri = new Uri(this.BaseAddress)
                 };
-                HttpResponseMessage httpResponseMessage = await client.SendAsync(request);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.SendAsync(request);
                 try
                 {
                     this.LastStatusCode = httpResponseMessage.StatusCode;
@@ -236,12 +216,11 @@ namespace EngineCommunication
                 // A relative string path is used, so the request depends on the HttpClient's
                 // BaseAddress being set. If it is not set, the call throws and this method returns
                 // null.
-                HttpResponseMessage httpResponseMessage = await this.iynKv5gpNd.PostAsJsonAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(660)), cleanFile);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.PostAsJsonAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(660)), cleanFile);
                 this.LastStatusCode = httpResponseMessage.StatusCode;
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
-                    CleanFileResponseModel cleanFileResponseModel = JsonConvert.DeserializeObject<CleanFileResponseModel>(await httpResponseMessage.Content.ReadAsStringAsync());
-                    return cleanFileResponseModel;
+                    return JsonConvert.DeserializeObject<CleanFileResponseModel>(await httpResponseMessage.Content.ReadAsStringAsync());
                 }
             }
             catch (Exception)
@@ -262,7 +241,7 @@ namespace EngineCommunication
             HttpResponseMessage httpResponseMessage;
             try
             {
-                httpResponseMessage = this.iynKv5gpNd.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
+                httpResponseMessage = this.httpClient.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
             }
             catch (Exception ex)
             {
@@ -273,26 +252,21 @@ namespace EngineCommunication
             // LastStatusCode records only the first failure.
             if (httpResponseMessage.IsSuccessStatusCode)
             {
-                AnalyzeFileResponseModel analyzeFileResponseModel = JsonConvert.DeserializeObject<AnalyzeFileResponseModel>(await httpResponseMessage.Content.ReadAsStringAsync());
-                return analyzeFileResponseModel;
+                return JsonConvert.DeserializeObject<AnalyzeFileResponseModel>(await httpResponseMessage.Content.ReadAsStringAsync());
             }
             this.LastStatusCode = httpResponseMessage.StatusCode;
-            string text = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8540);
-            Console.WriteLine(text + await httpResponseMessage.Content.ReadAsStringAsync());
+            Console.WriteLine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8540) + await httpResponseMessage.Content.ReadAsStringAsync());
             // This second attempt is not inside a try block, so an exception here reaches the
             // caller.
-            httpResponseMessage = this.iynKv5gpNd.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
+            httpResponseMessage = this.httpClient.PostAsJsonAsync(HttpClientRequestUri.url_api_analyzer_v1, analyzeFile).Result;
             if (httpResponseMessage.IsSuccessStatusCode)
             {
-                string text2 = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8598) + analyzeFile.FileName;
                 // Reading the body as a stream only for its length, before ReadAsAsync, depends on
                 // the content being buffered, which HttpClient does by default.
-                Console.WriteLine(text2 + (await httpResponseMessage.Content.ReadAsStreamAsync()).Length);
-                AnalyzeFileResponseModel analyzeFileResponseModel2 = await httpResponseMessage.Content.ReadAsAsync<AnalyzeFileResponseModel>();
-                return analyzeFileResponseModel2;
+                Console.WriteLine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8598) + analyzeFile.FileName + (await httpResponseMessage.Content.ReadAsStreamAsync()).Length);
+                return await httpResponseMessage.Content.ReadAsAsync<AnalyzeFileResponseModel>();
             }
-            string statusCode = httpResponseMessage.StatusCode.ToString();
-            Console.WriteLine(statusCode + await httpResponseMessage.Content.ReadAsStringAsync());
+            Console.WriteLine(httpResponseMessage.StatusCode.ToString() + await httpResponseMessage.Content.ReadAsStringAsync());
             return null;
         }
 
@@ -339,8 +313,7 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<ICollection<string>> CleaningExtensionsNames()
         {
-            HttpResponseMessage httpResponseMessage = await this.iynKv5gpNd.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8740)));
-            HttpResponseMessage response = httpResponseMessage;
+            HttpResponseMessage response = await this.httpClient.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8740)));
             ICollection<string> result;
             if (response.IsSuccessStatusCode)
             {
@@ -360,8 +333,7 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<string> Discover()
         {
-            HttpResponseMessage httpResponseMessage = await this.iynKv5gpNd.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8788)));
-            HttpResponseMessage response = httpResponseMessage;
+            HttpResponseMessage response = await this.httpClient.GetAsync(Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(8788)));
             string result;
             if (response.IsSuccessStatusCode)
             {
@@ -386,23 +358,22 @@ namespace EngineCommunication
             try
             {
                 uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5696)));
-                this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-                this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5740)));
-                httpResponseMessage = this.iynKv5gpNd.GetAsync(uri).Result;
+                this.httpClient.DefaultRequestHeaders.Accept.Clear();
+                this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5740)));
+                httpResponseMessage = this.httpClient.GetAsync(uri).Result;
                 this.LastStatusCode = httpResponseMessage.StatusCode;
                 if (!httpResponseMessage.IsSuccessStatusCode || string.IsNullOrEmpty(httpResponseMessage.Content.ReadAsStringAsync().Result))
                 {
                     return false;
                 }
-                string userAgent = this.iynKv5gpNd.DefaultRequestHeaders.UserAgent.ToString();
+                string userAgent = this.httpClient.DefaultRequestHeaders.UserAgent.ToString();
                 // When neither user agent comparison holds, availability falls back to whether
                 // ClientHandler is null.
                 if (userAgent == q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(1144) && userAgent.ToLower() == q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5764))
                 {
                     return true;
                 }
-                bool condition = this.ClientHandler == null;
-                return condition;
+                return this.ClientHandler == null;
             }
             catch (Exception)
             {
@@ -434,17 +405,14 @@ namespace EngineCommunication
                 for (int i = 0; i < hostAddresses.Length; i++)
                 {
                     IPAddress iPAddress = hostAddresses[i];
-                    string result = iPAddress.ToString();
-                    return result;
+                    return iPAddress.ToString();
                 }
             }
             catch
             {
-                string result = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5830);
-                return result;
+                return q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5830);
             }
-            string result2 = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5874);
-            return result2;
+            return q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5874);
         }
 
         /// <summary>
@@ -460,15 +428,15 @@ namespace EngineCommunication
                 return;
             }
             RemoteCertificateValidationCallback current = ServicePointManager.ServerCertificateValidationCallback;
-            if (MetashieldHttpClient.UsSK2HDoPn == null)
+            if (MetashieldHttpClient.certificateValidationCallback == null)
             {
                 // The static callback is created once and reused, so repeated calls combine the
                 // same delegate instance.
-                MetashieldHttpClient.UsSK2HDoPn = new RemoteCertificateValidationCallback(ValidateServerCertificate);
+                MetashieldHttpClient.certificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
             }
             // With a combined RemoteCertificateValidationCallback, only the last delegate's return
             // value decides the result. The earlier callbacks still run.
-            ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)Delegate.Combine(current, MetashieldHttpClient.UsSK2HDoPn);
+            ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)Delegate.Combine(current, MetashieldHttpClient.certificateValidationCallback);
         }
 
         /// <summary>
@@ -481,13 +449,13 @@ namespace EngineCommunication
             HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5902)));
-            this.AddMetashieldClientHeaders(this.iynKv5gpNd.DefaultRequestHeaders);
-            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Clear();
-            this.iynKv5gpNd.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5392)));
+            this.AddMetashieldClientHeaders(this.httpClient.DefaultRequestHeaders);
+            this.httpClient.DefaultRequestHeaders.Accept.Clear();
+            this.httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5392)));
             // This response object is created and then discarded. Only the HTTP response is
             // returned.
             new MetashieldEngineResponse(new ResponseAPISecurityRegisterInstance());
-            httpResponseMessage = this.iynKv5gpNd.PostAsJsonAsync(uri, model).Result;
+            httpResponseMessage = this.httpClient.PostAsJsonAsync(uri, model).Result;
             this.HandleResponse(httpResponseMessage);
             return httpResponseMessage;
         }
@@ -504,9 +472,7 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
             try
             {
-                HttpClient client = this.iynKv5gpNd;
-                HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(uri, profile);
-                httpResponseMessage = httpResponseMessage2;
+                httpResponseMessage = await this.httpClient.PostAsJsonAsync(uri, profile);
                 return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
             }
             catch (Exception ex)
@@ -536,9 +502,8 @@ namespace EngineCommunication
             ProfileResponseModel result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
-                HttpResponseMessage httpResponseMessage = await client.GetAsync(uri);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.GetAsync(uri);
                 result = await httpResponseMessage.Content.ReadAsAsync<ProfileResponseModel>(new MediaTypeFormatter[]
                 {
                     new JsonMediaTypeFormatter()
@@ -563,13 +528,12 @@ namespace EngineCommunication
             bool result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
                 Uri uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(5686), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9300)));
                 HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Head, uri);
                 // A 30 second limit on the HEAD request. Cancellation throws, and the method
                 // returns false.
                 TimeSpan timeout = new TimeSpan(0, 0, 30);
-                HttpResponseMessage httpResponseMessage = await client.SendAsync(request, new CancellationTokenSource(timeout).Token);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.SendAsync(request, new CancellationTokenSource(timeout).Token);
                 DateTime? left = httpResponseMessage.Content.Headers.LastModified.HasValue ? new DateTime?(httpResponseMessage.Content.Headers.LastModified.Value.UtcDateTime) : null;
                 result = !(left != lastModified);
             }
@@ -589,10 +553,9 @@ namespace EngineCommunication
             ICollection<TemplateResponseModel> result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
                 string requestUri = q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9444);
                 Uri uri = new Uri(new Uri(this.BaseAddress), requestUri);
-                HttpResponseMessage httpResponseMessage = await client.GetAsync(uri);
+                HttpResponseMessage httpResponseMessage = await this.httpClient.GetAsync(uri);
                 result = await httpResponseMessage.Content.ReadAsAsync<ICollection<TemplateResponseModel>>(new MediaTypeFormatter[]
                 {
                     new JsonMediaTypeFormatter()
@@ -615,9 +578,7 @@ namespace EngineCommunication
             HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), HttpClientRequestUri.url_api_templatemanager_v1);
-            HttpClient client = this.iynKv5gpNd;
-            HttpResponseMessage httpResponseMessage2 = await client.PostAsJsonAsync(uri, template);
-            httpResponseMessage = httpResponseMessage2;
+            httpResponseMessage = await this.httpClient.PostAsJsonAsync(uri, template);
             return new MetashieldEngineResponse(new ResponseAPIGetSetProfile()).GetResponseMessage(httpResponseMessage.StatusCode, httpResponseMessage.ReasonPhrase, httpResponseMessage.Content, httpResponseMessage.Headers);
         }
 
@@ -628,12 +589,10 @@ namespace EngineCommunication
             EngineHttpClientResponse result;
             try
             {
-                HttpClient client = this.iynKv5gpNd;
                 // The Guid is appended in its default hyphenated form right after the template
                 // path, so that path must end with a separator.
                 Uri uri = new Uri(new Uri(this.BaseAddress), HttpClientRequestUri.url_api_templatemanager_v1 + templateGuid);
-                HttpResponseMessage httpResponseMessage2 = await client.DeleteAsync(uri);
-                httpResponseMessage = httpResponseMessage2;
+                httpResponseMessage = await this.httpClient.DeleteAsync(uri);
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
                     result = new EngineHttpClientResponse(new ResponseAPISecurityRegisterInstance()) { StatusCode = httpResponseMessage.StatusCode };
@@ -684,7 +643,6 @@ namespace EngineCommunication
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(9588)));
             try
             {
-                HttpClient client = this.iynKv5gpNd;
                 GetResultModel getResultModel = new GetResultModel
                 {
                     numResults = numResults,
@@ -692,9 +650,8 @@ namespace EngineCommunication
                     EndDate = endDate,
                     WebSite = webSite
                 };
-                HttpResponseMessage httpResponseMessage = await client.PostAsJsonAsync(uri, getResultModel);
-                HttpResponseMessage respose = httpResponseMessage;
-                result = await respose.Content.ReadAsAsync<List<ResultResponseModel>>();
+                HttpResponseMessage httpResponseMessage = await this.httpClient.PostAsJsonAsync(uri, getResultModel);
+                result = await httpResponseMessage.Content.ReadAsAsync<List<ResultResponseModel>>();
                 return result;
             }
             catch (Exception)
@@ -711,14 +668,11 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<EngineHttpClientResponse> TotalCleaned(string webSite)
         {
-            HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), HttpClientRequestUri.url_api_detailedcleanings_v1 + webSite));
             try
             {
-                HttpClient client = this.iynKv5gpNd;
-                httpResponseMessage = await client.GetAsync(uri);
-                HttpResponseMessage response = httpResponseMessage;
+                HttpResponseMessage response = await this.httpClient.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
                 {
                     ClientCleaningResponseModel clientCleaningResponseModel = await response.Content.ReadAsAsync<ClientCleaningResponseModel>();
@@ -742,8 +696,7 @@ namespace EngineCommunication
                     }
                 });
             }
-            EngineHttpClientResponse result = null;
-            return result;
+            return null;
         }
 
         /// <summary>
@@ -753,14 +706,11 @@ namespace EngineCommunication
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<EngineHttpClientResponse> GetNumberOfCleaningBySitesAndExtensions(string webSite)
         {
-            HttpResponseMessage httpResponseMessage;
             Uri uri;
             uri = new Uri(new Uri(this.BaseAddress), Path.Combine(q3uifC6dT931xg0UY6.KYJngMCOCJNSf8T7gH.Ushn1vyok(864), HttpClientRequestUri.url_api_detailedcleanings_v1 + webSite));
             try
             {
-                HttpClient client = this.iynKv5gpNd;
-                httpResponseMessage = await client.GetAsync(uri);
-                HttpResponseMessage response = httpResponseMessage;
+                HttpResponseMessage response = await this.httpClient.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
                 {
                     ClientCleaningResponseModel clientCleaningResponseModel = await response.Content.ReadAsAsync<ClientCleaningResponseModel>();
@@ -784,8 +734,7 @@ namespace EngineCommunication
                     }
                 });
             }
-            EngineHttpClientResponse result = null;
-            return result;
+            return null;
         }
     }
 }

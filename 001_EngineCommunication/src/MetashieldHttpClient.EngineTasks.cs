@@ -24,16 +24,6 @@ namespace EngineCommunication
     internal partial class MetashieldHttpClient : IDisposable
     {
         /// <summary>
-        /// Register instance
-        /// </summary> 
-        public async Task<bool> RegisterCoreEngineInstance(RegisterInstanceModel registerModel)
-        {
-            bool response = await this.isRegistered(registerModel);
-
-            return response;
-        }
-
-        /// <summary>
         /// Writes the engine connection of a new configuration to the stored configuration. A
         /// configuration from a task keeps the stored proxy values, as in
         /// SaveInstanceSpecificConfiguration.
@@ -106,7 +96,7 @@ namespace EngineCommunication
                             // message.
                             if (!String.IsNullOrEmpty(this.RequestHeaders.InstanceId) && Guid.TryParse(this.RequestHeaders.InstanceId, out Guid instanceIdGuid))
                             {
-                                var newInstanceConfiguration = (InstanceConfigurationTaskModel)task.InstanceConfigurationModel;
+                                var newInstanceConfiguration = task.InstanceConfigurationModel;
                                 // Runs after validation. The engine-side unregister must answer
                                 // NoContent before the registry values and instance configuration
                                 // are written, so a rejected unregister leaves stored settings
@@ -155,7 +145,7 @@ namespace EngineCommunication
 
                             // Once a configuration model is present, the notification is reported
                             // back exactly as built, whether it succeeded or failed.
-                            var response2 = await auxClient.SetNotificationToDone(notificationInfo);
+                            await auxClient.SetNotificationToDone(notificationInfo);
                         }
                     }
                     catch (Exception ex)
@@ -219,7 +209,7 @@ namespace EngineCommunication
                             Trace.WriteLine(message);
                         }
 
-                        var response3 = await auxClient.SetNotificationToDone(responseInfo);
+                        await auxClient.SetNotificationToDone(responseInfo);
                     }
                 }
 
