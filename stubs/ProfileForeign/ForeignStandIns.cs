@@ -1,5 +1,5 @@
 // Stand-in: the template/profile controllers, the updater and the message sender that
-// 004_Profile's ProfileEditControl.TemplateCommands.xaml.cs (OnClickSave) names. They come from outside this
+// the profile editor's ProfileEditControl.TemplateCommands.xaml.cs (OnClickSave) names. They come from outside this
 // code base and are not available. Only the members that caller uses, with its shapes; each answers
 // "nothing here" (no templates, no featured items, no update), so OnClickSave changes nothing
 // through them.
