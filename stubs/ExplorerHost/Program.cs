@@ -1,4 +1,4 @@
-// Stand-in for Explorer's part (the shell host) in showing the 003 context menu: it hands the
+// Stand-in for Explorer's part (the shell host) in showing the context menu: it hands the
 // selected files to the extension, asks whether the menu shows, and clicks one of its items.
 // Usage: ExplorerHost.exe [clean|cleanall] FILE...
 using System;

@@ -1,6 +1,6 @@
-// Stand-in: the template/profile controllers, the updater and the message sender that
-// the profile editor's ProfileEditControl.TemplateCommands.xaml.cs (OnClickSave) names. They come from outside this
-// code base and are not available. Only the members that caller uses, with its shapes; each answers
+// Stand-in: the template/profile controllers, the updater and the message sender that the profile
+// editor's ProfileEditControl.TemplateCommands.xaml.cs (OnClickSave) names. They come from outside
+// this code base and are not available. Only the members that caller uses, with its shapes; each answers
 // "nothing here" (no templates, no featured items, no update), so OnClickSave changes nothing
 // through them.
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for SharpShell.SharpContextMenu.SharpContextMenu, the base class of a shell context-menu
-// extension in the SharpShell framework. Only what 003 uses, plus the two calls Explorer makes.
+// extension in the SharpShell framework. Only what the context menu uses, plus the two calls Explorer makes.
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;

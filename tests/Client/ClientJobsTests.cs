@@ -17,8 +17,8 @@ using Xunit;
 namespace Tests.Client
 {
     /// <summary>
-    /// The client calls 003 and 004 make whose routes are plain text, against a listener standing
-    /// for the engine; the client is built as 003 and 004 build it.
+    /// The client calls the context menu and the profile editor make whose routes are plain text,
+    /// against a listener standing for the engine; the client is built as they build it.
     /// </summary>
     public class ClientJobsTests
     {

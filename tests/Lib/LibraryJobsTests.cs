@@ -18,7 +18,7 @@ using Xunit;
 namespace Tests.Lib
 {
     /// <summary>
-    /// The configuration and message jobs of the 001 library, run for real against Mono's registry
+    /// The configuration and message jobs of the EngineCommunication library, run for real against Mono's registry
     /// and temporary files.
     /// </summary>
     public class LibraryJobsTests

@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests.Menu
 {
     /// <summary>
-    /// The context menu (003) as the shell uses it: registered by the Registrator, asked whether it
+    /// The context menu as the shell uses it: registered by the Registrator, asked whether it
     /// shows, its menu built and clicked, its report drawn. Windows Forms: run under xvfb-run.
     /// </summary>
     public class ContextMenuTests

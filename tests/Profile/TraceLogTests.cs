@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests.Profile
 {
     /// <summary>
-    /// 004's TraceLog runs without WPF. It is internal, and Mono cannot read Profile.exe's assembly
+    /// The profile editor's TraceLog runs without WPF. It is internal, and Mono cannot read Profile.exe's assembly
     /// attributes (WPF's ThemeInfo) to grant InternalsVisibleTo, so the test reaches it by reflection.
     /// </summary>
     public class TraceLogTests
